@@ -1,0 +1,57 @@
+using PelbeRio;
+using System.Collections;
+using UnityEngine;
+
+
+public class MainLoop : BMonoSingleton<MonoBehaviour>
+{
+    private bool isLoading = false;
+
+    void Start()
+    {
+        Application.targetFrameRate = 30;
+
+        int width = (int)(Screen.width * 320 / Screen.dpi);
+        int height = (int)(Screen.height * 320 / Screen.dpi);
+        Screen.SetResolution(width, height, true);
+
+        UIManager.I.InitLoadingUI();
+        UIUtil.ShowUI(UIId.Loading);
+        isLoading = true;
+        StartCoroutine(LoadResources());
+    }
+
+    void Update()
+    {
+        BEventMgr.I.Update();
+        UIManager.I.UILoop(Time.deltaTime, Time.time, Time.frameCount);
+        if (isLoading) return;
+
+        City.DELTA_TIME = Time.deltaTime;
+        BattleMgr.I.Update();
+        EffectManager.I.Update(Time.deltaTime);
+        ClientData.I.Update(Time.deltaTime);
+        if (Input.GetKeyDown(KeyCode.Escape))
+        {
+            QuickMgr.I.Exit();
+        }
+    }
+
+    //用于启动的时候加载各类资源
+    private IEnumerator LoadResources()
+    {
+        var t1 = System.DateTime.Now;
+        yield return StartCoroutine(SdkMgr.I.InitSdk());
+        var t2 = System.DateTime.Now;
+        yield return StartCoroutine(DataCache.Init("data/"));
+        var t3 = System.DateTime.Now;
+        UIManager.I.InitOtherAssets();
+        var t4 = System.DateTime.Now;
+        yield return 0; //先跳一帧让fgui初始化
+        EffectManager.I.InitGoldList(30);
+        var t5 = System.DateTime.Now;
+        yield return 0;
+        BEventMgr.I.dispatchEvent(GameEvent.LOAD_END);
+        isLoading = false;
+    }
+}

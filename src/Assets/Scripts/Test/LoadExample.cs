@@ -1,0 +1,48 @@
+using System.Collections;
+using PelbeRio;
+using UnityEngine;
+
+public class LoadExample : MonoBehaviour
+{
+    public IEnumerator Start()
+    {
+        yield return Load();
+    }
+
+    private IEnumerator Load()
+    {
+        yield return StartCoroutine(BMonoSingleton<ResUpdate>.I.Init());
+        yield return StartCoroutine(BMonoSingleton<ResMgr>.I.Init());
+
+        var path = "Player/Sphere2";
+        var goG2 = BMonoSingleton<ResMgr>.I.LoadGoSync(path);
+        goG2.transform.position = Vector3.zero;
+
+        path = "Player/Capsule1";
+        GameObject goG1 = null;
+        yield return StartCoroutine(BMonoSingleton<ResMgr>.I.LoadGoAsync(path, (obj) =>
+        {
+            if (obj == null)
+            {
+                return;
+            }
+
+            goG1 = obj;
+            goG1.transform.position = new Vector3(1f, 1f, 2f);
+        }));
+        yield return new WaitForSeconds(2);
+        //测试返回对象池
+        if (goG1 != null)
+        {
+            BMonoSingleton<ResMgr>.I.RecoveryToPool(goG1);
+        }
+        goG1 = null;
+        yield return new WaitForSeconds(2);
+        BMonoSingleton<ResMgr>.I.Release(path);
+    }
+
+    void Update()
+    {
+
+    }
+}

@@ -1,0 +1,5 @@
+using System;
+
+public class RegisterClickArgs : EventArgs {
+    public ClickBtnType BtnType { get; set; }
+}

@@ -1,0 +1,6 @@
+public class ActionIncubate {
+    
+    public ActionIncubate() {
+
+    }
+}

@@ -1,0 +1,31 @@
+using GameLogic;
+
+public class ActionOpeEgg {
+    public class MessageData : NetMessageBase {
+        public int eggId;
+        public int opeType;
+    }
+
+    public static bool TakeAction(MessageData message) {
+        S2CEggResponse response = new S2CEggResponse();
+        response.SetActionError(1, "");
+
+        LocalUser target = LocalData.getUser();
+        CompEgg egg = target._extra.GetComp<CompEgg>();
+        if (egg.OpeEgg(target, message.eggId, message.opeType, response)) {
+            response.opeType = (EggOpeType)message.opeType;
+            response.eggId = message.eggId;
+
+            response.SetActionError(0, "");
+
+            target.SendPropChange();
+        }
+
+        target.SendMessage(GameEvent.NetEggRep, response);
+        return true;
+    }
+
+    public ActionOpeEgg() {
+
+    }
+}

@@ -1,0 +1,29 @@
+using GameLogic;
+
+public class ActionSelectMonster {
+    public class MessageData : NetMessageBase {
+        public int monsterId;
+    }
+
+    public static bool TakeAction(MessageData message) {
+        S2CChangeMonsterResponse response = new S2CChangeMonsterResponse();
+        response.SetActionError(1, "");
+
+        LocalUser target = LocalData.getUser();
+        CompMonster monster = target._extra.GetComp<CompMonster>();
+        if (monster.ChangeMonster(target, message.monsterId, response)) {
+            response.monsterId = message.monsterId;
+
+            response.SetActionError(0, "");
+
+            target.SendPropChange();
+        }
+
+        target.SendMessage(GameEvent.NetChangeMonsterRep, response);
+        return true;
+    }
+
+    public ActionSelectMonster() {
+
+    }
+}

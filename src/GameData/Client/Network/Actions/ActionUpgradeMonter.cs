@@ -1,0 +1,33 @@
+using GameLogic;
+
+public class ActionUpgradeMonter {
+    public class MessageData : NetMessageBase {
+        public int monsterId;
+    }
+
+    public static bool TakeAction(MessageData message) {
+        S2CUpgradeMonsterResponse response = new S2CUpgradeMonsterResponse();
+        response.SetActionError(1, "");
+
+        LocalUser target = LocalData.getUser();
+        CompMonster monster = target._extra.GetComp<CompMonster>();
+        if (monster.UpgradeMonster(target, message.monsterId, response)) {
+            MonsterInfo info = monster.GetMonsterInfo(message.monsterId);
+            if (info != null) {
+                response.level = info.level;
+            }
+            response.monsterId = message.monsterId;
+
+            response.SetActionError(0, "");
+
+            target.SendPropChange();
+        }
+
+        target.SendMessage(GameEvent.NetUpgradeMonsterRep, response);
+        return true;
+    }
+
+    public ActionUpgradeMonter() {
+
+    }
+}

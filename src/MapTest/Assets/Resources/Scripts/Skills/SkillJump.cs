@@ -1,0 +1,183 @@
+using PelbeRio;
+using DG.Tweening;
+using Game;
+using Game.City;
+using Game.Effect;
+using Game.Sdk;
+using Table;
+using UnityEngine;
+
+public class SpringJump : SkillEffectBase
+{
+    private CityMap _map;
+    private CameraCtrl _camera;
+    private Monster _monster;
+    private GameObject _body;
+    private SpriteRenderer _shaddow;
+
+    private Vector3 _bodyPrePos;
+    private Vector3 _shaddowPrePos;
+    private Vector3 _bodyPreScale;
+    private Vector3 _shaddowPreScale;
+    private Sequence _bodyAni;
+    private Sequence _shaddowAni;
+    private BattleCtrl _ctrl;
+    private StageRoot _stage;
+    private float speed;
+
+    public SpringJump() : base(SkillType.TRAP_SPRING)
+    {
+    }
+
+    public override void InitConfig(TableGene skillCfg)
+    {
+        base.InitConfig(skillCfg);
+    }
+
+    public override void Start()
+    {
+        base.Start();
+        float time = City.SKILL_JUMP_UP_TIME + City.SKILL_JUMP_DOWN_TIME + City.SKILL_BEFORE_TIME;
+        speed = City.SKILL_JUMP_DISTANCE / time;
+        _map = BattleMgr.I.GetMap();
+        _camera = BattleMgr.I.GetCamera();
+        _monster = _map.GetMonster();
+        _body = _monster._body;
+        _shaddow = _monster._shaddow;
+        _ctrl = _map.GetBattleController();
+        _stage = _map.GetStageRoot();
+        _bodyPreScale = _body.transform.localScale;
+        _shaddowPreScale = _shaddow.transform.localScale;
+        _bodyPrePos = _body.transform.localPosition;
+        _shaddowPrePos = _shaddow.transform.localPosition;
+        _monster.StopAnimation();
+        _bodyAni = DOTween.Sequence();
+        _shaddowAni = DOTween.Sequence();
+        AudioMgr.I.PlaySound(City.MUSIC_TRAP_SPRINGJUMP, false);
+        _map.Vibrate();
+        OnAnimationStart();
+    }
+
+    private void OnAnimationStart()
+    {
+        RunBodyAction();
+        RunShaddowAction();
+    }
+    private Vector3 DoTweenGetter() {  return _body.transform.localScale;}
+        
+    private void DoTweenSetter(Vector3 scale)
+    {
+        scale.x = _monster.GetFactScaleX(scale.x);
+        _body.transform.localScale = scale;
+    }
+    
+    private void RunBodyAction()
+    {
+        float bodyScale =City.SKILL_JUMP_BODY_SCALE;
+        Vector3 bodyTgtScale =new Vector3(_bodyPreScale.x * bodyScale, _bodyPreScale.y * bodyScale, _bodyPreScale.z * bodyScale);
+        float upTime = City.SKILL_JUMP_UP_TIME;
+        Sequence sequence11 = DOTween.Sequence();
+       var t115=DOTween.To(DoTweenGetter, DoTweenSetter, bodyTgtScale, upTime)
+            .SetEase(Ease.OutQuint);
+        sequence11.Append(t115);
+        Tweener t118 = _body.transform.DOLocalMoveY( City.SKILL_JUMP_HEIGHT, upTime)
+            .SetEase(Ease.OutQuint);
+        sequence11.Insert(0f,t118);
+        Sequence sequence12 = DOTween.Sequence();
+        var t120=DOTween.To(DoTweenGetter, DoTweenSetter, _bodyPreScale, City.SKILL_JUMP_DOWN_TIME)
+            .SetEase(Ease.InQuint);
+        sequence12.Append(t120);
+        t118 = _body.transform.DOLocalMoveY(0f, City.SKILL_JUMP_DOWN_TIME).SetEase(Ease.InQuint);
+        sequence12.Insert(0f, t118);
+        _bodyAni.Append(_body.transform.DOScaleY(_bodyPreScale.y * City.SKILL_BEFORE_SCALE, City.SKILL_BEFORE_TIME));
+        _bodyAni.Append(sequence11);
+        _bodyAni.Append(_body.transform.DOScaleY(_bodyPreScale.y * City.SKILL_Y_SCALE, City.SKILL_Y_TIME));
+        _bodyAni.Append(sequence12);
+        _bodyAni.Append(_body.transform.DOScaleY(_bodyPreScale.y * City.SKILL_FINALLY_SCALE,
+            City.SKILL_FINALLY_TIME));
+        _bodyAni.Append(_body.transform.DOScaleY(_bodyPreScale.y, 0.05f));
+        _bodyAni.AppendCallback(OnAnimationEnd);
+    }
+
+    private void RunShaddowAction()
+    {
+        float shadowScale = City.SKILL_JUMP_SHADDOW_SCALE;
+        Vector3 shadowTgtScale = new Vector3(_shaddowPreScale.x * shadowScale, _shaddowPreScale.y * shadowScale,
+            _shaddowPreScale.z * shadowScale);
+        Sequence sequence21 = DOTween.Sequence();
+        var t215=_shaddow.transform.DOScale(shadowTgtScale, City.SKILL_JUMP_UP_TIME)
+            .SetEase(Ease.OutQuint);
+        sequence21.Append(t215);
+        Sequence sequence22 = DOTween.Sequence();
+        var t217 = _shaddow.transform.DOScale(_shaddowPreScale, City.SKILL_JUMP_DOWN_TIME)
+            .SetEase(Ease.InQuint);
+        sequence22.Append(t217);
+        _shaddowAni.Append(sequence21);
+        _shaddowAni.Append(sequence22);
+    }
+
+    private void CalcDamage()
+    {
+        if (SkillConfig != null)
+        {
+            EffectManager.I.PlayShock(_monster.transform.position, 0.75f, SkillConfig.effect);
+            Vector3 monsterPos = _monster.transform.localPosition;
+            int w = _monster._areaX + SkillConfig.value * 2;
+            int h = _monster._areaY + SkillConfig.value * 2;
+            _map.CalcAreaDamage(monsterPos, w, h);
+        }
+    }
+    
+    private void OnAnimationEnd()
+    {
+        if (!IsOver)
+        {
+            CalcDamage();
+            StopAll();
+            _monster.StartToRun(_monster._dir);
+        }
+    }
+
+    public override void Process()
+    {
+        base.Process();
+        if (IsOver)
+        {
+            return;
+        }
+
+        float moveDis = _ctrl._curSpeed * City.SKILL_JUMP_RATE + speed;
+        _map.MoveMonster(moveDis, 0f, false);
+    }
+
+    public override bool ForceStop()
+    {
+        StopAll();
+        return true;
+    }
+    public override void StopAll()
+    {
+        if (!Started)
+        {
+            return;
+        }
+
+        if (_bodyAni != null)
+        {
+            _bodyAni.Kill();
+            _bodyAni = null;
+        }
+
+        if (_shaddowAni != null)
+        {
+            _shaddowAni.Kill();
+            _shaddowAni = null;
+        }
+
+        _body.transform.localPosition = _bodyPrePos;
+        _body.transform.localScale = _bodyPreScale;
+        _shaddow.transform.localPosition = _shaddowPrePos;
+        _shaddow.transform.localScale = _shaddowPreScale;
+        AllOver();
+    }
+}

@@ -1,0 +1,7 @@
+using System.Collections.Generic;
+
+public class BattleUIParam
+{
+    public GameStartMode startMode;
+    public List<SkillStruct> skillList;
+}

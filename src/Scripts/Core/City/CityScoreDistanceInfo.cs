@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class CityScoreDistanceInfo
+{
+    public int score;
+    public Vector3 worldPos;
+}

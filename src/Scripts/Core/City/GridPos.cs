@@ -1,0 +1,12 @@
+using UnityEngine;
+public class GridPos
+{
+    public int x;
+    public int y;
+
+    public GridPos(int x, int y)
+    {
+        this.x = x;
+        this.y = y;
+    }
+}

@@ -1,0 +1,5 @@
+public class WeatherChangeStruct
+{
+    public WeatherType type;
+    public bool isHeavy;
+}
