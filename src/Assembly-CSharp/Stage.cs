@@ -83,7 +83,7 @@ public class Stage
         List<Road> roads = new List<Road>();
         foreach (Road road in _roads)
         {
-            if (road._gridY == City.GRID_LINE - road._areaY && road._dir == RoadDirection.LINE)
+            if (road._gridY == City.GRID_LINE - road._areaY && road._dir == RoadDir.VERTICAL)
             {
                 roads.Add(road);
             }

@@ -1,6 +1,8 @@
 using PelbeRio;
 using System.Collections;
 using UnityEngine;
+using Game.User;
+using Table;
 
 
 public class MainLoop : BMonoSingleton<MonoBehaviour>

@@ -37,7 +37,7 @@ public class ShopUI : UIWindow
         {
             if (msg.result == 0)
             {
-                var shopData = DataCache.GetTableData<Table.TableShop>((t) => { return t.id == msg.goodsId; });
+                var shopData = Table.DataCache.GetTableData<Table.TableShop>((t) => { return t.id == msg.goodsId; });
                 if (shopData!=null)
                 {
                     if (shopData.type ==2)

@@ -47,4 +47,9 @@ public class SdkMgr : BMonoSingleton<SdkMgr>
             BLog.Log("FireBase统计 " + VideoPos + " 界面视频请求失败，时长：" + timeStr);
         }
     }
+
+    void OnApplicationPause(bool pause)
+    {
+        BSingleton<BEventMgr>.I.dispatchEvent(pause ? SDKEvent.OnAppPause : SDKEvent.OnAppResume);
+    }
 }

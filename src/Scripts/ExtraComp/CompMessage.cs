@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using UnityEngine;
-using Utils;
 using PelbeRio;
 
 public class CompMessage : IUserComp

@@ -61,7 +61,7 @@ public class FoodSource : UIWindow
         farCity = ClientData.I.FarestCityId;
         int itemId = int.Parse(_initParam.ToString());
         UpdateFoodSource(itemId);
-        AddCustomEvent(Game.User.GameEvent.NetChangeCityRep, OnChangeCity);
+        AddCustomEvent(GameEvent.NetChangeCityRep, OnChangeCity);
         AddCustomEvent(GameEvent.NetRewardRep, CloseSelf);
 
     }

@@ -3,7 +3,7 @@ using UnityEngine;
 using FairyGUI;
 using PelbeRio;
 
-public class UIManagerBase : BSingleton<UIManagerBase>
+public class UIManagerBase : BSingleton<UIManager>
 {
 
     //===================================================================

@@ -1,5 +1,4 @@
 using PelbeRio;
-using PelbeRio.Util;
 using Newtonsoft.Json;
 using Spine.Unity;
 using UnityEngine;

@@ -52,7 +52,7 @@ public class CompReward : IUserComp
         giftList.Clear();
     }
 
-    public void PushLastReward(int tp, int v, int c)
+    public void PushLastReward(int tp, int v, int c = 1)
     {
         lastReward.Add(new RewardInfo() {type = (RewardType) tp, value = v, num = c});
     }

@@ -31,7 +31,7 @@ public class AuthenticationUI : UIWindow {
         else
         {
             CloseSelf();
-            if (AuthorSDK.I.LimitType != LimitType.ADULT)
+            if (AuthorSDK.I.LimitType != AutherLimitType.None)
             {
                 PelbeRio.BSingleton<QuickMgr>.I.BackToLogin();
             }

@@ -74,7 +74,7 @@ using Table;
 				NetUtils.AccountLogin(txtInput.text);
 			} else {
 				if(GameCfg.OpenCertification) {
-					AuthorSDK.I.Login();
+					AuthorSDK.I.Login(false);
 				} else {
 					if(GameCfg.UseQuickSDK) {
 						QuickMgr.I.Login();

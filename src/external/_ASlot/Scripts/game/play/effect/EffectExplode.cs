@@ -1,3 +1,4 @@
+using PelbeRio;
 using Spine;
 using Spine.Unity;
 using UnityEngine;

@@ -1,0 +1,2 @@
+// 帧动画播放完成回调
+public delegate void FrameAnimatureCallBack(object userData);

@@ -1,0 +1,7 @@
+//弹窗点击的按钮
+public enum ClickBtnType
+{
+    Ok,
+    Cancel,
+    Close,
+}

@@ -1,0 +1,124 @@
+// Stand-in for UnityEngine (the Unity engine): Camera (with the real projection math), Renderer, SpriteRenderer, MeshRenderer,
+// AudioSource, Collision2D. Nothing is drawn or heard; the components keep their values.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Camera : Behaviour
+	{
+		static readonly List<Camera> s_cameras = new List<Camera>();
+		float? m_aspect;
+
+		public Camera() { s_cameras.Add(this); }
+		internal static void Forget() => s_cameras.Clear();
+
+		// the enabled camera whose GameObject is tagged MainCamera
+		public static Camera main
+		{
+			get
+			{
+				foreach (var c in s_cameras)
+					if (!c.m_destroyed && c.m_go != null && !c.m_go.m_isAsset && c.isActiveAndEnabled && c.m_go.tag == "MainCamera") return c;
+				return null;
+			}
+		}
+
+		public bool orthographic { get; set; }
+		public float orthographicSize { get; set; } = 5f;
+		public float fieldOfView { get; set; } = 60f;
+		public int cullingMask { get; set; } = -1;
+		public RenderTexture targetTexture { get; set; }
+		public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
+		public float aspect { get => m_aspect ?? (PixelRect.height > 0 ? PixelRect.width / PixelRect.height : 1f); set => m_aspect = value; }
+
+		Rect PixelRect
+		{
+			get
+			{
+				float w = targetTexture != null ? targetTexture.width : Screen.width, h = targetTexture != null ? targetTexture.height : Screen.height;
+				return new Rect(rect.x * w, rect.y * h, rect.width * w, rect.height * h);
+			}
+		}
+
+		// half the view's width and height at distance z in front of the camera
+		Vector2 HalfSize(float z)
+		{
+			float h = orthographic ? orthographicSize : z * MathF.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+			return new Vector2(h * aspect, h);
+		}
+
+		public Vector3 WorldToViewportPoint(Vector3 position)
+		{
+			Vector3 v = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+			Vector2 half = HalfSize(v.z);
+			return new Vector3((v.x / half.x + 1f) * 0.5f, (v.y / half.y + 1f) * 0.5f, v.z);
+		}
+		public Vector3 WorldToScreenPoint(Vector3 position)
+		{
+			Vector3 vp = WorldToViewportPoint(position);
+			Rect r = PixelRect;
+			return new Vector3(r.x + vp.x * r.width, r.y + vp.y * r.height, vp.z);
+		}
+		public Vector3 ScreenToWorldPoint(Vector3 position)
+		{
+			Rect r = PixelRect;
+			Vector2 half = HalfSize(position.z);
+			var v = new Vector3(((position.x - r.x) / r.width * 2f - 1f) * half.x, ((position.y - r.y) / r.height * 2f - 1f) * half.y, position.z);
+			return transform.position + transform.rotation * v;
+		}
+	}
+
+	public class Renderer : Component
+	{
+		Material m_material;
+		bool m_instanced;
+		Dictionary<int, object> m_block = new Dictionary<int, object>();
+
+		public bool enabled { get; set; } = true;
+		public int sortingOrder { get; set; }
+		public Material sharedMaterial { get => m_material; set { m_material = value; m_instanced = false; } }
+		// as in Unity, the first read makes the renderer's own copy
+		public Material material
+		{
+			get
+			{
+				if (!m_instanced && m_material != null) { m_material = new Material(m_material) { name = m_material.name + " (Instance)" }; m_instanced = true; }
+				return m_material;
+			}
+			set { m_material = value; m_instanced = true; }
+		}
+		public void GetPropertyBlock(MaterialPropertyBlock properties)
+		{
+			properties.m_values.Clear();
+			foreach (var kv in m_block) properties.m_values[kv.Key] = kv.Value;
+		}
+		public void SetPropertyBlock(MaterialPropertyBlock properties) =>
+			m_block = properties == null ? new Dictionary<int, object>() : new Dictionary<int, object>(properties.m_values);
+	}
+
+	public class SpriteRenderer : Renderer
+	{
+		public Sprite sprite { get; set; }
+		public Color color { get; set; } = Color.white;
+	}
+
+	public class MeshRenderer : Renderer { }
+
+	public class AudioSource : Behaviour
+	{
+		bool m_playing;
+		public AudioClip clip { get; set; }
+		public float volume { get; set; } = 1f;
+		public bool mute { get; set; }
+		public bool loop { get; set; }
+		public bool isPlaying => m_playing;
+		public void Play() => m_playing = clip != null;
+		public void Stop() => m_playing = false;
+		public void Pause() => m_playing = false;
+		public void UnPause() => m_playing = clip != null;
+		public void PlayOneShot(AudioClip clip) { }
+	}
+
+	public class Collision2D { }
+}
