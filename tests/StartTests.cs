@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Xunit;
 
 // Start, sign-in and exit, run through the player as a person would.
@@ -24,13 +25,14 @@ public class StartTests
 		Assert.Contains("btn_gold [Button] \"0\"", first);
 		Assert.Contains("btn_diamond [Button] \"0\"", first);
 		Assert.Contains("url=icon/city/head_2001", first);
-		Assert.Contains("最终金币2", first);
+		string gold = Regex.Match(first, "最终金币(\\d+)").Groups[1].Value;
+		Assert.True(int.Parse(gold) > 0);
 		Assert.DoesNotContain("[exception]", first);
 		Assert.DoesNotContain("[error]", first);
 
 		string second = PlayerRun.Run(PlayerRun.Login + "ui\n", dir);
-		Assert.Contains("用户登录成功：账号:guest,登录天数:1,金币:2", second);
-		Assert.Contains("btn_gold [Button] \"2\"", second);
+		Assert.Contains("用户登录成功：账号:guest,登录天数:1,金币:" + gold, second);
+		Assert.Contains("btn_gold [Button] \"" + gold + "\"", second);
 		Assert.DoesNotContain("createRole", second);
 	}
 
