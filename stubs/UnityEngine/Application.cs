@@ -86,17 +86,20 @@ namespace UnityEngine
 	{
 		protected readonly string m_className;
 		public AndroidJavaObject(string className, params object[] args) { m_className = className; }
-		protected static T Default<T>(string call)
+		// logs the call with its arguments; an object result (e.g. a singleton "I") is an object of the same class
+		protected T Default<T>(string member, params object[] args)
 		{
-			Debug.Log("[device] " + call);
+			Debug.Log("[device] " + m_className + "." + member + (args.Length > 0 ? " " + string.Join(" ", args) : ""));
+			if (typeof(T) == typeof(AndroidJavaObject))
+				return (T)(object)new AndroidJavaObject(m_className);
 			return typeof(T) == typeof(string) ? (T)(object)"" : default;
 		}
-		public void Call(string methodName, params object[] args) => Default<object>($"{m_className}.{methodName}");
-		public T Call<T>(string methodName, params object[] args) => Default<T>($"{m_className}.{methodName}");
-		public void CallStatic(string methodName, params object[] args) => Default<object>($"{m_className}.{methodName}");
-		public T CallStatic<T>(string methodName, params object[] args) => Default<T>($"{m_className}.{methodName}");
-		public T Get<T>(string fieldName) => Default<T>($"{m_className}.{fieldName}");
-		public T GetStatic<T>(string fieldName) => Default<T>($"{m_className}.{fieldName}");
+		public void Call(string methodName, params object[] args) => Default<object>(methodName, args);
+		public T Call<T>(string methodName, params object[] args) => Default<T>(methodName, args);
+		public void CallStatic(string methodName, params object[] args) => Default<object>(methodName, args);
+		public T CallStatic<T>(string methodName, params object[] args) => Default<T>(methodName, args);
+		public T Get<T>(string fieldName) => Default<T>(fieldName);
+		public T GetStatic<T>(string fieldName) => Default<T>(fieldName);
 		public void Dispose() { }
 	}
 

@@ -238,7 +238,7 @@ public class CompEgg : IUserComp
         //请求开启
         if (eggOpeType == EggOpeType.OpenPos)
         {
-            if (opendNum > GameCfg.EGG_POS_MAX)
+            if (opendNum >= GameCfg.EGG_POS_MAX)
             {
                 response.SetActionError(1, "槽位已满");
                 return false;

@@ -164,7 +164,7 @@ public class EggContainer:GComponent
 
         leftTime -= dt;
         timer += dt;
-        if (costTime > diff)
+        if (costTime > 0)
         {
             if (leftTime > 0)
             {
@@ -185,7 +185,7 @@ public class EggContainer:GComponent
                 timeText.text = time;
             }
         }
-        else if (costTime <= diff)
+        else if (costTime <= 0)
         {
             stateCtr.SetSelectedIndex(2);
         }
