@@ -1,14 +1,20 @@
 // Stand-in for the Unity player: makes the scene (a main orthographic camera, MainLoop, QuickHandle), runs frames
 // and takes typed commands, one a line, from a file or standard input, that stand for a person's taps and keys.
+// A `scene` list stands for a test scene: each behaviour's empty public Text/InputField fields get an object of their
+// own (as the editor had wired them), `type` reaches those inputs and `ui` also prints the scene's objects.
 using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using FairyGUI;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class Program
 {
+	static bool testScene;
+
 	public static int Main(string[] args)
 	{
 		TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
@@ -18,6 +24,7 @@ public static class Program
 		{
 			Console.WriteLine("> " + line);
 			scene = line.Substring(6).Split(',').Select(s => s.Trim()).ToArray();
+			testScene = true;
 			line = NextCommand(input);
 		}
 		MakeScene(scene);
@@ -59,8 +66,35 @@ public static class Program
 				Console.WriteLine("scene: no behaviour " + name);
 				continue;
 			}
-			new GameObject(name).AddComponent(type);
+			var go = new GameObject(name);
+			go.SetActive(false);
+			Component behaviour = go.AddComponent(type);
+			foreach (FieldInfo field in type.GetFields())
+				if ((field.FieldType == typeof(Text) || field.FieldType == typeof(InputField)) && field.GetValue(behaviour) == null)
+				{
+					var child = new GameObject(field.Name);
+					child.transform.SetParent(go.transform, false);
+					field.SetValue(behaviour, child.AddComponent(field.FieldType));
+				}
+			go.SetActive(true);
 		}
+	}
+
+	// the scene's objects as a tree: name, (inactive), the text of a Text or InputField
+	static void DumpScene()
+	{
+		foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
+			if (t.parent == null && t.gameObject.hideFlags == HideFlags.None)
+				DumpObject(t, 0);
+	}
+
+	static void DumpObject(Transform t, int depth)
+	{
+		string text = t.GetComponent<Text>()?.text ?? t.GetComponent<InputField>()?.text;
+		Console.WriteLine(new string(' ', depth * 2) + t.name + (t.gameObject.activeSelf ? "" : " (inactive)")
+			+ (text == null ? "" : " \"" + text.Replace("\n", "\\n") + "\""));
+		for (int i = 0; i < t.childCount; i++)
+			DumpObject(t.GetChild(i), depth + 1);
 	}
 
 	static void Run(string line)
@@ -92,7 +126,15 @@ public static class Program
 				break;
 			case "type":
 				string[] pathText = rest.Split(' ', 2);
-				UIDriver.Type(pathText[0], pathText.Length > 1 ? pathText[1] : "");
+				string text = pathText.Length > 1 ? pathText[1] : "";
+				InputField field = testScene ? GameObject.Find(pathText[0])?.GetComponent<InputField>() : null;
+				if (field == null)
+					UIDriver.Type(pathText[0], text);
+				else
+				{
+					field.text = text;
+					field.onEndEdit.Invoke(text);
+				}
 				break;
 			case "touch":
 				string[] xy = rest.Split(' ');
@@ -111,6 +153,8 @@ public static class Program
 				break;
 			case "ui":
 				Console.Write(UIDriver.Dump());
+				if (testScene)
+					DumpScene();
 				break;
 			default:
 				Console.WriteLine("unknown command: " + line);

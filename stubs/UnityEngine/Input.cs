@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine (the Unity engine): Input, KeyCode, Touch, TouchPhase. The driver calls PressKey/Touch for the next frame.
+// The left mouse button is down while there are touches: pressed on the first such frame, released on the frame after the last.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -19,6 +20,7 @@ namespace UnityEngine
 		static readonly List<Touch> s_nextTouches = new List<Touch>();
 		static Touch[] s_touches = new Touch[0];
 		static Vector3 s_nextMouse, s_mouse;
+		static bool s_held, s_wasHeld;
 
 		// the driver: the key is down during the next frame only
 		public static void PressKey(KeyCode key) => s_nextKeys.Add(key);
@@ -38,6 +40,8 @@ namespace UnityEngine
 			s_touches = s_nextTouches.ToArray();
 			s_nextTouches.Clear();
 			if (s_touches.Length > 0) s_mouse = s_nextMouse;
+			s_wasHeld = s_held;
+			s_held = s_touches.Length > 0;
 		}
 
 		internal static void EndFrame()
@@ -52,13 +56,14 @@ namespace UnityEngine
 			s_nextTouches.Clear();
 			EndFrame();
 			s_mouse = s_nextMouse = Vector3.zero;
+			s_held = s_wasHeld = false;
 		}
 
 		public static bool GetKeyDown(KeyCode key) => s_keys.Contains(key);
 		public static bool GetKey(KeyCode key) => s_keys.Contains(key);
-		public static bool GetMouseButtonDown(int button) => button == 0 && s_touches.Length > 0;
-		public static bool GetMouseButton(int button) => button == 0 && s_touches.Length > 0;
-		public static bool GetMouseButtonUp(int button) => false;
+		public static bool GetMouseButtonDown(int button) => button == 0 && s_held && !s_wasHeld;
+		public static bool GetMouseButton(int button) => button == 0 && s_held;
+		public static bool GetMouseButtonUp(int button) => button == 0 && !s_held && s_wasHeld;
 		public static Vector3 mousePosition => s_mouse;
 		public static float GetAxis(string axisName) => 0f;
 		public static int touchCount => s_touches.Length;

@@ -350,6 +350,7 @@ namespace PelbeRio
         /// </summary>
         public void GetPhoneCode(string phone)
         {
+            Sms.SmsSdk.GetCode(zone, phone, onComplete, onError);
         }
 
         /// <summary>
@@ -357,6 +358,7 @@ namespace PelbeRio
         /// </summary>
         public void CommitPhoneCode(string phone, string code)
         {
+            Sms.SmsSdk.CommitCode(zone, phone, code, onComplete, onError);
         }
 
         public void ResigterAccount(string telNumber)

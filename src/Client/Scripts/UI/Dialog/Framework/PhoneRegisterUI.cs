@@ -78,7 +78,8 @@ public class PhoneRegisterUI : UIWindow {
     }
 
     private void OnPhoneSuccess(object data) {
-      
+        if ((int)data == Sms.SmsSdk.ActionCommitCode)
+            TryToLogin();
     }
     private void TryToLogin() {
         AuthorSDK.I.ResigterAccount(txtTel.text);
