@@ -109,7 +109,7 @@ namespace FairyGUI
 		}
 
 		/// <summary>Every shown top-level object of the stage (windows by their content), topmost first, as an
-		/// indented tree: name [Kind(:Class)] "text" ctrl=page ..., visible children only.</summary>
+		/// indented tree: name [Kind(:Class)] "text" ctrl=page ... playing=transition, visible children only.</summary>
 		public static string Dump()
 		{
 			var sb = new StringBuilder();
@@ -140,6 +140,10 @@ namespace FairyGUI
 			if (com != null)
 				foreach (Controller c in com._controllers)
 					sb.Append(' ').Append(c.name).Append('=').Append(string.IsNullOrEmpty(c.selectedPage) ? c.selectedIndex.ToString() : c.selectedPage);
+			if (com != null)
+				foreach (Transition t in com._transitions)
+					if (t.playing)
+						sb.Append(" playing=").Append(t.name);
 			sb.Append('\n');
 			if (com != null)
 				foreach (GObject child in com._children)

@@ -173,9 +173,11 @@ namespace FairyGUI
 			}
 		}
 
-		/// <summary>What a tap does to the button itself: Check toggles, Radio selects.</summary>
+		/// <summary>What a tap does to the button itself: its sound (UIConfig.buttonSound at GRoot.soundVolume), Check toggles, Radio selects.</summary>
 		internal void HandleClick()
 		{
+			if (UIConfig.buttonSound != null && UIConfig.buttonSound.nativeClip != null && GRoot.inst.soundVolume > 0)
+				Debug.Log("[audio] sound " + UIConfig.buttonSound.nativeClip.name);
 			if (mode == ButtonMode.Check || (mode == ButtonMode.Radio && !_selected))
 			{
 				selected = !_selected;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (the Unity engine): Application, Screen, Debug, and the device-only calls (SystemInfo, Handheld, AndroidJava*), which log and return defaults.
+// Stand-in for UnityEngine (the Unity engine): Application, Screen, Debug, and the device-only calls (SystemInfo, Handheld, AndroidJava*), which log and return defaults (a Java object: another such stand-in).
 using System;
 using System.IO;
 
@@ -86,15 +86,18 @@ namespace UnityEngine
 	{
 		protected readonly string m_className;
 		public AndroidJavaObject(string className, params object[] args) { m_className = className; }
-		protected static T Default<T>(string call)
+		// logs the call; a returned Java object is another such stand-in, named by the call
+		protected static T Default<T>(string call, object[] args = null)
 		{
+			if (args != null && args.Length > 0) call += "(" + string.Join(", ", args) + ")";
 			Debug.Log("[device] " + call);
+			if (typeof(AndroidJavaObject).IsAssignableFrom(typeof(T))) return (T)(object)new AndroidJavaObject(call);
 			return typeof(T) == typeof(string) ? (T)(object)"" : default;
 		}
-		public void Call(string methodName, params object[] args) => Default<object>($"{m_className}.{methodName}");
-		public T Call<T>(string methodName, params object[] args) => Default<T>($"{m_className}.{methodName}");
-		public void CallStatic(string methodName, params object[] args) => Default<object>($"{m_className}.{methodName}");
-		public T CallStatic<T>(string methodName, params object[] args) => Default<T>($"{m_className}.{methodName}");
+		public void Call(string methodName, params object[] args) => Default<object>($"{m_className}.{methodName}", args);
+		public T Call<T>(string methodName, params object[] args) => Default<T>($"{m_className}.{methodName}", args);
+		public void CallStatic(string methodName, params object[] args) => Default<object>($"{m_className}.{methodName}", args);
+		public T CallStatic<T>(string methodName, params object[] args) => Default<T>($"{m_className}.{methodName}", args);
 		public T Get<T>(string fieldName) => Default<T>($"{m_className}.{fieldName}");
 		public T GetStatic<T>(string fieldName) => Default<T>($"{m_className}.{fieldName}");
 		public void Dispose() { }

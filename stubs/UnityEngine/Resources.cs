@@ -64,7 +64,8 @@ namespace UnityEngine
 		public static Object Load(string path) => Load(path, typeof(Object));
 		public static Object Load(string path, Type type)
 		{
-			if (type == typeof(Object)) type = IsPrefab(path) ? typeof(GameObject) : typeof(TextAsset);
+			// no type: the prefab, else the file; else art, which never ships: the code loads only music that way
+			if (type == typeof(Object)) type = IsPrefab(path) ? typeof(GameObject) : FindFile(path) != null ? typeof(TextAsset) : typeof(AudioClip);
 			if (s_cache.TryGetValue((type, path), out var hit) && hit != null) return hit;
 			Object asset = null;
 			if (typeof(TextAsset).IsAssignableFrom(type))

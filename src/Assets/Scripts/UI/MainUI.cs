@@ -134,6 +134,7 @@ public class MainUI : UIWindow
         {
             if (!CheckMainExtendUI())
                 ClientData.I.CheckCacheReward();
+            CheckLike();
             return;
         }
         int guideIndex = ClientData.I.GuideIndex;
