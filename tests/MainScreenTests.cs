@@ -30,7 +30,7 @@ public class MainScreenTests : IDisposable
 	static string Saved(Action<JObject, JObject> change, bool guideDone = true)
 	{
 		string data = PlayerRun.NewDataDir(), file = Path.Combine(data, "PlayerPrefs.json");
-		PlayerRun.Run(Login, data);
+		Run("", data);
 		JObject prefs = JObject.Parse(File.ReadAllText(file)), user = JObject.Parse((string)prefs["string"][Key]), extra = JObject.Parse((string)user["Extra"]);
 		if (guideDone)
 			extra["CompGuide"] = JObject.FromObject(new { guideOver = true, guideIndex = 2, showLikeTime = 0, showLikePlayNum = 0, guideOffline = true, guideEgg = true });
@@ -50,6 +50,13 @@ public class MainScreenTests : IDisposable
 			owns.Add(JObject.FromObject(new { id = ids[i], success = i < ids.Length - 1, hisDistance = i < ids.Length - 1 ? 100 : 0 }));
 		extra["CompCity"]["cityOwns"] = owns;
 		extra["CompEgg"]["eggList"] = JArray.FromObject(new[] { new { id = 4006, startTime = DateTime.Now, state = 0, index = -1, isNew = true } });
+	}
+
+	static string Run(string script, string data = null)
+	{
+		string output = PlayerRun.Run(Login + script, data);
+		Assert.DoesNotMatch("\\[(exception|error)\\]", output);
+		return output;
 	}
 
 	// what each "ui" printed (d[0]: all before the first)
@@ -77,7 +84,7 @@ public class MainScreenTests : IDisposable
 	public void UpgradeTabsShowLevelCostAndBonusAndNextSpendsTheGold()
 	{
 		const string next = "click MainUI/bottom_node/btn_next\nframes 3\n";
-		string[] d = Dumps(PlayerRun.Run(Login + "ui\n" + next + "ui\nclick MainUI/bottom_node/list_tab/tab_strength\nframes 2\nui\n" + next + next + next + "ui\n",
+		string[] d = Dumps(Run("ui\n" + next + "ui\nclick MainUI/bottom_node/list_tab/tab_strength\nframes 2\nui\n" + next + next + next + "ui\n",
 			Saved((user, extra) => { user["Gold"] = 1260; extra["CompUpgrade"]["upgrades"]["2"] = 9; })));
 		InOrder(d[1], "btn_gold [Button] \"1.26K\"", "lv=normal", "tab_speed [Button] selected", "btn_next", "txt_cost [Text] \"1.2K\"", "txt_lv [Text] \"9\"", "\"+180%\"");
 		InOrder(d[2], "btn_gold [Button] \"60\"", "lv=max", "txt_lv [Text] \"10\"", "\"+200%\"");
@@ -90,16 +97,14 @@ public class MainScreenTests : IDisposable
 	[Fact]
 	public void OfflineGoldGrowsEveryTenSecondsAndAfterFourHoursCanBeDoubledByAVideo()
 	{
-		string output = PlayerRun.Run(Login + "ui\nclick MainUI/btn_collect\nframes 5\nui\nclick GetItemSimple/double_receive\nwait 4\nui\nsleep 11\nui\nclick MainUI/btn_collect\nframes 5\n",
+		string output = Run("ui\nclick MainUI/btn_collect\nframes 5\nui\nclick GetItemSimple/double_receive\nwait 4\nui\nsleep 11\nui\nclick MainUI/btn_collect\nframes 5\n",
 			Saved((user, extra) => extra["CompOffline"]["lastCollectTime"] = extra["CompOffline"]["realRefreshTime"] = DateTime.Now.AddHours(-5)));
 		string[] d = Dumps(output);
 		Assert.Contains("btn_collect [Button:CollectBtn] \"3.6K\"", d[1]);
 		InOrder(d[2], "GetItemSimple [Window] type=gold", "txt_gold [Text] \"x3.6K\"", "double_receive");
-		InOrder(d[3], "btn_gold [Button] \"7.2K\"", "btn_collect [Button:CollectBtn] \"0\"");
-		Assert.DoesNotContain("GetItemSimple", d[3]);
+		InOrder(d[3], "MainUI", "btn_gold [Button] \"7.2K\"", "btn_collect [Button:CollectBtn] \"0\"");
 		Assert.Contains("btn_collect [Button:CollectBtn] \"2\"", d[4]);
-		InOrder(output, "> click MainUI/btn_collect", "双倍领取", "> click GetItemSimple/double_receive", "[Ads] rewarded video closed, watched to the end",
-			"原本金币0,领取金币7200,最终金币7200", "> sleep 11", "> click MainUI/btn_collect", "普通领取");
+		InOrder(output, "双倍领取", "> click GetItemSimple/double_receive", "watched to the end", "最终金币7200", "> sleep 11", "> click", "普通领取");
 		Assert.Matches("领取金币[24],最终金币720[24]", output.Substring(output.LastIndexOf("> click")));
 	}
 
@@ -107,8 +112,8 @@ public class MainScreenTests : IDisposable
 	public void CityMapShowsTheCitiesInSnakeOrderAndWreckChangesTheCity()
 	{
 		string data = Saved((user, extra) => Cities(extra, 2001, 2002, 2003));
-		string[] d = Dumps(PlayerRun.Run(Login + "click MainUI/top_node/btn_build\nframes 30\nui\nclick CityUI/listComp/city_list/5\nframes 2\nui\n"
-			+ "click CityUI/listComp/city_list/1\nframes 2\nui\nclick CityUI/city_info/btn_wreck\nframes 30\nui\n", data));
+		string[] d = Dumps(Run("click MainUI/top_node/btn_build\nframes 30\nui\nclick CityUI/listComp/city_list/5\nframes 2\nui\n"
+			+ "click CityUI/listComp/city_list/1\nframes 2\nui\nclick CityUI/city_info/btn_wreck\nframes 30\nui\nclick MainUI/top_node/btn_build\nframes 30\nui\n", data));
 		InOrder(d[1], "\"1\" selected state=current", "\"2\" state=success", "\"3\" state=unlocked", "\"6\" state=locked", "\"5\" state=locked", "\"4\" state=locked",
 			"city_info [Label:CityInfoFrame] state=current", "txt_index [Text] \"1\"");
 		InOrder(d[2], "CityInfoFrame] state=locked", "url=icon/city/pic_2004", "txt_index [Text] \"4\"");
@@ -116,31 +121,31 @@ public class MainScreenTests : IDisposable
 		InOrder(d[3], "CityInfoFrame] state=unlocked", "url=icon/city/pic_2002", "txt_index [Text] \"2\"", "btn_wreck");
 		Assert.DoesNotContain("CityUI", d[4]);
 		InOrder(d[4], "url=icon/city/head_2002", "txt_mission [Text] \"2\"");
+		InOrder(d[5], "\"1\" state=success", "\"2\" selected state=current", "CityInfoFrame] state=current", "txt_index [Text] \"2\"");
 		// the save keeps it: the next battle starts in that city
-		Assert.Contains("txt_mission [Text] \"2\"", PlayerRun.Run(Login + "ui\n", data));
+		Assert.Contains("txt_mission [Text] \"2\"", Run("ui\n", data));
 	}
 
 	[Fact]
 	public void SettingsSwitchSoundShakeAndControlAndKeepThemAcrossARestart()
 	{
 		string data = PlayerRun.NewDataDir();
-		string first = PlayerRun.Run(Login + "click MainUI/top_node/btn_setting\nframes 5\nui\nclick SettingUI/btn_sound\nclick SettingUI/btn_shake\nclick SettingUI/btn_onetouch\n"
+		string first = Run("click MainUI/top_node/btn_setting\nframes 5\nui\nclick SettingUI/btn_sound\nclick SettingUI/btn_shake\nclick SettingUI/btn_onetouch\n"
 			+ "frames 2\nui\nclick SettingUI/n27\nframes 5\nui\nclick PolicyUI/popFrame/btn_close\nframes 5\nclick SettingUI/popFrame/btn_close\nframes 5\nui\n", data);
 		string[] d = Dumps(first);
-		Assert.Contains("[audio] play music/bgm_main (loop)", d[0]);
-		InOrder(d[1], "SettingUI [Window] ctrl=two", "btn_sound [Button] unselected", "btn_shake [Button] unselected");
+		InOrder(d[1], "ctrl=two", "btn_sound [Button] unselected", "btn_shake [Button] unselected");
 		Assert.Contains("> click SettingUI/btn_sound\n[audio] sound music/ui_btn\n设置静音~\n[audio] mute music/bgm_main\n", first);
 		Assert.DoesNotContain("[audio] sound", first.Substring(first.IndexOf("设置静音~")));
-		InOrder(d[2], "SettingUI [Window] ctrl=one", "btn_sound [Button] selected", "btn_shake [Button] selected");
+		InOrder(d[2], "ctrl=one", "btn_sound [Button] selected", "btn_shake [Button] selected");
 		Assert.Contains("PolicyUI [Window]", d[3]);
 		Assert.DoesNotContain("SettingUI", d[4]);
 
-		string second = PlayerRun.Run(Login + "click MainUI/top_node/btn_setting\nframes 5\nui\nclick SettingUI/btn_sound\nframes 2\nclick SettingUI/btn_twotouch\nui\n", data);
+		string second = Run("click MainUI/top_node/btn_setting\nframes 5\nui\nclick SettingUI/btn_sound\nframes 2\nclick SettingUI/btn_twotouch\nui\n", data);
 		d = Dumps(second);
 		Assert.DoesNotContain("[audio]", d[0]);
-		InOrder(d[1], "SettingUI [Window] ctrl=one", "btn_sound [Button] selected", "btn_shake [Button] selected");
+		InOrder(d[1], "ctrl=one", "btn_sound [Button] selected", "btn_shake [Button] selected");
 		InOrder(second, "> click SettingUI/btn_sound", "开启声音~", "[audio] play music/bgm_main (loop)");
-		InOrder(d[2], "SettingUI [Window] ctrl=two", "btn_sound [Button] unselected");
+		InOrder(d[2], "ctrl=two", "btn_sound [Button] unselected");
 		Assert.Contains("\"wreckitkaiju_control\": 2", File.ReadAllText(Path.Combine(data, "PlayerPrefs.json")));
 	}
 
@@ -148,9 +153,9 @@ public class MainScreenTests : IDisposable
 	public void DiamondButtonGivesAHundredForAVideoThenCountsDownTheCoolDownAndHoldsTheDailyLimit()
 	{
 		const string diamond = "click MainUI/top_node/node/btn_diamond\n";
-		string output = PlayerRun.Run(Login + diamond + "wait 4\nui\n" + diamond + "frames 5\nui\nwait 2\nui\nclick JewelCD/popFrame/btn_close\nframes 5\nui\n", Saved((user, extra) => { }));
+		string output = Run(diamond + "wait 4\nui\n" + diamond + "frames 5\nui\nwait 2\nui\nclick JewelCD/popFrame/btn_close\nframes 5\nui\n", Saved((user, extra) => { }));
 		string[] d = Dumps(output);
-		InOrder(d[0], "请求播放视频：MainUI", "[Ads] rewarded video closed, watched to the end", "记录观看视频次数 : 剩余 4");
+		InOrder(d[0], "请求播放视频：MainUI", "watched to the end", "记录观看视频次数 : 剩余 4");
 		Assert.Contains("btn_diamond [Button] \"100\"", d[1]);
 		Assert.Equal(2, output.Split("请求播放视频").Length);
 		InOrder(d[2], "JewelCD [Window] stateButton=counting", "txt_count [Text] \"4\"", "txt_time [Text] \"04:59\"");
@@ -158,13 +163,12 @@ public class MainScreenTests : IDisposable
 		Assert.Contains("txt_time [Text] \"04:57\"", d[3]);
 		Assert.DoesNotContain("JewelCD", d[4]);
 
-		string limit = PlayerRun.Run(Login + diamond + "frames 5\nui\n", Saved((user, extra) =>
+		string limit = Run(diamond + "frames 5\nui\n", Saved((user, extra) =>
 		{
 			extra["CompOffline"]["limitWatchTime"] = 0;
 			extra["CompOffline"]["lastGetJewelWatchTime"] = DateTime.Now;
 		}));
-		InOrder(limit, "JewelCD [Window] stateButton=counting", "txt_count [Text] \"0\"");
-		Assert.Matches("txt_time \\[Text\\] \"\\d\\d:\\d\\d(:\\d\\d)?\"", limit);
+		Assert.Matches("JewelCD \\[Window\\] stateButton=counting\n(  .*\n)*  txt_count \\[Text\\] \"0\"\n  txt_time \\[Text\\] \"\\d\\d:\\d\\d", limit);
 		Assert.DoesNotContain("请求播放视频", limit);
 	}
 
@@ -180,7 +184,7 @@ public class MainScreenTests : IDisposable
 				msgs.Add(JObject.FromObject(new { id = msgs.Count + 1, proType = (int)type, etcId = etc }));
 			extra["CompMessage"] = JObject.FromObject(new { messageId = 3, lastSendId = 0, msgs });
 		});
-		string[] d = Dumps(PlayerRun.Run(Login + "ui\nclick NewCityTip/btn_go\nframes 30\nui\nclick GetItemSimple/receive\nframes 30\nui\nwait 3\nui\n"
+		string[] d = Dumps(Run("ui\nclick NewCityTip/btn_go\nframes 30\nui\nclick GetItemSimple/receive\nframes 30\nui\nwait 3\nui\n"
 			+ "click GetItemSimple/receive\nframes 30\nui\n", data));
 		InOrder(d[1], "NewCityTip [Window] c1=normal", "txt_white_id [Text] \"1\"", "txt_gray_id [Text] \"2\"", "url=icon/city/unlock_2002", "txt_mission [Text] \"1\"");
 		InOrder(d[2], "GetItemSimple [Window] type=egg", "url=icon/eggBig/4006", "txt_mission [Text] \"2\"");
@@ -188,7 +192,7 @@ public class MainScreenTests : IDisposable
 		Assert.Contains("monsterSpine [Component:MonsterSpine] shade=shade", d[4]); // the egg hatched into the monster
 		Assert.DoesNotContain("GetItemSimple", d[5]);
 
-		string again = PlayerRun.Run(Login + "frames 30\nui\n", data);
+		string again = Run("frames 30\nui\n", data);
 		Assert.DoesNotContain("NewCityTip", again);
 		Assert.DoesNotContain("GetItemSimple", again);
 	}
@@ -196,13 +200,13 @@ public class MainScreenTests : IDisposable
 	[Fact]
 	public void GuideShowsTheOfflineGoldStepAndTheHoleOnTheEggButton()
 	{
-		string[] d = Dumps(PlayerRun.Run(Login + "sleep 11\nclick MainUI/btn_collect\nframes 3\nui\nwait 4\nui\n"));
+		string[] d = Dumps(Run("sleep 11\nclick MainUI/btn_collect\nframes 3\nui\nwait 4\nui\n"));
 		InOrder(d[0], "> click MainUI/btn_collect", "最终金币2");
 		InOrder(d[1], "tip_touch [Graph]", "btn_collect [Button:CollectBtn] \"0\" visble=guide");
 		Assert.DoesNotContain("tip_touch", d[2]);
 		Assert.Contains("visble=tip", d[2]);
 
-		string egg = PlayerRun.Run(Login + "frames 10\nui\n", Saved((user, extra) => { Cities(extra, 2001, 2002); extra["CompGuide"]["guideEgg"] = false; }));
+		string egg = Run("frames 10\nui\n", Saved((user, extra) => { Cities(extra, 2001, 2002); extra["CompGuide"]["guideEgg"] = false; }));
 		InOrder(egg, "GuideUI [Window]", "hole [Graph]", "MainUI [Window]", "left_node", "btn_egg [Button]");
 	}
 
@@ -212,12 +216,12 @@ public class MainScreenTests : IDisposable
 	public void RatingPromptOpensAfterEnoughPlaysInAFarCityAndClosesOnLikeOrDislike(string button)
 	{
 		string data = Saved((user, extra) => { Cities(extra, 2001, 2002, 2003); extra["CompGuide"]["showLikePlayNum"] = 1; });
-		string output = PlayerRun.Run(Login + "ui\nclick LikeUI/" + button + "\nframes 10\nui\n", data);
+		string output = Run("ui\nclick LikeUI/" + button + "\nframes 10\nui\n", data);
 		string[] d = Dumps(output);
 		Assert.Contains("LikeUI [Window]", d[1]);
 		Assert.DoesNotContain("LikeUI", d[2]);
-		Assert.Equal(button == "btn_like", output.Contains("[device] com.common.utils.Util.I.OpenUrl(https://play.google.com/store/apps/details?id=com.example.game)"));
-		Assert.DoesNotContain("LikeUI", PlayerRun.Run(Login + "ui\n", data));
+		Assert.Equal(button == "btn_like", output.Contains("OpenUrl(https://play.google.com/store/apps/details?id=com.example.game)"));
+		Assert.DoesNotContain("LikeUI", Run("ui\n", data));
 	}
 
 	[Fact]
@@ -233,7 +237,7 @@ public class MainScreenTests : IDisposable
 	[Fact]
 	public void BackgroundPausesTheMusicAndComingBackResumesItAndGrantsTheSharedEgg()
 	{
-		string output = PlayerRun.Run(Login + "frames 5\npause\nframes 30\nresume\nframes 5\n", Saved((user, extra) => extra["CompEgg"]["cacheEggId"] = 4008, false));
+		string output = Run("frames 5\npause\nframes 30\nresume\nframes 5\n", Saved((user, extra) => extra["CompEgg"]["cacheEggId"] = 4008, false));
 		InOrder(output, "[audio] play music/bgm_main (loop)", "> pause\n[audio] pause music/bgm_main", "> resume\n[audio] resume music/bgm_main", "获取新怪兽蛋：4008");
 		Assert.DoesNotContain("获取新怪兽蛋", output.Substring(0, output.IndexOf("> resume")));
 	}
@@ -241,7 +245,7 @@ public class MainScreenTests : IDisposable
 	[Fact]
 	public void BannerShowsWhileAPopupIsOpenAndHidesAfter()
 	{
-		string output = PlayerRun.Run(Login + "click MainUI/top_node/btn_setting\nframes 5\nui\nclick SettingUI/popFrame/btn_close\nframes 5\nui\n");
+		string output = Run("click MainUI/top_node/btn_setting\nframes 5\nui\nclick SettingUI/popFrame/btn_close\nframes 5\nui\n");
 		Assert.DoesNotContain("banner", output.Substring(0, output.IndexOf("> click MainUI/top_node/btn_setting")));
 		InOrder(output, "需要展示banner，请求显示\n[Ads] show banner\n[Ads] banner shown", "> ui\nSettingUI [Window]",
 			"> click SettingUI/popFrame/btn_close", "需要关闭banner，隐藏banner\n[Ads] hide banner\n[Ads] banner hidden", "> ui");

@@ -115,6 +115,7 @@ public class CityUI : UIWindow
             cell.OnHide();
         }
         cityList.Clear();
+        CityCell.hasSelect = false;
     }
 
 
