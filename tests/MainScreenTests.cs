@@ -220,7 +220,7 @@ public class MainScreenTests : IDisposable
 		string[] d = Dumps(output);
 		Assert.Contains("LikeUI [Window]", d[1]);
 		Assert.DoesNotContain("LikeUI", d[2]);
-		Assert.Equal(button == "btn_like", output.Contains("OpenUrl(https://play.google.com/store/apps/details?id=com.example.game)"));
+		Assert.Equal(button == "btn_like", output.Contains("OpenUrl https://play.google.com/store/apps/details?id=com.example.game"));
 		Assert.DoesNotContain("LikeUI", Run("ui\n", data));
 	}
 
