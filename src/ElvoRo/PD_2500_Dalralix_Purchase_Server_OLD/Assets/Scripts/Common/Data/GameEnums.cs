@@ -392,10 +392,10 @@ public enum BattleStatus
     OVER,
 }
 
-// 操作模式（1 单手，2 双手）
+// 操作模式（存储值：1 点击即换向，2 点左右半屏定方向；新用户默认 2，只有 2 有战斗引导）
 public enum ControlMode
 {
-    SingleTouch = 1,
+    SingleTouch = 2,
 }
 
 public enum MonsterDir
