@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine (the Unity engine): Camera (with the real projection math), Renderer, SpriteRenderer, MeshRenderer,
-// AudioSource, Collision2D. Nothing is drawn or heard; the components keep their values.
+// AudioSource, Collision2D. Nothing is drawn or heard (what would be heard is printed); the components keep their values.
 using System;
 using System.Collections.Generic;
 
@@ -105,19 +105,21 @@ namespace UnityEngine
 
 	public class MeshRenderer : Renderer { }
 
+	/// <summary>Nothing is heard: what would be heard is printed as "[audio] ..." lines.</summary>
 	public class AudioSource : Behaviour
 	{
-		bool m_playing;
+		bool m_playing, m_mute;
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
-		public bool mute { get; set; }
+		public bool mute { get => m_mute; set { if (m_mute != value) Debug.Log("[audio] " + (value ? "mute " : "unmute ") + ClipName(clip)); m_mute = value; } }
 		public bool loop { get; set; }
 		public bool isPlaying => m_playing;
-		public void Play() => m_playing = clip != null;
-		public void Stop() => m_playing = false;
-		public void Pause() => m_playing = false;
-		public void UnPause() => m_playing = clip != null;
-		public void PlayOneShot(AudioClip clip) { }
+		public void Play() { m_playing = clip != null; if (m_playing) Debug.Log("[audio] play " + ClipName(clip) + (loop ? " (loop)" : "")); }
+		public void Stop() { if (m_playing) Debug.Log("[audio] stop " + ClipName(clip)); m_playing = false; }
+		public void Pause() { if (m_playing) Debug.Log("[audio] pause " + ClipName(clip)); m_playing = false; }
+		public void UnPause() { if (!m_playing && clip != null) Debug.Log("[audio] resume " + ClipName(clip)); m_playing = clip != null; }
+		public void PlayOneShot(AudioClip clip) { if (clip != null && !m_mute) Debug.Log("[audio] sound " + ClipName(clip)); }
+		static string ClipName(AudioClip c) => c == null ? "-" : c.name;
 	}
 
 	public class Collision2D { }

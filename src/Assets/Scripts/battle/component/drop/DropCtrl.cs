@@ -50,6 +50,7 @@ public class DropCtrl
     {
         BLog.Log("开始第 " + gameTimes + " 局游戏");
         _isFixedDrop = false;
+        _curDrops.Clear();
         if (_fixedCfgList.Count >= gameTimes) {
             _isFixedDrop = true;
             _usingFixedList = _fixedCfgList[gameTimes == 0 ? gameTimes : gameTimes - 1];
@@ -60,7 +61,6 @@ public class DropCtrl
         }
 
         _dropAbles.Clear();
-        _curDrops.Clear();
         foreach (var t in _dropState) {
             t.state = false;
         }
@@ -144,6 +144,7 @@ public class DropCtrl
             if ((fixedInfo.distance <= distance) && !fixedInfo.state) {
                 fixedInfo.state = true;
                 itemId = fixedInfo.id;
+                _curDrops.Add(itemId);
                 return (itemId > 0);
             }
         }
