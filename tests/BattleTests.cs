@@ -1,0 +1,306 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Game.User;
+using Newtonsoft.Json.Linq;
+using Table;
+using UnityEngine;
+using Xunit;
+
+// The battle through the player (start, run, rewards, unlocks, drops, skills, weather, guide), then the rules it rests on.
+public class BattleTests
+{
+	// the two steering pauses of a battle before the guide is over: a tap on the shown half goes on, the other is ignored
+	const string Guide = "wait 3\ntouch 600 600\nwait 3\ntouch 100 600\nwait 3\ntouch 600 600\nwait 3\ntouch 100 600\n";
+	const string Over = "wait 20\nui\n";
+
+	static string Coins(string dump) => Regex.Match(dump, "txt_num \\[Text\\] \"(\\d+)\"").Groups[1].Value;
+	static string Gold(string dump) => Regex.Match(dump, "btn_gold \\[Button\\] \"(\\d+)\"").Groups[1].Value;
+	static int Count(string text, string what) => Regex.Matches(text, Regex.Escape(what)).Count;
+	static string Games(int n, string wait) => string.Concat(Enumerable.Repeat("click MainUI/btn_bg\n" + wait + "click ProgressReward/btn_recive\nframes 60\n", n));
+
+	// a save past the guide (the city/egg/upgrade screens belong to other views): at `city`, speed and power at `level`, control `mode`
+	static string Save(int city = 2001, int level = 0, int mode = 2)
+	{
+		string dir = PlayerRun.NewDataDir(), file = Path.Combine(dir, "PlayerPrefs.json");
+		PlayerRun.Run(PlayerRun.Login, dir);
+		var prefs = JObject.Parse(File.ReadAllText(file));
+		var user = JObject.Parse((string)prefs["string"]["wreckitkaiju_data_keyguest"]);
+		var extra = JObject.Parse((string)user["Extra"]);
+		extra["CompGuide"]["guideOver"] = true;
+		extra["CompGuide"]["guideIndex"] = 2;
+		extra["CompCity"]["curCity"] = city;
+		for (int id = 2002; id <= city; id++)
+			((JArray)extra["CompCity"]["cityOwns"]).Add(new JObject { ["id"] = id, ["success"] = false, ["hisDistance"] = 0 });
+		extra["CompUpgrade"]["upgrades"]["1"] = extra["CompUpgrade"]["upgrades"]["2"] = level;
+		user["Extra"] = extra.ToString(Newtonsoft.Json.Formatting.None);
+		prefs["string"]["wreckitkaiju_data_keyguest"] = user.ToString(Newtonsoft.Json.Formatting.None);
+		prefs["int"]["wreckitkaiju_control"] = mode;
+		File.WriteAllText(file, prefs.ToString());
+		return dir;
+	}
+
+	[Fact]
+	public void FirstBattleIsGuidedThenItsCoinsReachTheMainScreen()
+	{
+		string output = PlayerRun.Run(PlayerRun.Login + "ui\nclick MainUI/guide_start\nframes 10\nui\nwait 3\nui\ntouch 100 600\nframes 2\nui\n"
+			+ "touch 600 600\nframes 2\nui\nwait 3\ntouch 100 600\nwait 3\ntouch 100 600\n" + Over + "click ProgressReward/btn_recive\nframes 60\nui\n");
+		string[] dumps = output.Split("> ui");
+		Assert.Contains("MainUI [Window] bg=idle guide=start", dumps[1]);
+		Assert.Contains("BattleUI [Window]", dumps[2]);
+		Assert.Contains("start_3 [Button:BattleStartEffect]\n    icon [Loader]", dumps[2]); // the guided arrow stops at 0°: perfect
+		Assert.Contains("[audio] sound music/game_start_perfect", output);
+		Assert.Contains("guidestate=right", dumps[3]);
+		Assert.Contains("guidestate=right", dumps[4]); // a tap on the wrong half does not go on
+		Assert.Contains("guidestate=none", dumps[5]);
+		Assert.Contains("ProgressReward [Window] progress=1", dumps[6]);
+		Assert.Contains("bar [ProgressBar:BattleBar] value=100", dumps[6]); // past the finish line of 2001
+		Assert.Contains("解锁新地图ID:2002", output);
+		string coins = Coins(dumps[6]);
+		Assert.True(int.Parse(coins) > 0);
+		Assert.Contains("MainUI [Window] bg=idle guide=hand", dumps[7]);
+		Assert.Equal(coins, Gold(dumps[7]));
+		Assert.DoesNotContain("[exception]", output);
+	}
+
+	[Theory]
+	[InlineData(23, 0)] // UMM
+	[InlineData(29, 1)] // NICE
+	[InlineData(35, 2)] // GRATE
+	[InlineData(40, 3)] // PERFECT: the arrow swings ±40° at 2° a frame from 0° when the main screen shows; the tap's angle, read 2 frames later, sets the start
+	public void TapTimingSetsTheStartQuality(int frames, int quality)
+	{
+		string output = PlayerRun.Run("frames 60\nclick LoadingUI/btn_start\nframes " + frames + "\nclick MainUI/btn_bg\nframes 3\nui\n", Save());
+		Assert.Contains("start_" + quality + " [Button:BattleStartEffect]\n    icon [Loader]", output);
+		Assert.Contains(quality == 3 ? "game_start_perfect" : "game_start_normal", output);
+	}
+
+	[Theory]
+	[InlineData(2, true)]  // halves of the screen: taps on the left keep the monster on the left edge, each bounce costs time
+	[InlineData(1, false)] // any tap turns it round: it zigzags and never reaches an edge
+	public void TapsSteerInTheSavedControlMode(int mode, bool pinned)
+	{
+		string taps = string.Concat(Enumerable.Repeat("frames 10\ntouch 100 600\n", 120));
+		string output = PlayerRun.Run(PlayerRun.Login + "click MainUI/btn_bg\n" + taps + Over, Save(mode: mode));
+		int edges = Count(output, "game_hit_edge");
+		Assert.True(pinned ? edges > 10 : edges == 0, "edge hits: " + edges);
+		Assert.Contains("ProgressReward [Window]", output);
+	}
+
+	[Fact]
+	public void DoubleRewardGrantsTheCoinsAgainAfterAVideo()
+	{
+		string output = PlayerRun.Run(PlayerRun.Login + "click MainUI/btn_bg\n" + Guide + Over
+			+ "click ProgressReward/btn_double_recive\nframes 15\nui\nwait 4\nui\n");
+		string[] dumps = output.Split("> ui");
+		Assert.Contains("AdLoading [Window] Waiting=loading", dumps[2]);
+		Assert.Contains("[Ads] rewarded video closed, watched to the end", output);
+		Assert.DoesNotContain("ProgressReward [Window]", dumps[3]);
+		Assert.Equal(2 * int.Parse(Coins(dumps[1])), int.Parse(Gold(dumps[3])));
+	}
+
+	[Fact]
+	public void SuperRewardMultipliesTheCoinsByTheLotteryDigitAndResetsTheProgress()
+	{
+		string dir = PlayerRun.NewDataDir();
+		string output = PlayerRun.Run(PlayerRun.Login + "click MainUI/btn_bg\n" + Guide + Over + "click ProgressReward/btn_super_reward\nframes 5\nui\n"
+			+ "click SuperRewardUI/btn_go\nwait 4\nui\nwait 8\nui\nclick SuperRewardUI/btn_recive\nframes 60\nui\n", dir);
+		string[] dumps = output.Split("> ui");
+		Assert.Contains("SuperRewardUI [Window] state=idle", dumps[2]);
+		Assert.Contains("SuperRewardUI [Window] state=spin", dumps[3]);
+		Assert.Contains("SuperRewardUI [Window] state=done", dumps[4]);
+		int coins = int.Parse(Coins(dumps[1])), digit = int.Parse(Regex.Match(dumps[4], "txt_2 \\[Text\\] \"(\\d+)\"").Groups[1].Value);
+		Assert.Equal(coins * digit, int.Parse(Gold(dumps[5])));
+		string next = PlayerRun.Run(PlayerRun.Login + "click MainUI/btn_bg\n" + Guide + Over, dir);
+		Assert.Contains("ProgressReward [Window] progress=1", next);
+	}
+
+	[Fact]
+	public void ReachingTheCityDistanceUnlocksTheNextCityAndItsEggAndShowsTheTip()
+	{
+		string output = PlayerRun.Run(PlayerRun.Login + "click MainUI/btn_bg\n" + Guide + Over
+			+ "click ProgressReward/btn_recive\nframes 60\nclick MainUI/bottom_node/btn_next\nframes 40\nui\n");
+		Assert.Contains("解锁新地图ID:2002", output);
+		Assert.Contains("获取新怪兽蛋：4006", output);
+		Assert.Contains("NewCityTip [Window]", output.Split("> ui")[2]); // shown once the guide is over
+	}
+
+	[Fact]
+	public void FixedDropsOfTheFirstThreeGamesEndInTheBag()
+	{
+		string dir = Save(level: 10);
+		string output = PlayerRun.Run(PlayerRun.Login + Games(3, "wait 40\n") + "ui\n", dir);
+		Assert.Contains("开始第 3 局游戏", output);
+		Assert.True(Count(output, "game_item_drop") >= 5);
+		Assert.Contains("right_node [Component:RightNode] upgrade=new", output); // the starter can be fed with 3001
+		var bag = JObject.Parse((string)JObject.Parse((string)JObject.Parse(File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json")))
+			["string"]["wreckitkaiju_data_keyguest"])["Extra"])["CompBag"]["items"];
+		Assert.Equal(3, (int)bag.First(i => (int)i["id"] == 3001)["num"]); // 500 m in games 1-3
+		Assert.Equal(2, (int)bag.First(i => (int)i["id"] == 3004)["num"]); // 1000 m in games 2-3
+	}
+
+	[Fact]
+	public void EnergyFillsTheGiantAndTrapsAndTheBombActOnTheMonster()
+	{
+		string output = PlayerRun.Run(PlayerRun.Login + Games(3, "wait 40\n"), Save(2005, 10));
+		Assert.Contains("开始第 3 局游戏", output);
+		Assert.True(Count(output, "game_gain_energy") >= 3);
+		Assert.Contains("怪兽scale", output); // the giant shrinks back after its 5 s
+		Assert.Contains("game_trap_spring", output);
+		Assert.Contains("game_trap_banana", output);
+		Assert.Contains("game_bomb_fly_out", output); // launched when the HUD's warning line has twinkled
+	}
+
+	[Theory]
+	[InlineData(2002, "rain", "game_weather_rain")]
+	[InlineData(2003, "snow", "game_weather_snow")]
+	[InlineData(2004, "thunder", null)]
+	public void WeatherCitiesShowTheirHeavyPhasesInTheHud(int city, string page, string sound)
+	{
+		string dumps = string.Concat(Enumerable.Repeat("wait 1\nui\n", 16));
+		string output = PlayerRun.Run(PlayerRun.Login + "click MainUI/btn_bg\n" + dumps, Save(city));
+		Assert.Contains("weather [Component] weather=" + page, output);
+		if (sound != null)
+			Assert.Contains(sound, output);
+	}
+
+	// ---- the rules, called directly ----
+
+	static void Tables(params int[] monsters)
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", PlayerRun.NewDataDir());
+		EngineLoop.Reset();
+		for (var load = DataCache.Init("data/"); load.MoveNext();) { }
+		ClientData.I.monsterDic.Clear();
+		foreach (int id in monsters)
+			ClientData.I.monsterDic[id] = new MonsterInfo { id = id, level = 1 };
+	}
+
+	[Fact]
+	public void StagesLayARoadNetworkAndOneOfEachTrapInsideTheView()
+	{
+		Tables(1001);
+		var rule = new StageRule();
+		rule.Change(DataCache.GetTableData<TableMap>(m => m.id == 2005));
+		Stage pre = null;
+		for (int i = 0; i < 6; i++)
+		{
+			var stage = new Stage();
+			stage.CreateBuildingData(i, rule, pre);
+			if (i == 0) // a road across the top row of the first stage, one up to it from the bottom
+			{
+				Assert.Equal(Enumerable.Range(0, 26).Select(x => 2 * x), stage._roads.Where(r => r._gridY == 14).Select(r => r._gridX).OrderBy(x => x));
+				Assert.Contains(stage._roads, r => r._dir == RoadDir.VERTICAL && r._gridY == 0);
+			}
+			else
+				Assert.NotEmpty(stage.GetTopRoad()); // then vertical roads go on upwards, stage after stage
+			foreach (var type in new[] { BuildingType.SPRING, BuildingType.BANANA, BuildingType.ACCELERATE, BuildingType.GIANT_ENERGY })
+			{
+				var trap = Assert.Single(stage._builds, b => b._type == type);
+				Assert.InRange(trap._gridX, 10, 52 - 10 - trap._areaX); // within the 32 columns the monster runs in
+			}
+			Assert.DoesNotContain(stage._builds, b => b._type == BuildingType.Z_ENERGY); // no monster with the Z-rush gene
+			pre = stage;
+		}
+	}
+
+	[Theory]
+	[InlineData(1, new[] { 3001 })]
+	[InlineData(2, new[] { 3001, 3004 })]
+	[InlineData(3, new[] { 3001, 3004, 3012 })]
+	public void FixedDropsFallOnceEachAtTheirDistanceAndAreReported(int game, int[] items)
+	{
+		var drop = new DropCtrl();
+		drop.SetDropAbleList(4, new List<int> { 3002 });
+		Assert.Equal(3002, drop.Drop());
+		drop.SetDropAbleList(game, new List<int> { 3002 });
+		Assert.Empty(drop._curDrops); // the last game's drops are not reported again
+		var got = new List<int>();
+		for (int distance = 0; distance <= 2000; distance += 50)
+			for (int wreck = 0; wreck < 3; wreck++)
+				if (drop.TryDrop(distance, out int id))
+					got.Add(id);
+		Assert.Equal(items, got);
+		Assert.Equal(items, drop._curDrops);
+	}
+
+	[Fact]
+	public void RandomDropsRollOnceEachStepAndHalveThePickedWeight()
+	{
+		var drop = new DropCtrl();
+		drop.SetDropAbleList(4, new List<int> { 3001, 3002 });
+		Assert.False(drop.TryDrop(299, out _));
+		int drops = 0;
+		for (int wreck = 0; wreck < 50; wreck++)
+			if (drop.TryDrop(599, out int id))
+				drops++;
+		Assert.InRange(drops, 0, 1); // the 300 m step only
+		Assert.Equal((true, false), (drop._dropState[0].state, drop._dropState[1].state));
+		var before = drop._dropAbles.ToDictionary(d => d.id, d => d.weight);
+		int picked = drop.Drop();
+		Assert.Equal(before[picked] / 2, drop._dropAbles.First(d => d.id == picked).weight);
+		Assert.Equal(drops + 1, drop._curDrops.Count);
+	}
+
+	[Fact]
+	public void SkillsComeFromGenesAndTrapsAndFullEnergyPlaysZRushFirst()
+	{
+		Tables(1001, 1002, 1004);
+		var skills = new SkillCtrl();
+		skills.PrepareAll(DataCache.GetTableData<TableMap>(m => m.id == 2001));
+		Assert.Equal(SkillType.Z_RUSH, skills._allDatas[0].skType);
+		Assert.Equal(new[] { SkillType.GIANT, SkillType.Z_RUSH }, skills.GetMonsterSkillList().Select(s => s.skType)); // the HUD's two widgets
+		Assert.Null(skills.GetSkillByType(SkillType.TRAP_BANANA).monsterGene);
+		Assert.Equal(new[] { SkillType.TRAP_SPRING, SkillType.TRAP_ACCELERATE, SkillType.TRAP_BANANA, SkillType.TRAP_BARBETTE, SkillType.NONE },
+			new[] { BuildingType.TRAP_CONTROL, BuildingType.TRAP_SPEEDUP, BuildingType.TRAP_ENERGY, BuildingType.BOMB, BuildingType.BIG }.Select(SkillCtrl.GetSkillTypeFromBuildingType));
+
+		Assert.True(skills.TryToPlaySkill(skills.GetSkillByType(SkillType.TRAP_BANANA)));
+		Assert.True(skills.TryToPlaySkill(skills.GetSkillByType(SkillType.TRAP_SPRING))); // a banana can be cut short
+		Assert.IsType<SpringJump>(skills.GetCurrentSkill());
+		skills.ResetData();
+		foreach (var energy in skills.GetMonsterSkillList())
+			for (int i = 0; i < 3; i++)
+				energy.AddEnergy();
+		Assert.True(skills.CheckNextSkill());
+		Assert.IsType<ZRush>(skills.GetCurrentSkill());
+		Assert.False(skills.TryToPlaySkill(skills.GetSkillByType(SkillType.TRAP_SPRING))); // a trap does not break a running z-rush
+		Assert.Equal(0, skills.GetSkillByType(SkillType.Z_RUSH).curEnergy);
+		Assert.True(skills.GetSkillByType(SkillType.GIANT).IsReady());
+
+		skills.ResetData();
+		skills.PlayFinalRush(true);
+		Assert.IsType<FinalRush>(skills.GetCurrentSkill()); // a perfect start with the Final Slam gene
+		skills.ResetData();
+		skills.PlayFinalRush(false);
+		Assert.Null(skills.GetCurrentSkill());
+	}
+
+	[Fact]
+	public void BattleOverPaysCoinsAndItemsAndUnlocksOnceThenDoubleAndLotteryPayOnce()
+	{
+		Tables();
+		var user = new LocalUser("battle", "");
+		var battle = user._extra.GetComp<CompBattle>();
+		var reward = user._extra.GetComp<CompReward>();
+		var city = user._extra.GetComp<CompCity>();
+		battle.BattleOver(user, 2001, 120, 99, new List<int> { 3001 }, new Dictionary<int, int> { { 2, 3 } }, new S2CBattleOverResponse());
+		Assert.Equal((120L, 1, 1), ((long)user._info.Gold, battle.superProgress, city.cityOwns.Count)); // 99 < 100 m: 2002 stays shut
+		string etc = "";
+		var list = new List<RewardInfo>();
+		Assert.True(reward.RecieveReward(user, RecieveRewardType.Double, ref etc, ref list, new NetMessageBase()));
+		Assert.Equal(240L, (long)user._info.Gold);
+		Assert.Equal(2, user._extra.GetComp<CompBag>().GetItem(3001).num);
+		Assert.False(reward.RecieveReward(user, RecieveRewardType.Double, ref etc, ref list, new NetMessageBase()));
+
+		for (int i = 0; i < 5; i++)
+			battle.BattleOver(user, 2001, 10, 100 + i, null, null, new S2CBattleOverResponse());
+		Assert.Equal(GameCfg.SUPER_PROGRESS, battle.superProgress);
+		Assert.Equal(new[] { 2001, 2002 }, city.cityOwns.Select(c => c.id));
+		Assert.Single(user._extra.GetComp<CompEgg>().eggList); // the egg of 2002 once, on the first clear
+		Assert.True(reward.RecieveReward(user, RecieveRewardType.Lottery, ref etc, ref list, new NetMessageBase()));
+		Assert.Equal(290L + 10 * (int.Parse(etc) - 1), (long)user._info.Gold); // the coins of one pending battle are multiplied
+		Assert.Equal(0, battle.superProgress);
+	}
+}
