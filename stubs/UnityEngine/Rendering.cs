@@ -108,16 +108,16 @@ namespace UnityEngine
 	/// <summary>Nothing is heard: what would be heard is printed as "[audio] ..." lines.</summary>
 	public class AudioSource : Behaviour
 	{
-		bool m_playing, m_mute;
+		bool m_playing, m_paused, m_mute;
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
 		public bool mute { get => m_mute; set { if (m_mute != value) Debug.Log("[audio] " + (value ? "mute " : "unmute ") + ClipName(clip)); m_mute = value; } }
 		public bool loop { get; set; }
 		public bool isPlaying => m_playing;
-		public void Play() { m_playing = clip != null; if (m_playing) Debug.Log("[audio] play " + ClipName(clip) + (loop ? " (loop)" : "")); }
-		public void Stop() { if (m_playing) Debug.Log("[audio] stop " + ClipName(clip)); m_playing = false; }
-		public void Pause() { if (m_playing) Debug.Log("[audio] pause " + ClipName(clip)); m_playing = false; }
-		public void UnPause() { if (!m_playing && clip != null) Debug.Log("[audio] resume " + ClipName(clip)); m_playing = clip != null; }
+		public void Play() { m_playing = clip != null; m_paused = false; if (m_playing) Debug.Log("[audio] play " + ClipName(clip) + (loop ? " (loop)" : "")); }
+		public void Stop() { if (m_playing) Debug.Log("[audio] stop " + ClipName(clip)); m_playing = m_paused = false; }
+		public void Pause() { if (m_playing) Debug.Log("[audio] pause " + ClipName(clip)); m_paused |= m_playing; m_playing = false; }
+		public void UnPause() { if (m_paused) Debug.Log("[audio] resume " + ClipName(clip)); m_playing |= m_paused; m_paused = false; }
 		public void PlayOneShot(AudioClip clip) { if (clip != null && !m_mute) Debug.Log("[audio] sound " + ClipName(clip)); }
 		static string ClipName(AudioClip c) => c == null ? "-" : c.name;
 	}
