@@ -20,6 +20,7 @@ public class BattleTests
 	static string Coins(string dump) => Regex.Match(dump, "txt_num \\[Text\\] \"(\\d+)\"").Groups[1].Value;
 	static string Gold(string dump) => Regex.Match(dump, "btn_gold \\[Button\\] \"(\\d+)\"").Groups[1].Value;
 	static int Count(string text, string what) => Regex.Matches(text, Regex.Escape(what)).Count;
+	static bool Shows(string dump, int quality) => Regex.IsMatch(dump, "start_" + quality + " \\[Button:BattleStartEffect\\][^\n]*\n    icon \\[Loader\\]"); // its icon is up
 	// games started 40 frames after the main screen shows and 42 after each reward: the arrow is at 0°, a perfect start
 	static string Games(int n, string wait) => string.Concat(Enumerable.Repeat("click MainUI/btn_bg\n" + wait + "click ProgressReward/btn_recive\nframes 42\n", n));
 
@@ -53,7 +54,7 @@ public class BattleTests
 		string[] dumps = output.Split("> ui");
 		Assert.Contains("MainUI [Window] bg=idle guide=start", dumps[1]);
 		Assert.Contains("BattleUI [Window]", dumps[2]);
-		Assert.Contains("start_3 [Button:BattleStartEffect]\n    icon [Loader]", dumps[2]); // the guided arrow stops at 0°: perfect
+		Assert.True(Shows(dumps[2], 3)); // the guided arrow stops at 0°: perfect
 		Assert.Contains("[audio] sound music/game_start_perfect", output);
 		Assert.Contains("guidestate=right", dumps[3]);
 		Assert.Contains("guidestate=right", dumps[4]); // a tap on the wrong half does not go on
@@ -76,7 +77,7 @@ public class BattleTests
 	public void TapTimingSetsTheStartQuality(int frames, int quality)
 	{
 		string output = PlayerRun.Run("frames 60\nclick LoadingUI/btn_start\nframes " + frames + "\nclick MainUI/btn_bg\nframes 3\nui\n", Save());
-		Assert.Contains("start_" + quality + " [Button:BattleStartEffect]\n    icon [Loader]", output);
+		Assert.True(Shows(output, quality));
 		Assert.Contains(quality == 3 ? "game_start_perfect" : "game_start_normal", output);
 	}
 
