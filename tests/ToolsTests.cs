@@ -293,6 +293,7 @@ public class ToolsTests : IDisposable
     {
         LoadTables();
         LocalData.ClearData(false);
+        BEventMgr.I.removeAllEvent(); // listeners other tests' singletons left behind
         S2CGMResponse got = null;
         BEventMgr.I.addEvent(GameEvent.NetGMRep, this, d => got = Util.NetObjToClient<S2CGMResponse>(d));
         NetUtils.SendGM(command);
