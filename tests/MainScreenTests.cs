@@ -345,22 +345,14 @@ public class MainScreenTests : IDisposable
 		Assert.Equal((can, leftAfter), (data.CheckCanWatch(), data.LimitWatchTime));
 	}
 
-	// the help buttons are in the windows of other parts (eggs, monsters); called here on the common header
 	[Fact]
-	public void HelpButtonShowsOnlyWithATipAndOpensItInTheCommonPopup()
+	public void HelpButtonShowsTheWindowsTipInTheCommonPopup()
 	{
-		Tables();
-		UIManager.I.InitOtherAssets();
-		var back = (CommonBack)UIPackage.CreateObject("Common", "CommonBack");
-		back.ParentUI = new UIWindow { _uiId = UIId.City };
-		Assert.Equal("hide", back.GetController("help").selectedPage);
-		back.ParentUI = new UIWindow { _uiId = UIId.Egg };
-		Assert.Equal("show", back.GetController("help").selectedPage);
-		back.GetChild("btn_help").onClick.Call();
-		UIManager.I.UILoop(0, 0, 1);
-		InOrder(UIDriver.Dump(), "ComPopUI [Window]", "popFrame [Label:PopFrame] \"Put an egg into a free slot to hatch it.");
-		UIDriver.Click("ComPopUI/popFrame/btn_ok");
-		UIManager.I.UILoop(0, 0, 2);
-		Assert.DoesNotContain("ComPopUI", UIDriver.Dump());
+		string[] d = Dumps(Run("click MainUI/left_node/btn_egg\nframes 30\nclick EggUI/comBack/btn_help\nframes 10\nui\n"
+			+ "click ComPopUI/popFrame/btn_ok\nframes 20\nui\nclick EggUI/comBack/btn_back\nframes 30\nclick MainUI/top_node/btn_build\nframes 30\nui\n",
+			Saved((user, extra) => Cities(extra, 2001, 2002))));
+		InOrder(d[1], "ComPopUI [Window]", "popFrame [Label:PopFrame] \"Put an egg into a free slot to hatch it.");
+		Assert.DoesNotContain("ComPopUI", d[2]);
+		InOrder(d[3], "CityUI [Window]", "comBack [Component:CommonBack]", "help=hide");
 	}
 }
