@@ -6,20 +6,12 @@ namespace PelbeRio
 {
     public static class Utils
     {
-        static Dictionary<string, Sprite> spriteMap = new Dictionary<string, Sprite>();
-
         /// <summary>
-        /// 从Resources加载图片（缓存）
+        /// 从Resources加载图片（Resources 自己缓存已加载的资源）
         /// </summary>
         public static Sprite GetSpriteByName(string path)
         {
-            Sprite sprite;
-            if (!spriteMap.TryGetValue(path, out sprite) || sprite == null)
-            {
-                sprite = Resources.Load<Sprite>(path);
-                spriteMap[path] = sprite;
-            }
-            return sprite;
+            return Resources.Load<Sprite>(path);
         }
 
         /// <summary>
