@@ -19,9 +19,9 @@ namespace PelbeRio
             PlayerPrefs.Save();
         }
 
-        public bool getBool(string key, bool def = false)
+        public bool getBool(string key)
         {
-            return PlayerPrefs.GetInt(key, def ? 1 : 0) != 0;
+            return getInt(key) != 0;
         }
 
         public void setBool(string key, bool value)
