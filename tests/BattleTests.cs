@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Game.User;
@@ -24,27 +22,16 @@ public class BattleTests
 	// games started 40 frames after the main screen shows and 42 after each reward: the arrow is at 0°, a perfect start
 	static string Games(int n, string wait) => string.Concat(Enumerable.Repeat("click MainUI/btn_bg\n" + wait + "click ProgressReward/btn_recive\nframes 42\n", n));
 
-	const string Key = "wreckitkaiju_data_keyguest";
-	static JObject Extra(JObject prefs) => JObject.Parse((string)JObject.Parse((string)prefs["string"][Key])["Extra"]);
-
 	// a save past the guide (the city/egg/upgrade screens belong to other views): at `city`, speed and power at `level`, control `mode`
-	static string Save(int city = 2001, int level = 0, int mode = 2)
+	static string Save(int city = 2001, int level = 0, int mode = 2) => PlayerRun.Saved((user, extra) =>
 	{
-		string dir = PlayerRun.NewDataDir(), file = Path.Combine(dir, "PlayerPrefs.json");
-		PlayerRun.Run(PlayerRun.Login, dir);
-		JObject prefs = JObject.Parse(File.ReadAllText(file)), user = JObject.Parse((string)prefs["string"][Key]), extra = Extra(prefs);
 		extra["CompGuide"]["guideOver"] = true;
 		extra["CompGuide"]["guideIndex"] = 2;
 		extra["CompCity"]["curCity"] = city;
 		for (int id = 2002; id <= city; id++)
 			((JArray)extra["CompCity"]["cityOwns"]).Add(new JObject { ["id"] = id, ["success"] = false, ["hisDistance"] = 0 });
 		extra["CompUpgrade"]["upgrades"]["1"] = extra["CompUpgrade"]["upgrades"]["2"] = level;
-		user["Extra"] = extra.ToString(Newtonsoft.Json.Formatting.None);
-		prefs["string"][Key] = user.ToString(Newtonsoft.Json.Formatting.None);
-		prefs["int"]["wreckitkaiju_control"] = mode;
-		File.WriteAllText(file, prefs.ToString());
-		return dir;
-	}
+	}, mode);
 
 	[Fact]
 	public void FirstBattleIsGuidedThenItsCoinsReachTheMainScreen()
@@ -139,7 +126,7 @@ public class BattleTests
 		Assert.Contains("开始第 3 局游戏", output);
 		Assert.True(Count(output, "game_item_drop") >= 5);
 		Assert.Contains("right_node [Component:RightNode] upgrade=new", output); // the starter can be fed with 3001
-		var bag = Extra(JObject.Parse(File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json"))))["CompBag"]["items"];
+		var bag = PlayerRun.ReadSave(dir).extra["CompBag"]["items"];
 		Assert.Equal(3, (int)bag.First(i => (int)i["id"] == 3001)["num"]); // 500 m in games 1-3
 		Assert.Equal(2, (int)bag.First(i => (int)i["id"] == 3004)["num"]); // 1000 m in games 2-3
 	}
@@ -173,9 +160,8 @@ public class BattleTests
 
 	static void Tables(params int[] monsters)
 	{
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", PlayerRun.NewDataDir());
-		EngineLoop.Reset();
-		for (var load = DataCache.Init("data/"); load.MoveNext();) { }
+		PlayerRun.InProcess();
+		PlayerRun.LoadTables();
 		ClientData.I.monsterDic.Clear();
 		foreach (int id in monsters)
 			ClientData.I.monsterDic[id] = new MonsterInfo { id = id, level = 1 };

@@ -9,15 +9,7 @@ using Xunit;
 // Framework pieces called directly: event bus, local storage, bad word filter, resource pool.
 public class FrameworkTests : IDisposable
 {
-    readonly string dir;
-
-    public FrameworkTests()
-    {
-        dir = Path.Combine(Path.GetTempPath(), "fw-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dir);
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-        EngineLoop.Reset();
-    }
+    readonly string dir = PlayerRun.InProcess();
 
     public void Dispose() => Directory.Delete(dir, true);
 

@@ -3,44 +3,27 @@ using System.Collections.Generic;
 using System.IO;
 using FairyGUI;
 using Game.User;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using PelbeRio;
 using Table;
 using UnityEngine;
 using Xunit;
+using static PlayerRun;
 
 // Main-screen jobs through the player (upgrades, offline gold, city map, settings, diamonds, messages, guide,
 // rating, tips, background, banner), then the rules they rest on called directly.
 public class MainScreenTests : IDisposable
 {
-	const string Key = "wreckitkaiju_data_keyguest", Login = PlayerRun.Login;
-	readonly string dir = Path.Combine(Path.GetTempPath(), "ms-" + Guid.NewGuid().ToString("N"));
-
-	public MainScreenTests()
-	{
-		Directory.CreateDirectory(dir);
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-		EngineLoop.Reset();
-	}
+	readonly string dir = PlayerRun.InProcess();
 
 	public void Dispose() => Directory.Delete(dir, true);
 
-	// the save the first sign-in leaves, as later play changes it (by default the guide is done)
-	static string Saved(Action<JObject, JObject> change, bool guideDone = true)
+	// the save the first sign-in leaves, as later play changes it, the guide done
+	static string Saved(Action<JObject, JObject> change) => PlayerRun.Saved((user, extra) =>
 	{
-		string data = PlayerRun.NewDataDir(), file = Path.Combine(data, "PlayerPrefs.json");
-		Run("", data);
-		JObject prefs = JObject.Parse(File.ReadAllText(file)), user = JObject.Parse((string)prefs["string"][Key]), extra = JObject.Parse((string)user["Extra"]);
-		if (guideDone)
-			extra["CompGuide"] = JObject.FromObject(new { guideOver = true, guideIndex = 2, showLikeTime = 0, showLikePlayNum = 0, guideOffline = true, guideEgg = true });
+		extra["CompGuide"] = JObject.FromObject(new { guideOver = true, guideIndex = 2, showLikeTime = 0, showLikePlayNum = 0, guideOffline = true, guideEgg = true });
 		change(user, extra);
-		user["Extra"] = extra.ToString(Formatting.None);
-		prefs["string"][Key] = user.ToString(Formatting.None);
-		prefs["int"]["VERSION_1_0_8"] = 1;
-		File.WriteAllText(file, prefs.ToString());
-		return data;
-	}
+	});
 
 	// cities opened up to the last one, the others cleared; with the egg the first clear gives
 	static void Cities(JObject extra, params int[] ids)
@@ -57,16 +40,6 @@ public class MainScreenTests : IDisposable
 		string output = PlayerRun.Run(Login + script, data);
 		Assert.DoesNotMatch("\\[(exception|error)\\]", output);
 		return output;
-	}
-
-	// what each "ui" printed (d[0]: all before the first)
-	static string[] Dumps(string output)
-	{
-		var dumps = new List<string> { output.Substring(0, Math.Max(0, output.IndexOf("> ui\n"))) };
-		foreach (string part in output.Split("\n> "))
-			if (part.StartsWith("ui\n"))
-				dumps.Add(part.Substring(3));
-		return dumps.ToArray();
 	}
 
 	static void InOrder(string text, params string[] parts)
@@ -237,7 +210,7 @@ public class MainScreenTests : IDisposable
 	[Fact]
 	public void BackgroundPausesTheMusicAndComingBackResumesItAndGrantsTheSharedEgg()
 	{
-		string output = Run("frames 5\npause\nframes 30\nresume\nframes 5\n", Saved((user, extra) => extra["CompEgg"]["cacheEggId"] = 4008, false));
+		string output = Run("frames 5\npause\nframes 30\nresume\nframes 5\n", PlayerRun.Saved((user, extra) => extra["CompEgg"]["cacheEggId"] = 4008));
 		InOrder(output, "[audio] play music/bgm_main (loop)", "> pause\n[audio] pause music/bgm_main", "> resume\n[audio] resume music/bgm_main", "获取新怪兽蛋：4008");
 		Assert.DoesNotContain("获取新怪兽蛋", output.Substring(0, output.IndexOf("> resume")));
 	}
@@ -254,11 +227,9 @@ public class MainScreenTests : IDisposable
 
 	// ---- the rules the jobs rest on, called directly ----
 
-	static void Tables() { for (var e = DataCache.Init("data/"); e.MoveNext();) { } }
-
 	static LocalUser NewUser()
 	{
-		Tables();
+		PlayerRun.LoadTables();
 		return new LocalUser("t", "");
 	}
 

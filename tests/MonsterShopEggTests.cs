@@ -7,31 +7,27 @@ using PelbeRio;
 using Table;
 using UnityEngine;
 using Xunit;
+using static PlayerRun;
 
 // Monsters, feeding and upgrade, shop, eggs and gift, run through the player; then the rules they rest on.
 public class MonsterShopEggTests : IDisposable
 {
-	// a player who has cleared city 2001 (the side buttons of the main screen show)
-	const string SaveExtra = @"{'CompBattle':{'gameTotal':3,'finishedTotal':3,'superProgress':0,'damages':{}},
+	// a player who has cleared city 2001 (the side buttons of the main screen show), the guide done
+	const string SaveExtra = @"{'CompBattle':{'gameTotal':3,'finishedTotal':3},
 'CompCity':{'curCity':2002,'cityOwns':[{'id':2001,'success':true,'hisDistance':100},{'id':2002,'success':false,'hisDistance':0}]},
-'CompReward':{},'CompUpgrade':{'upgrades':{'1':2,'2':1,'3':1,'4':0}},'CompBag':{'items':[]},'CompMonster':{'curMonster':1001,'monsterOwns':[M1001]},
-'CompMessage':{'messageId':0,'lastSendId':0,'msgs':[]},'CompShop':{'buyGoods':[]},'CompEgg':{'eggList':[],'opendNum':1,'cacheEggId':-1},
-'CompOffline':{'lastCollectTime':'NOW','offlineGold':0,'realRefreshTime':'NOW','lastGetJewelWatchTime':'2020-01-01','lastAccHatchWatchTime':'2020-01-01','limitWatchTime':5},
-'CompGuide':{'guideOver':true,'guideIndex':2,'showLikeTime':0,'showLikePlayNum':0,'guideOffline':true,'guideEgg':true}}";
+'CompUpgrade':{'upgrades':{'1':2,'2':1,'3':1}},'CompGuide':{'guideOver':true,'guideIndex':2,'guideOffline':true,'guideEgg':true}}";
 
 	// signs in on that save, with the given components replaced, and runs the script (commands split by ';')
 	static string Play(string comps, string script, int diamond = 150)
 	{
-		string now = DateTime.Now.ToString("s");
-		var extra = JObject.Parse(SaveExtra.Replace("NOW", now).Replace("M1001", Mon(1001, 1)));
-		extra.Merge(JObject.Parse("{" + comps + "}"), new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Replace });
-		var user = new JObject { ["RegisterTime"] = now, ["LoginTime"] = now, ["LoginCount"] = 3, ["LoginDayNum"] = 1, ["RoleName"] = "guest",
-			["Gold"] = 500, ["Diamond"] = diamond, ["Extra"] = extra.ToString(Formatting.None) };
-		var prefs = new JObject { ["int"] = new JObject(), ["float"] = new JObject(),
-			["string"] = new JObject { ["wreckitkaiju_data_keyguest"] = user.ToString(Formatting.None) } };
-		string dir = PlayerRun.NewDataDir();
-		File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), prefs.ToString());
-		return PlayerRun.Run(PlayerRun.Login + script.Replace(";", "\n") + "\n", dir);
+		string dir = Saved((user, extra) =>
+		{
+			user["Gold"] = 500;
+			user["Diamond"] = diamond;
+			foreach (string change in new[] { SaveExtra, "{" + comps + "}" })
+				extra.Merge(JObject.Parse(change), new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Replace });
+		});
+		return Run(Login + script.Replace(";", "\n") + "\n", dir);
 	}
 
 	static string Mon(int id, int level) => "{'id':" + id + ",'level':" + level + ",'feeded':[],'isNew':false}";
@@ -41,9 +37,6 @@ public class MonsterShopEggTests : IDisposable
 	// an egg not started, or one running in slot index since ago seconds with left seconds to go
 	static string Egg(int id, int index = -1, int ago = 0, int left = 0) => "{'id':" + id + ",'startTime':'" + DateTime.Now.AddSeconds(-ago).ToString("s") +
 		"','endTime':'" + DateTime.Now.AddSeconds(left).ToString("s") + "','state':" + (index < 0 ? 0 : 1) + ",'index':" + index + ",'isNew':false,'reduceTime':0}";
-
-	// the window dump after the n-th "ui" command, up to the next command
-	static string Dump(string output, int n) => output.Split("> ui\n")[n].Split("\n> ")[0];
 
 	static void Has(string text, params string[] parts)
 	{
@@ -59,17 +52,18 @@ public class MonsterShopEggTests : IDisposable
 			"click MonsterUI/bottomList/list/1/list/2;frames 3;ui;click MonsterUI/btn_attack;frames 30;ui;click ShopUI/comBack/btn_back;frames 30;" +
 			"click MonsterUI/bottomList/list/0/list/2;frames 3;ui;click MonsterUI/btn_attack;frames 30;ui;click EggUI/comBack/btn_back;frames 30;" +
 			"click MonsterUI/bottomList/list/0/list/1;frames 3;click MonsterUI/btn_attack;frames 40;ui;click MainUI/left_node/btn_monster;frames 30;ui");
-		string first = Dump(o, 1);
+		string[] d = Dumps(o);
+		string first = d[1];
 		Has(first, "MonsterUI [Window] state=current", "txt_monster_name [Text] \"Rexo\"", "star=1", "txt_name [Text] \"Giant\"");
 		int[] at = Array.ConvertAll(new[] { 1001, 1005, 1002, 1003 }, id => first.IndexOf("url=icon/monster/" + id + "\n"));
 		Assert.True(at[0] >= 0 && at[0] < at[1] && at[1] < at[2] && at[2] < at[3], first);
-		Has(Dump(o, 2), "state=city", "txt_desc [Text] \"Wreck city No.2 to get its egg\"", "loader_city [Loader] url=icon/city/city_2002");
-		Has(Dump(o, 3), "MonsterUI [Window] state=shop");
-		Has(Dump(o, 4), "ShopUI [Window]");
-		Has(Dump(o, 5), "MonsterUI [Window] state=egg", "icon [Loader] url=icon/eggBig/4006");
-		Has(Dump(o, 6), "EggUI [Window]");
-		Assert.StartsWith("MainUI [Window]", Dump(o, 7));
-		Has(Dump(o, 8), "MonsterUI [Window] state=current", "txt_monster_name [Text] \"Puddle\"", "star=2");
+		Has(d[2], "state=city", "txt_desc [Text] \"Wreck city No.2 to get its egg\"", "loader_city [Loader] url=icon/city/city_2002");
+		Has(d[3], "MonsterUI [Window] state=shop");
+		Has(d[4], "ShopUI [Window]");
+		Has(d[5], "MonsterUI [Window] state=egg", "icon [Loader] url=icon/eggBig/4006");
+		Has(d[6], "EggUI [Window]");
+		Assert.StartsWith("MainUI [Window]", d[7]);
+		Has(d[8], "MonsterUI [Window] state=current", "txt_monster_name [Text] \"Puddle\"", "star=2");
 	}
 
 	[Fact]
@@ -77,11 +71,12 @@ public class MonsterShopEggTests : IDisposable
 	{
 		string o = Play("", "click MainUI/left_node/btn_monster;frames 30;click MonsterUI/bottomList/list/2/list/0;frames 3;ui;" +
 			"click MonsterUI/btn_share;frames 5;click MonsterUI/comBack/btn_back;frames 40;click MainUI/left_node/btn_egg;frames 30;ui");
-		Has(Dump(o, 1), "MonsterUI [Window] state=fb");
+		string[] d = Dumps(o);
+		Has(d[1], "MonsterUI [Window] state=fb");
 		int share = o.IndexOf("[device] com.common.utils.Util.OpenUrl https://www.facebook.com/example.game");
 		int back = o.IndexOf("> click MonsterUI/comBack/btn_back");
 		Assert.True(share > 0 && share < back && back < o.IndexOf("获取新怪兽蛋：4008"), o);
-		Has(Dump(o, 2), "icon [Loader] url=icon/egg/4008");
+		Has(d[2], "icon [Loader] url=icon/egg/4008");
 	}
 
 	[Fact]
@@ -91,13 +86,14 @@ public class MonsterShopEggTests : IDisposable
 			"click MainUI/right_node/btn_upgrade;frames 30;ui;click UpgradeUI/material2;frames 10;ui;click FoodInfo/btn_feed;frames 40;" +
 			"click UpgradeUI/material1;frames 10;ui;click PropSynthesis/btn_produce;frames 10;ui;click FoodInfo/btn_feed;frames 40;ui;" +
 			"click UpgradeUI/upgrade;frames 60;ui");
-		Has(Dump(o, 1), "UpgradeUI [Window] upgrade=feed", "star=3", "state=compose num=hide color=normal\n    icon [Loader] url=icon/item/3007",
+		string[] d = Dumps(o);
+		Has(d[1], "UpgradeUI [Window] upgrade=feed", "star=3", "state=compose num=hide color=normal\n    icon [Loader] url=icon/item/3007",
 			"state=feed num=hide color=normal\n    icon [Loader] url=icon/item/3004");
-		Has(Dump(o, 2), "FoodInfo [Window] c1=feed", "txt_foodId [Text] \"Mushroom\"");
-		Has(Dump(o, 3), "PropSynthesis [Window] status=two", "material2 [Button:ItemCell] state=fed", "url=icon/item/3001\n    txt_own [Text] \"3\"\n    txt_need [Text] \"2\"");
-		Has(Dump(o, 4), "FoodInfo [Window] c1=feed", "txt_foodId [Text] \"Fish Burger\"");
-		Has(Dump(o, 5), "UpgradeUI [Window] upgrade=can");
-		Has(Dump(o, 6), "star=4", "state=gray num=hide color=normal\n    icon [Loader] url=icon/item/3005");
+		Has(d[2], "FoodInfo [Window] c1=feed", "txt_foodId [Text] \"Mushroom\"");
+		Has(d[3], "PropSynthesis [Window] status=two", "material2 [Button:ItemCell] state=fed", "url=icon/item/3001\n    txt_own [Text] \"3\"\n    txt_need [Text] \"2\"");
+		Has(d[4], "FoodInfo [Window] c1=feed", "txt_foodId [Text] \"Fish Burger\"");
+		Has(d[5], "UpgradeUI [Window] upgrade=can");
+		Has(d[6], "star=4", "state=gray num=hide color=normal\n    icon [Loader] url=icon/item/3005");
 	}
 
 	[Fact]
@@ -110,19 +106,20 @@ public class MonsterShopEggTests : IDisposable
 			"click UpgradeUI/material2;frames 5;ui;" + close + "click UpgradeUI/bottomList/list/0/list/2;frames 5;click UpgradeUI/material1;frames 5;ui;" + close +
 			"frames 5;ui;click GiftUI/popFrame/btn_close;click UpgradeUI/bottomList/list/0/list/0;frames 5;click UpgradeUI/material2;frames 5;ui;" +
 			"click FoodSource/list_city/0;frames 40;ui;click MainUI/right_node/btn_upgrade;frames 30;click UpgradeUI/material1;frames 5;ui;click FoodSource/list_city/0;frames 40;ui");
-		string gift = Dump(o, 4).Split("UpgradeUI [Window]")[0];
+		string[] d = Dumps(o);
+		string gift = d[4].Split("UpgradeUI [Window]")[0];
 		Has(gift, "GiftUI [Window]");
 		foreach (var food in new Dictionary<int, int> { [3004] = 1, [3005] = 2, [3006] = 3 })
 		{
-			Has(Dump(o, food.Value), "txt_foodID", "n2 [Button]\n    icon [Loader] url=icon/item/" + food.Key);
-			Assert.Equal(gift.Contains("url=icon/item/" + food.Key), Dump(o, food.Value).Contains("url=icon/gift/icon_gift"));
+			Has(d[food.Value], "txt_foodID", "n2 [Button]\n    icon [Loader] url=icon/item/" + food.Key);
+			Assert.Equal(gift.Contains("url=icon/item/" + food.Key), d[food.Value].Contains("url=icon/gift/icon_gift"));
 		}
-		Assert.Matches("\"2\"( selected)? open=open\n      icon \\[Loader\\] url=icon/city/unlock_2002", Dump(o, 5));
-		Has(Dump(o, 5), "\"4\" open=lock");
-		Assert.StartsWith("MainUI [Window]", Dump(o, 6));
-		Has(Dump(o, 6), "url=icon/city/head_2002");
-		Assert.StartsWith("MainUI [Window]", Dump(o, 8));
-		Has(Dump(o, 8), "url=icon/city/head_2001");
+		Assert.Matches("\"2\"( selected)? open=open\n      icon \\[Loader\\] url=icon/city/unlock_2002", d[5]);
+		Has(d[5], "\"4\" open=lock");
+		Assert.StartsWith("MainUI [Window]", d[6]);
+		Has(d[6], "url=icon/city/head_2002");
+		Assert.StartsWith("MainUI [Window]", d[8]);
+		Has(d[8], "url=icon/city/head_2001");
 	}
 
 	[Fact]
@@ -130,11 +127,12 @@ public class MonsterShopEggTests : IDisposable
 	{
 		string o = Play("", "click MainUI/right_node/btn_shop;frames 30;ui;click ShopUI/item_1/title;frames 5;" +
 			"click ShopUI/item_3/title;frames 5;click ShopUI/item_3/title;frames 5;ui;click ShopUI/item_3/title;frames 10;ui", 200);
-		Has(Dump(o, 1), "\"100\" type=egg buyState=sale\n    loader_egg [Loader] url=icon/egg/4005", "\"50\" type=gold buyState=sale\n    txt_gold [Text] \"250\"");
+		string[] d = Dumps(o);
+		Has(d[1], "\"100\" type=egg buyState=sale\n    loader_egg [Loader] url=icon/egg/4005", "\"50\" type=gold buyState=sale\n    txt_gold [Text] \"250\"");
 		Has(o, "获取新怪兽蛋：4005");
-		Has(Dump(o, 2), "\"100\" type=egg buyState=bought", "btn_gold [Button] \"1K\"", "btn_diamond [Button] \"0\"");
-		Assert.DoesNotContain("WatchVedio [Window]", Dump(o, 2));
-		Has(Dump(o, 3), "WatchVedio [Window]", "btn_gold [Button] \"1K\"");
+		Has(d[2], "\"100\" type=egg buyState=bought", "btn_gold [Button] \"1K\"", "btn_diamond [Button] \"0\"");
+		Assert.DoesNotContain("WatchVedio [Window]", d[2]);
+		Has(d[3], "WatchVedio [Window]", "btn_gold [Button] \"1K\"");
 	}
 
 	[Fact]
@@ -145,40 +143,40 @@ public class MonsterShopEggTests : IDisposable
 			"click EggUI/add_container_left;wait 4;click EggUI/list/0/list/1/btn_incubate;frames 10;ui;" +
 			"click EggUI/eggContainer_1/btn_speed_up;wait 5;ui;click EggUI/add_container_right;wait 4;click EggUI/list/1/list/0/btn_incubate;frames 10;ui;" +
 			"sleep 6;ui;click EggUI/eggContainer_2/btn_finish;frames 40;ui");
-		Has(Dump(o, 1), "EggUI [Window] containerState=one list_state=eggs");
-		Assert.Matches("eggContainer_0 \\[Component:EggContainer\\] state=running\n    egg_loader \\[Loader\\] url=icon/eggBig/4009\n    title \\[Text\\] \"5\\d:\\d\\d\"", Dump(o, 1));
+		string[] d = Dumps(o);
+		Has(d[1], "EggUI [Window] containerState=one list_state=eggs");
+		Assert.Matches("eggContainer_0 \\[Component:EggContainer\\] state=running\n    egg_loader \\[Loader\\] url=icon/eggBig/4009\n    title \\[Text\\] \"5\\d:\\d\\d\"", d[1]);
 		Has(o, "位置已满", "FireBase统计 记录看视频位置：Speed", "获取新怪兽：1002");
-		Has(Dump(o, 3), "containerState=two");
-		Assert.Matches("eggContainer_1 \\[Component:EggContainer\\] state=running\n    egg_loader \\[Loader\\] url=icon/eggBig/4002\n    title \\[Text\\] \"0(8:00:00|7:59:5)", Dump(o, 3));
-		Has(Dump(o, 4), "eggContainer_1 [Component:EggContainer] state=cd\n    egg_loader [Loader] url=icon/eggBig/4002\n    title [Text] \"03:59:");
-		Has(Dump(o, 5), "containerState=three", "eggContainer_2 [Component:EggContainer] state=cd\n    egg_loader [Loader] url=icon/eggBig/4006");
-		Assert.DoesNotContain("add_container", Dump(o, 5));
-		Has(Dump(o, 6), "eggContainer_2 [Component:EggContainer] state=finish");
-		Has(Dump(o, 7), "GetItemSimple [Window]", "eggContainer_2 [Component:EggContainer] state=empty");
+		Has(d[3], "containerState=two");
+		Assert.Matches("eggContainer_1 \\[Component:EggContainer\\] state=running\n    egg_loader \\[Loader\\] url=icon/eggBig/4002\n    title \\[Text\\] \"0(8:00:00|7:59:5)", d[3]);
+		Has(d[4], "eggContainer_1 [Component:EggContainer] state=cd\n    egg_loader [Loader] url=icon/eggBig/4002\n    title [Text] \"03:59:");
+		Has(d[5], "containerState=three", "eggContainer_2 [Component:EggContainer] state=cd\n    egg_loader [Loader] url=icon/eggBig/4006");
+		Assert.DoesNotContain("add_container", d[5]);
+		Has(d[6], "eggContainer_2 [Component:EggContainer] state=finish");
+		Has(d[7], "GetItemSimple [Window]", "eggContainer_2 [Component:EggContainer] state=empty");
 	}
 
 	[Fact]
 	public void GiftPackIsClaimedThroughAVideo()
 	{
 		string o = Play("", "click MainUI/right_node/btn_gift;frames 30;ui;click GiftUI/btn_go;wait 5;ui");
-		Has(Dump(o, 1), "item_0 [Label:GiftItem] \"x250\"\n    icon [Loader] url=ui://Common/icon_gold");
-		Assert.Matches("item_1 \\[Label:GiftItem\\] \"x1\"\n    icon \\[Loader\\] url=icon/item/300[456]", Dump(o, 1));
+		string[] d = Dumps(o);
+		Has(d[1], "item_0 [Label:GiftItem] \"x250\"\n    icon [Loader] url=ui://Common/icon_gold");
+		Assert.Matches("item_1 \\[Label:GiftItem\\] \"x1\"\n    icon \\[Loader\\] url=icon/item/300[456]", d[1]);
 		Has(o, "[Ads] rewarded video closed, watched to the end", "获取新道具：300");
-		Has(Dump(o, 2), "btn_gold [Button] \"750\"");
-		Assert.DoesNotContain("GiftUI", Dump(o, 2));
-		Assert.DoesNotContain("btn_gift", Dump(o, 2));
+		Has(d[2], "btn_gold [Button] \"750\"");
+		Assert.DoesNotContain("GiftUI", d[2]);
+		Assert.DoesNotContain("btn_gift", d[2]);
 	}
 
 	// ---- the rules, called directly on a fresh save ----
 
-	readonly string dir = PlayerRun.NewDataDir();
+	readonly string dir = InProcess();
 	readonly LocalUser user;
 
 	public MonsterShopEggTests()
 	{
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-		EngineLoop.Reset();
-		for (var load = DataCache.Init(); load.MoveNext();) { }
+		LoadTables();
 		user = new LocalUser("rules", "");
 	}
 

@@ -21,15 +21,13 @@ using Xunit;
 // here, AuthorSDK's calls standing where LoadingUI would make them.
 public class ToolsTests : IDisposable
 {
-    readonly string dir = PlayerRun.NewDataDir();
+    readonly string dir = PlayerRun.InProcess();
     readonly TextWriter stdout = Console.Out;
     readonly StringWriter log = new StringWriter();
     bool game;
 
     public ToolsTests()
     {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-        EngineLoop.Reset();
         Console.SetOut(log);
     }
 
@@ -88,11 +86,6 @@ public class ToolsTests : IDisposable
         object limit = typeof(AuthorSDK).GetMethod("CheckTimeLimit", Hidden).Invoke(AuthorSDK.I, null);
         typeof(AuthorSDK).GetField("curLimitType", Hidden).SetValue(AuthorSDK.I, limit);
         return (AutherLimitType)limit;
-    }
-
-    static void LoadTables()
-    {
-        for (var tables = DataCache.Init(); tables.MoveNext();) { }
     }
 
     [Fact]
@@ -260,10 +253,9 @@ public class ToolsTests : IDisposable
         Assert.Contains("用户登录成功：账号:tester,登录天数:1,金币:0", dumps[4]);
         Assert.Contains("MainUI [Window]", dumps[5]);
 
-        var save = JObject.Parse((string)JObject.Parse(File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json")))["string"][LocalKey.DATA_KEY + "guest"]);
-        var extra = JObject.Parse((string)save["Extra"]);
+        var (_, save, extra) = PlayerRun.ReadSave(dir);
         Assert.Equal((500, 30, 6), ((int)save["Gold"], (int)save["Diamond"], (int)extra["CompBag"]["items"].First(o => (int)o["id"] == 3001)["num"]));
-        LoadTables();
+        PlayerRun.LoadTables();
         void Owns<T>(string comp, string list, Func<T, int> id) =>
             Assert.Equal(DataCache.GetTable<T>().Select(id).OrderBy(i => i), extra[comp][list].Select(o => (int)o["id"]).OrderBy(i => i));
         Owns<TableMap>("CompCity", "cityOwns", t => t.id);
@@ -291,7 +283,7 @@ public class ToolsTests : IDisposable
     [InlineData("", 3, "参数错误")]
     public void GmCommandsAreParsed(string command, int result, string error)
     {
-        LoadTables();
+        PlayerRun.LoadTables();
         LocalData.ClearData(false);
         BEventMgr.I.removeAllEvent(); // listeners other tests' singletons left behind
         S2CGMResponse got = null;
