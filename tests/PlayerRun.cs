@@ -67,7 +67,7 @@ public static class PlayerRun
 	public static string Saved(Action<JObject, JObject> change, int control = 2)
 	{
 		string dir = NewDataDir();
-		Run(Login, dir);
+		Xunit.Assert.DoesNotMatch("\\[(exception|error)\\]", Run(Login, dir));
 		var (prefs, user, extra) = ReadSave(dir);
 		change(user, extra);
 		user["Extra"] = extra.ToString(Formatting.None);
