@@ -6,7 +6,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Framework pieces called directly: event bus, local storage, bad word filter, resource pool.
+// Framework pieces called directly: event bus, local storage, FSM example, bad word filter, resource pool.
 public class FrameworkTests : IDisposable
 {
     readonly string dir = PlayerRun.InProcess();
@@ -51,6 +51,21 @@ public class FrameworkTests : IDisposable
         Assert.False(BStorage.I.getBool("none"));
         Assert.Equal("", BStorage.I.getString("none"));
         Assert.Null(BStorage.I.getObject<AuthorData>("none"));
+    }
+
+    [Theory]
+    [InlineData(4)] // Fly
+    [InlineData(5)] // Slide
+    public void EntityFallsBackToIdleAfterOneSecond(int state)
+    {
+        var entity = new GameObject("EntityA").AddComponent<EntityA>();
+        Assert.Equal(1, entity.fsm.curState.id);
+        entity.fsm.ChangeState(state);
+        EngineLoop.Steps(29);
+        Assert.Equal(state, entity.fsm.curState.id);
+        EngineLoop.Steps(3);
+        Assert.Equal(1, entity.fsm.curState.id);
+        Assert.Equal(state, entity.fsm.lastState.id);
     }
 
     [Theory]

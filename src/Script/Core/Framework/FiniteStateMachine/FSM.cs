@@ -48,11 +48,54 @@ namespace PelbeRio
 namespace PelbeRio
 {
     /// <summary>
-    /// 有限状态机：状态只读它的 owner 和 lastState
+    /// 有限状态机，状态按 id 注册
     /// </summary>
     public class FSM<T>
     {
         public T owner { get; private set; }
+        public FSMState<T> curState { get; private set; }
         public FSMState<T> lastState { get; private set; }
+
+        private System.Collections.Generic.Dictionary<int, FSMState<T>> _states = new System.Collections.Generic.Dictionary<int, FSMState<T>>();
+
+        public FSM(T _owner)
+        {
+            this.owner = _owner;
+        }
+
+        public void AddState(FSMState<T> state)
+        {
+            _states[state.id] = state;
+        }
+
+        /// <summary>
+        /// 切换状态：退出当前状态，进入新状态
+        /// </summary>
+        public void ChangeState(int id, object data = null)
+        {
+            FSMState<T> next = _states[id];
+            if (curState != null)
+            {
+                curState.OnExit();
+            }
+            lastState = curState;
+            curState = next;
+            curState.Enter(data);
+        }
+
+        public void Update(float deltaTime)
+        {
+            if (curState == null)
+            {
+                return;
+            }
+            curState.OnUpdate(deltaTime);
+            int id;
+            object data;
+            if (curState.isOver && curState.GetDefaultNext(out id, out data))
+            {
+                ChangeState(id, data);
+            }
+        }
     }
 }
