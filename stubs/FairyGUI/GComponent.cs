@@ -129,21 +129,16 @@ namespace FairyGUI
 		public GComponent parent { get; internal set; }
 		internal List<string> _pageNames = new List<string>();
 		int _selectedIndex;
-		EventListener _onChanged;
 
-		public EventListener onChanged => _onChanged ?? (_onChanged = new EventListener(this, "onChanged"));
 		public int pageCount => _pageNames.Count;
 
-		/// <summary>Setting it fires onChanged when the page changes; SetSelectedIndex does not.</summary>
 		public int selectedIndex
 		{
 			get => _selectedIndex;
 			set
 			{
-				if (_selectedIndex == value)
-					return;
-				SetSelectedIndex(value);
-				_onChanged?.Call();
+				if (_selectedIndex != value)
+					SetSelectedIndex(value);
 			}
 		}
 

@@ -13,7 +13,6 @@ namespace FairyGUI
 	{
 		public float x;
 		public float y;
-		public Vector2 position => new Vector2(x, y);
 	}
 
 	public class EventContext
@@ -23,9 +22,6 @@ namespace FairyGUI
 		public string type;
 		public object data;
 		public InputEvent inputEvent;
-		internal bool _stopsPropagation;
-
-		public void StopPropagation() { _stopsPropagation = true; }
 	}
 
 	public class EventListener
@@ -40,14 +36,6 @@ namespace FairyGUI
 
 		public void Add(EventCallback0 callback) { _callbacks.Remove(callback); _callbacks.Add(callback); }
 		public void Add(EventCallback1 callback) { _callbacks.Remove(callback); _callbacks.Add(callback); }
-		public void Remove(EventCallback0 callback) { _callbacks.Remove(callback); }
-		public void Remove(EventCallback1 callback) { _callbacks.Remove(callback); }
-		public void Set(EventCallback0 callback) { _callbacks.Clear(); if (callback != null) _callbacks.Add(callback); }
-		public void Set(EventCallback1 callback) { _callbacks.Clear(); if (callback != null) _callbacks.Add(callback); }
-		public void Clear() { _callbacks.Clear(); }
-
-		public bool Call() { return Call(null); }
-		public bool Call(object data) { return Dispatch(new EventContext { initiator = _owner, data = data }); }
 
 		internal bool Dispatch(EventContext context)
 		{
@@ -100,7 +88,6 @@ namespace FairyGUI
 	public class GObject
 	{
 		public string name = string.Empty;
-		public object data;
 		public bool draggable;
 		public Rect? dragBounds;
 		internal PackageItem packageItem;
@@ -169,7 +156,6 @@ namespace FairyGUI
 
 		public float scaleX { get => _scaleX; set => SetScale(value, _scaleY); }
 		public float scaleY { get => _scaleY; set => SetScale(_scaleX, value); }
-		public Vector2 scale { get => new Vector2(_scaleX, _scaleY); set => SetScale(value.x, value.y); }
 
 		public void SetScale(float sx, float sy)
 		{
@@ -299,11 +285,6 @@ namespace FairyGUI
 			for (int i = chain.Count - 1; i >= 0; i--)
 				pt = chain[i].ParentToLocal(pt);
 			return pt;
-		}
-
-		public Vector2 LocalToRoot(Vector2 pt, GRoot r)
-		{
-			return (r ?? GRoot.inst).GlobalToLocal(LocalToGlobal(pt));
 		}
 
 		public virtual void Dispose()

@@ -138,13 +138,10 @@ namespace FairyGUI
 
 		public void Play() { Play(1, 0, null); }
 		public void Play(PlayCompleteCallback onComplete) { Play(1, 0, onComplete); }
-		public void Play(int times, float delay, PlayCompleteCallback onComplete) { Start(times, delay, onComplete, false); }
-		public void PlayReverse() { PlayReverse(1, 0, null); }
-		public void PlayReverse(PlayCompleteCallback onComplete) { PlayReverse(1, 0, onComplete); }
-		public void PlayReverse(int times, float delay, PlayCompleteCallback onComplete) { Start(times, delay, onComplete, true); }
+		public void PlayReverse() { Play(1, 0, null); } // nothing moves, so backwards lasts as long
 
 		/// <summary>Plays times (-1: loops until Stop) after delay, then calls onComplete.</summary>
-		void Start(int times, float delay, PlayCompleteCallback onComplete, bool reverse)
+		public void Play(int times, float delay, PlayCompleteCallback onComplete)
 		{
 			Stop();
 			_onComplete = onComplete;
@@ -153,16 +150,17 @@ namespace FairyGUI
 			playing = true;
 			if (_end <= 0)
 			{
-				Complete();
+				End(true);
 				return;
 			}
 			UIUpdater.Ensure();
 			_playing.Add(this);
 		}
 
-		public void Stop() { Stop(true, false); }
+		public void Stop() { End(false); }
 
-		public void Stop(bool setToComplete, bool processCallback)
+		// stops playing; calls onComplete when it played to the end
+		void End(bool completed)
 		{
 			if (!playing)
 				return;
@@ -170,17 +168,8 @@ namespace FairyGUI
 			_playing.Remove(this);
 			PlayCompleteCallback cb = _onComplete;
 			_onComplete = null;
-			if (processCallback)
+			if (completed)
 				cb?.Invoke();
-		}
-
-		void Complete()
-		{
-			playing = false;
-			_playing.Remove(this);
-			PlayCompleteCallback cb = _onComplete;
-			_onComplete = null;
-			cb?.Invoke();
 		}
 
 		internal static void TickAll(float dt, float unscaledDt)
@@ -191,7 +180,7 @@ namespace FairyGUI
 					continue;
 				t._elapsed += (t.ignoreEngineTimeScale ? unscaledDt : dt) * t.timeScale;
 				if (t._elapsed >= t._end)
-					t.Complete();
+					t.End(true);
 			}
 		}
 	}

@@ -53,7 +53,7 @@ namespace FairyGUI
 		}
 
 		/// <summary>Taps the object at PATH: touch begin/end, then onClick bubbling up to the stage; a Check/Radio
-		/// button on the way changes selected first (onChanged), a list item is selected (the list's onClickItem).</summary>
+		/// button on the way changes selected first, a list item is selected (the list's onClickItem).</summary>
 		public static bool Click(string path)
 		{
 			GObject target = Find(path);
@@ -75,7 +75,7 @@ namespace FairyGUI
 			target.onTouchBegin.Dispatch(new EventContext { initiator = target, inputEvent = input });
 			target.onTouchEnd.Dispatch(new EventContext { initiator = target, inputEvent = input });
 			var context = new EventContext { initiator = target, inputEvent = input };
-			for (GObject o = target; o != null && !context._stopsPropagation; o = o.parent)
+			for (GObject o = target; o != null; o = o.parent)
 			{
 				if (o is GButton button)
 					button.HandleClick();
@@ -87,7 +87,7 @@ namespace FairyGUI
 			return true;
 		}
 
-		/// <summary>Types TEXT into the input (or label, text field) at PATH and fires onChanged.</summary>
+		/// <summary>Types TEXT into the input (or label, text field) at PATH.</summary>
 		public static bool Type(string path, string text)
 		{
 			GObject target = Find(path);
@@ -96,7 +96,6 @@ namespace FairyGUI
 			if (target is GTextField field)
 			{
 				field.text = text;
-				(field as GTextInput)?.onChanged.Call();
 				return true;
 			}
 			if (target is GLabel lbl)

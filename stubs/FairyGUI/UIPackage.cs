@@ -27,13 +27,10 @@ using UnityEngine;
 
 namespace FairyGUI.Utils
 {
-	/// <summary>The view element an object was built from.</summary>
+	/// <summary>The view element an object was built from (the game reads nothing from it).</summary>
 	public class XML
 	{
-		internal readonly XElement element;
-		internal XML(XElement e) { element = e; }
-		public string name => element.Name.LocalName;
-		public string GetAttribute(string attrName) { return (string)element.Attribute(attrName); }
+		internal XML() { }
 	}
 }
 
@@ -217,7 +214,7 @@ namespace FairyGUI
 			}
 			obj.ApplyAttributes(new Attrs(e));
 			if (obj is GComponent com2)
-				com2.ConstructFromXML(new XML(e));
+				com2.ConstructFromXML(new XML());
 		}
 
 		static GObject CreateChild(XElement sub, string listItemUrl)

@@ -39,11 +39,7 @@ namespace FairyGUI
 
 	public class GRichTextField : GTextField { }
 
-	public class GTextInput : GTextField
-	{
-		EventListener _onChanged;
-		public EventListener onChanged => _onChanged ?? (_onChanged = new EventListener(this, "onChanged"));
-	}
+	public class GTextInput : GTextField { }
 
 	public class GImage : GObject
 	{
@@ -153,9 +149,6 @@ namespace FairyGUI
 	{
 		public ButtonMode mode;
 		bool _selected;
-		EventListener _onChanged;
-
-		public EventListener onChanged => _onChanged ?? (_onChanged = new EventListener(this, "onChanged"));
 
 		/// <summary>A controller named "button" follows it: page "down" (or 1) when selected, "up" (or 0) when not.</summary>
 		public bool selected
@@ -179,10 +172,7 @@ namespace FairyGUI
 			if (UIConfig.buttonSound != null && UIConfig.buttonSound.nativeClip != null && GRoot.inst.soundVolume > 0)
 				Debug.Log("[audio] sound " + UIConfig.buttonSound.nativeClip.name);
 			if (mode == ButtonMode.Check || (mode == ButtonMode.Radio && !_selected))
-			{
 				selected = !_selected;
-				_onChanged?.Call();
-			}
 		}
 
 		internal override void ApplyAttributes(UIPackage.Attrs a)
@@ -263,12 +253,6 @@ namespace FairyGUI
 			stack.Push(child);
 		}
 
-		public void RemoveChildrenToPool()
-		{
-			while (numChildren > 0)
-				RemoveChildToPool(GetChildAt(numChildren - 1));
-		}
-
 		/// <summary>Selects one item (button items show it as selected; Check buttons keep their own state).</summary>
 		public int selectedIndex
 		{
@@ -307,11 +291,7 @@ namespace FairyGUI
 		public NAudioClip(AudioClip clip) { nativeClip = clip; }
 	}
 
-	public class NTexture
-	{
-		public Texture nativeTexture;
-		public NTexture(Texture texture) { nativeTexture = texture; }
-	}
+	public class NTexture { }
 
 	public class BaseFont
 	{

@@ -4,7 +4,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+	public enum NetworkReachability { ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
 
 	public static class Application
 	{
@@ -28,7 +28,6 @@ namespace UnityEngine
 		}
 		internal static void Forget() => s_persistent = null;
 		public static void Quit() => EngineLoop.Quit();
-		public static void OpenURL(string url) => Debug.Log("[device] Application.OpenURL " + url);
 	}
 
 	public struct Resolution
@@ -96,9 +95,7 @@ namespace UnityEngine
 		}
 		public void Call(string methodName, params object[] args) => Default<object>(methodName, args);
 		public T Call<T>(string methodName, params object[] args) => Default<T>(methodName, args);
-		public void CallStatic(string methodName, params object[] args) => Default<object>(methodName, args);
 		public T CallStatic<T>(string methodName, params object[] args) => Default<T>(methodName, args);
-		public T Get<T>(string fieldName) => Default<T>(fieldName);
 		public T GetStatic<T>(string fieldName) => Default<T>(fieldName);
 		public void Dispose() { }
 	}

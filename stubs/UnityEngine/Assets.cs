@@ -54,35 +54,17 @@ namespace UnityEngine
 	public class MaterialPropertyBlock
 	{
 		internal readonly Dictionary<int, object> m_values = new Dictionary<int, object>();
-		public void SetColor(string name, Color value) => m_values[Shader.PropertyToID(name)] = value;
 		public void SetColor(int id, Color value) => m_values[id] = value;
-		public Color GetColor(string name) => GetColor(Shader.PropertyToID(name));
 		public Color GetColor(int id) => m_values.TryGetValue(id, out var v) && v is Color c ? c : default;
-		public void SetFloat(string name, float value) => m_values[Shader.PropertyToID(name)] = value;
 		public void SetFloat(int id, float value) => m_values[id] = value;
-		public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
 		public float GetFloat(int id) => m_values.TryGetValue(id, out var v) && v is float f ? f : 0f;
 	}
 
 	public class Material : Object
 	{
-		readonly MaterialPropertyBlock m_props = new MaterialPropertyBlock();
 		public Material(Shader shader) { this.shader = shader; }
-		public Material(Material source)
-		{
-			shader = source.shader;
-			foreach (var kv in source.m_props.m_values) m_props.m_values[kv.Key] = kv.Value;
-			name = source.name;
-		}
+		public Material(Material source) { shader = source.shader; }
 		public Shader shader { get; set; }
-		public void SetColor(string name, Color value) => m_props.SetColor(name, value);
-		public void SetColor(int id, Color value) => m_props.SetColor(id, value);
-		public Color GetColor(string name) => m_props.GetColor(name);
-		public Color GetColor(int id) => m_props.GetColor(id);
-		public void SetFloat(string name, float value) => m_props.SetFloat(name, value);
-		public void SetFloat(int id, float value) => m_props.SetFloat(id, value);
-		public float GetFloat(string name) => m_props.GetFloat(name);
-		public float GetFloat(int id) => m_props.GetFloat(id);
 	}
 
 	public class AudioClip : Object { }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (the Unity engine): the math types Vector2/3/4, Quaternion, Color, Color32, Rect, Mathf, Random.
+// Stand-in for UnityEngine (the Unity engine): the math types Vector2/3/4, Quaternion, Color, Rect, Mathf, Random.
 using System;
 
 namespace UnityEngine
@@ -8,20 +8,8 @@ namespace UnityEngine
 		public float x, y;
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
 		public static Vector2 zero => new Vector2(0, 0);
-		public static Vector2 one => new Vector2(1, 1);
-		public float magnitude => MathF.Sqrt(x * x + y * y);
-		public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-		public void Normalize() { this = normalized; }
-		public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
-		public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => a + (b - a) * Mathf.Clamp01(t);
 		public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
-		public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-		public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
-		public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
 		public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
-		public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
-		public static bool operator ==(Vector2 a, Vector2 b) { Vector2 d = a - b; return d.x * d.x + d.y * d.y < 1e-10f; }
-		public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
 		public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
 		public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
 		public override bool Equals(object o) => o is Vector2 v && x.Equals(v.x) && y.Equals(v.y);
@@ -36,27 +24,13 @@ namespace UnityEngine
 		public Vector3(float x, float y) { this.x = x; this.y = y; z = 0; }
 		public static Vector3 zero => new Vector3(0, 0, 0);
 		public static Vector3 one => new Vector3(1, 1, 1);
-		public static Vector3 up => new Vector3(0, 1, 0);
-		public static Vector3 right => new Vector3(1, 0, 0);
-		public static Vector3 forward => new Vector3(0, 0, 1);
-		public float magnitude => MathF.Sqrt(x * x + y * y + z * z);
-		public float sqrMagnitude => x * x + y * y + z * z;
-		public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-		public void Normalize() { this = normalized; }
-		public static Vector3 Normalize(Vector3 v) => v.normalized;
-		public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
 		public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
 		public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) => a + (b - a) * t;
 		public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 		public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 		public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-		public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
 		public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
 		public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
-		public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
-		public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 1e-10f;
-		public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
 		public override bool Equals(object o) => o is Vector3 v && x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z);
 		public override int GetHashCode() => HashCode.Combine(x, y, z);
 		public override string ToString() => $"({x:F1}, {y:F1}, {z:F1})";
@@ -66,14 +40,11 @@ namespace UnityEngine
 	{
 		public float x, y, z, w;
 		public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-		public static Vector4 zero => new Vector4(0, 0, 0, 0);
 		public static Vector4 operator +(Vector4 a, Vector4 b) => new Vector4(a.x + b.x, a.y + b.y, a.z + b.z, a.w + b.w);
 		public static Vector4 operator -(Vector4 a, Vector4 b) => new Vector4(a.x - b.x, a.y - b.y, a.z - b.z, a.w - b.w);
 		public static Vector4 operator *(Vector4 a, float d) => new Vector4(a.x * d, a.y * d, a.z * d, a.w * d);
 		public static implicit operator Vector4(Vector3 v) => new Vector4(v.x, v.y, v.z, 0);
-		public static implicit operator Vector3(Vector4 v) => new Vector3(v.x, v.y, v.z);
 		public static implicit operator Vector4(Vector2 v) => new Vector4(v.x, v.y, 0, 0);
-		public static implicit operator Vector2(Vector4 v) => new Vector2(v.x, v.y);
 		public override string ToString() => $"({x:F1}, {y:F1}, {z:F1}, {w:F1})";
 	}
 
@@ -134,8 +105,6 @@ namespace UnityEngine
 			Vector3 t = 2f * Vector3.Cross(u, v);
 			return v + q.w * t + Vector3.Cross(u, t);
 		}
-		public static bool operator ==(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w > 0.999999f;
-		public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
 		public override bool Equals(object o) => o is Quaternion q && x.Equals(q.x) && y.Equals(q.y) && z.Equals(q.z) && w.Equals(q.w);
 		public override int GetHashCode() => HashCode.Combine(x, y, z, w);
 		public override string ToString() => $"({x:F1}, {y:F1}, {z:F1}, {w:F1})";
@@ -145,69 +114,37 @@ namespace UnityEngine
 	{
 		public float r, g, b, a;
 		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-		public Color(float r, float g, float b) : this(r, g, b, 1) { }
 		public static Color white => new Color(1, 1, 1, 1);
 		public static Color black => new Color(0, 0, 0, 1);
-		public static Color clear => new Color(0, 0, 0, 0);
-		public static Color red => new Color(1, 0, 0, 1);
-		public static Color Lerp(Color x, Color y, float t) => LerpUnclamped(x, y, Mathf.Clamp01(t));
 		public static Color LerpUnclamped(Color x, Color y, float t) =>
 			new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
-		public static Color operator *(Color x, Color y) => new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a);
-		public static Color operator *(Color x, float d) => new Color(x.r * d, x.g * d, x.b * d, x.a * d);
-		public static bool operator ==(Color x, Color y) => x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a;
-		public static bool operator !=(Color x, Color y) => !(x == y);
-		public override bool Equals(object o) => o is Color c && this == c;
+		public override bool Equals(object o) => o is Color c && r == c.r && g == c.g && b == c.b && a == c.a;
 		public override int GetHashCode() => HashCode.Combine(r, g, b, a);
 		public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
-	}
-
-	public struct Color32
-	{
-		public byte r, g, b, a;
-		public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-		public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-		public static implicit operator Color32(Color c) => new Color32(B(c.r), B(c.g), B(c.b), B(c.a));
-		static byte B(float f) => (byte)MathF.Round(Mathf.Clamp01(f) * 255f);
 	}
 
 	public struct Rect
 	{
 		public float x, y, width, height;
 		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-		public float xMax => x + width;
-		public float yMax => y + height;
-		public bool Contains(Vector2 p) => p.x >= x && p.x < xMax && p.y >= y && p.y < yMax;
 		public override string ToString() => $"(x:{x:F2}, y:{y:F2}, width:{width:F2}, height:{height:F2})";
 	}
 
 	public static class Mathf
 	{
-		public const float PI = MathF.PI;
 		public const float Deg2Rad = MathF.PI / 180f;
 		public const float Rad2Deg = 180f / MathF.PI;
 		public static readonly float Epsilon = float.Epsilon;
 		public static float Abs(float f) => MathF.Abs(f);
 		public static int Abs(int v) => Math.Abs(v);
 		public static float Min(float a, float b) => a < b ? a : b;
-		public static int Min(int a, int b) => a < b ? a : b;
-		public static float Max(float a, float b) => a > b ? a : b;
-		public static int Max(int a, int b) => a > b ? a : b;
 		public static float Sqrt(float f) => MathF.Sqrt(f);
-		public static float Pow(float f, float p) => MathF.Pow(f, p);
 		public static float Sin(float f) => MathF.Sin(f);
 		public static float Cos(float f) => MathF.Cos(f);
-		public static float Sign(float f) => f >= 0 ? 1f : -1f;
-		public static float Floor(float f) => MathF.Floor(f);
 		public static float Ceil(float f) => MathF.Ceiling(f);
-		public static float Round(float f) => MathF.Round(f);
 		public static int FloorToInt(float f) => (int)MathF.Floor(f);
 		public static int CeilToInt(float f) => (int)MathF.Ceiling(f);
-		public static int RoundToInt(float f) => (int)MathF.Round(f);
-		public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
-		public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
 		public static float Clamp01(float v) => v < 0 ? 0 : v > 1 ? 1 : v;
-		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 	}
 
 	public static class Random
@@ -217,6 +154,5 @@ namespace UnityEngine
 		public static int Range(int min, int max) => max <= min ? min : s_rng.Next(min, max);
 		// both ends included
 		public static float Range(float min, float max) => min + (float)(s_rng.Next(0, (1 << 24) + 1) / (double)(1 << 24)) * (max - min);
-		public static float value => Range(0f, 1f);
 	}
 }

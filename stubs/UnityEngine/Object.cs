@@ -34,24 +34,15 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) => EngineLoop.DestroyLater(obj, 0f);
 		public static void Destroy(Object obj, float t) => EngineLoop.DestroyLater(obj, t);
-		public static void DestroyImmediate(Object obj) => EngineLoop.DestroyNow(obj);
 		public static void DontDestroyOnLoad(Object target) { }
 
-		public static Object Instantiate(Object original) => Cloner.Clone(original, null);
 		public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent);
 
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 		public static Object FindObjectOfType(Type type)
 		{
-			foreach (var go in EngineLoop.LiveObjects())
-			{
-				if (!go.activeInHierarchy) continue;
-				if (type == typeof(GameObject)) return go;
-				foreach (var c in go.m_components)
-					if (!c.m_destroyed && type.IsInstanceOfType(c)) return c;
-			}
-			return null;
+			Object[] all = FindObjectsOfType(type);
+			return all.Length > 0 ? all[0] : null;
 		}
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
@@ -86,16 +77,6 @@ namespace UnityEngine
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public class PropertyAttribute : Attribute { }
 	public sealed class TooltipAttribute : PropertyAttribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
-	public sealed class HeaderAttribute : PropertyAttribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
-	public sealed class RangeAttribute : PropertyAttribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-	public sealed class RequireComponent : Attribute
-	{
-		public Type m_Type0, m_Type1;
-		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-	}
 }

@@ -8,7 +8,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		static readonly List<Camera> s_cameras = new List<Camera>();
-		float? m_aspect;
 
 		public Camera() { s_cameras.Add(this); }
 		internal static void Forget() => s_cameras.Clear();
@@ -26,11 +25,9 @@ namespace UnityEngine
 
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
-		public float fieldOfView { get; set; } = 60f;
-		public int cullingMask { get; set; } = -1;
 		public RenderTexture targetTexture { get; set; }
 		public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
-		public float aspect { get => m_aspect ?? (PixelRect.height > 0 ? PixelRect.width / PixelRect.height : 1f); set => m_aspect = value; }
+		float aspect => PixelRect.height > 0 ? PixelRect.width / PixelRect.height : 1f;
 
 		Rect PixelRect
 		{
@@ -41,10 +38,10 @@ namespace UnityEngine
 			}
 		}
 
-		// half the view's width and height at distance z in front of the camera
+		// half the view's width and height at distance z in front of the camera (a perspective one has Unity's default 60° field of view)
 		Vector2 HalfSize(float z)
 		{
-			float h = orthographic ? orthographicSize : z * MathF.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+			float h = orthographic ? orthographicSize : z * MathF.Tan(60f * 0.5f * Mathf.Deg2Rad);
 			return new Vector2(h * aspect, h);
 		}
 
@@ -71,23 +68,9 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		Material m_material;
-		bool m_instanced;
 		Dictionary<int, object> m_block = new Dictionary<int, object>();
 
-		public bool enabled { get; set; } = true;
 		public int sortingOrder { get; set; }
-		public Material sharedMaterial { get => m_material; set { m_material = value; m_instanced = false; } }
-		// as in Unity, the first read makes the renderer's own copy
-		public Material material
-		{
-			get
-			{
-				if (!m_instanced && m_material != null) { m_material = new Material(m_material) { name = m_material.name + " (Instance)" }; m_instanced = true; }
-				return m_material;
-			}
-			set { m_material = value; m_instanced = true; }
-		}
 		public void GetPropertyBlock(MaterialPropertyBlock properties)
 		{
 			properties.m_values.Clear();
@@ -113,7 +96,6 @@ namespace UnityEngine
 		public float volume { get; set; } = 1f;
 		public bool mute { get => m_mute; set { if (m_mute != value) Debug.Log("[audio] " + (value ? "mute " : "unmute ") + ClipName(clip)); m_mute = value; } }
 		public bool loop { get; set; }
-		public bool isPlaying => m_playing;
 		public void Play() { m_playing = clip != null; m_paused = false; if (m_playing) Debug.Log("[audio] play " + ClipName(clip) + (loop ? " (loop)" : "")); }
 		public void Stop() { if (m_playing) Debug.Log("[audio] stop " + ClipName(clip)); m_playing = m_paused = false; }
 		public void Pause() { if (m_playing) Debug.Log("[audio] pause " + ClipName(clip)); m_paused |= m_playing; m_playing = false; }

@@ -74,11 +74,6 @@ namespace UnityEngine
 			get => m_parent == null ? m_localRotation : m_parent.rotation * m_localRotation;
 			set => localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value;
 		}
-		public Vector3 eulerAngles
-		{
-			get => m_parent == null ? localEulerAngles : rotation.eulerAngles;
-			set { if (m_parent == null) localEulerAngles = value; else rotation = Quaternion.Euler(value); }
-		}
 		public Vector3 lossyScale => m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale);
 
 		public Vector3 TransformPoint(Vector3 p)
