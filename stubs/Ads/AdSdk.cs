@@ -1,7 +1,6 @@
 // Stand-in for the ad network the game's ADMgr calls (namespace Ads): a rewarded video loads after 1 s and is
 // watched to the end 2 s after it is shown (game time); the banner shows and hides on the next frame.
 using System;
-using System.Collections;
 using UnityEngine;
 
 namespace Ads
@@ -14,12 +13,11 @@ namespace Ads
 		public static event Action onBannerHidden;
 
 		public static bool IsRewardedVideoReady { get; private set; }
-		public static bool IsBannerShowing { get; private set; }
 
 		public static void LoadRewardedVideo()
 		{
 			Debug.Log("[Ads] load rewarded video");
-			AdsRunner.After(1f, () =>
+			ServiceRunner.After(1f, () =>
 			{
 				IsRewardedVideoReady = true;
 				Debug.Log("[Ads] rewarded video loaded");
@@ -32,7 +30,7 @@ namespace Ads
 			if (!IsRewardedVideoReady)
 			{
 				Debug.Log("[Ads] show rewarded video: none is ready");
-				AdsRunner.After(0, () =>
+				ServiceRunner.After(0, () =>
 				{
 					Debug.Log("[Ads] rewarded video closed, not watched");
 					if (onRewardedVideoClosed != null) onRewardedVideoClosed(false);
@@ -40,7 +38,7 @@ namespace Ads
 				return;
 			}
 			Debug.Log("[Ads] show rewarded video");
-			AdsRunner.After(2f, () =>
+			ServiceRunner.After(2f, () =>
 			{
 				IsRewardedVideoReady = false;
 				Debug.Log("[Ads] rewarded video closed, watched to the end");
@@ -51,9 +49,8 @@ namespace Ads
 		public static void ShowBanner()
 		{
 			Debug.Log("[Ads] show banner");
-			AdsRunner.After(0, () =>
+			ServiceRunner.After(0, () =>
 			{
-				IsBannerShowing = true;
 				Debug.Log("[Ads] banner shown");
 				if (onBannerShown != null) onBannerShown();
 			});
@@ -62,37 +59,11 @@ namespace Ads
 		public static void HideBanner()
 		{
 			Debug.Log("[Ads] hide banner");
-			AdsRunner.After(0, () =>
+			ServiceRunner.After(0, () =>
 			{
-				IsBannerShowing = false;
 				Debug.Log("[Ads] banner hidden");
 				if (onBannerHidden != null) onBannerHidden();
 			});
-		}
-	}
-
-	// hidden behaviour that runs the network's answers after a delay in game time (0: the next frame)
-	class AdsRunner : MonoBehaviour
-	{
-		static AdsRunner _runner;
-
-		internal static void After(float seconds, Action answer)
-		{
-			if (_runner == null)
-			{
-				var go = new GameObject("[Ads]");
-				go.hideFlags = HideFlags.HideAndDontSave;
-				DontDestroyOnLoad(go);
-				_runner = go.AddComponent<AdsRunner>();
-			}
-			_runner.StartCoroutine(Run(seconds, answer));
-		}
-
-		static IEnumerator Run(float seconds, Action answer)
-		{
-			if (seconds > 0) yield return new WaitForSeconds(seconds);
-			else yield return null;
-			answer();
 		}
 	}
 }

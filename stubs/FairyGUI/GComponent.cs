@@ -126,7 +126,6 @@ namespace FairyGUI
 	public class Controller
 	{
 		public string name;
-		public GComponent parent { get; internal set; }
 		internal List<string> _pageNames = new List<string>();
 		int _selectedIndex;
 

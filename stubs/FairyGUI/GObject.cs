@@ -9,40 +9,19 @@ namespace FairyGUI
 	public delegate void EventCallback0();
 	public delegate void EventCallback1(EventContext context);
 
-	public class InputEvent
-	{
-		public float x;
-		public float y;
-	}
-
-	public class EventContext
-	{
-		public object sender;
-		public object initiator;
-		public string type;
-		public object data;
-		public InputEvent inputEvent;
-	}
+	/// <summary>What a listener gets with the event (the game reads nothing from it).</summary>
+	public class EventContext { }
 
 	public class EventListener
 	{
-		readonly object _owner;
-		readonly string _type;
 		readonly List<Delegate> _callbacks = new List<Delegate>();
-
-		public EventListener(object owner, string type) { _owner = owner; _type = type; }
-
-		public bool isEmpty => _callbacks.Count == 0;
 
 		public void Add(EventCallback0 callback) { _callbacks.Remove(callback); _callbacks.Add(callback); }
 		public void Add(EventCallback1 callback) { _callbacks.Remove(callback); _callbacks.Add(callback); }
 
-		internal bool Dispatch(EventContext context)
+		internal void Dispatch()
 		{
-			if (_callbacks.Count == 0)
-				return false;
-			context.sender = _owner;
-			context.type = _type;
+			var context = new EventContext();
 			foreach (Delegate d in _callbacks.ToArray())
 			{
 				if (d is EventCallback0 c0)
@@ -50,7 +29,6 @@ namespace FairyGUI
 				else
 					((EventCallback1)d)(context);
 			}
-			return true;
 		}
 	}
 
@@ -107,10 +85,9 @@ namespace FairyGUI
 		public string baseUserData { get; set; }
 		public bool isDisposed { get; private set; }
 
-		public EventListener onClick => _onClick ?? (_onClick = new EventListener(this, "onClick"));
-		public EventListener onTouchBegin => _onTouchBegin ?? (_onTouchBegin = new EventListener(this, "onTouchBegin"));
-		public EventListener onTouchEnd => _onTouchEnd ?? (_onTouchEnd = new EventListener(this, "onTouchEnd"));
-		internal bool hasClickListeners => _onClick != null && !_onClick.isEmpty;
+		public EventListener onClick => _onClick ?? (_onClick = new EventListener());
+		public EventListener onTouchBegin => _onTouchBegin ?? (_onTouchBegin = new EventListener());
+		public EventListener onTouchEnd => _onTouchEnd ?? (_onTouchEnd = new EventListener());
 
 		public float x { get => _x; set => SetPosition(value, _y, _z); }
 		public float y { get => _y; set => SetPosition(_x, value, _z); }

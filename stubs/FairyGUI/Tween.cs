@@ -120,18 +120,15 @@ namespace FairyGUI
 		static readonly List<Transition> _playing = new List<Transition>();
 
 		public string name;
-		public GComponent owner { get; private set; }
 		public float time;
-		public float timeScale = 1;
 		public bool ignoreEngineTimeScale = true;
 		public bool playing { get; private set; }
 
 		float _elapsed, _end;
 		PlayCompleteCallback _onComplete;
 
-		internal Transition(GComponent owner, string name, float time)
+		internal Transition(string name, float time)
 		{
-			this.owner = owner;
 			this.name = name;
 			this.time = time;
 		}
@@ -178,7 +175,7 @@ namespace FairyGUI
 			{
 				if (!t.playing)
 					continue;
-				t._elapsed += (t.ignoreEngineTimeScale ? unscaledDt : dt) * t.timeScale;
+				t._elapsed += t.ignoreEngineTimeScale ? unscaledDt : dt;
 				if (t._elapsed >= t._end)
 					t.End(true);
 			}

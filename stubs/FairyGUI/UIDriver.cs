@@ -70,19 +70,15 @@ namespace FairyGUI
 					return false;
 				}
 			}
-			Vector2 at = target.LocalToGlobal(new Vector2(target.width / 2, target.height / 2));
-			var input = new InputEvent { x = at.x, y = at.y };
-			target.onTouchBegin.Dispatch(new EventContext { initiator = target, inputEvent = input });
-			target.onTouchEnd.Dispatch(new EventContext { initiator = target, inputEvent = input });
-			var context = new EventContext { initiator = target, inputEvent = input };
+			target.onTouchBegin.Dispatch();
+			target.onTouchEnd.Dispatch();
 			for (GObject o = target; o != null; o = o.parent)
 			{
 				if (o is GButton button)
 					button.HandleClick();
-				if (o.hasClickListeners)
-					o.onClick.Dispatch(context);
+				o.onClick.Dispatch();
 				if (o.parent is GList list)
-					list.HandleItemClick(o, context);
+					list.HandleItemClick(o);
 			}
 			return true;
 		}

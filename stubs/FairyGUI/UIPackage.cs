@@ -17,7 +17,7 @@
 // gearDisplay="c:page,page" (shown only on those pages of controller c of the same component; name or index);
 // text (text, input, label, button); title icon (label, button; also set the child named title / icon);
 // mode="Common|Check|Radio" selected (button; a controller named "button" follows selected: up/down);
-// url (loader); fillAmount (image); value max min (progressbar); item="ui://Pkg/Item" virtual selectedIndex (list).
+// url (loader); fillAmount (image); value (progressbar); item="ui://Pkg/Item" virtual selectedIndex (list).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -172,7 +172,7 @@ namespace FairyGUI
 					string kind = sub.Name.LocalName;
 					if (kind == "controller")
 					{
-						var c = new Controller { name = (string)sub.Attribute("name"), parent = com };
+						var c = new Controller { name = (string)sub.Attribute("name") };
 						string pages = (string)sub.Attribute("pages");
 						if (!string.IsNullOrEmpty(pages))
 							foreach (string page in pages.Split(','))
@@ -183,7 +183,7 @@ namespace FairyGUI
 						com._controllers.Add(c);
 					}
 					else if (kind == "transition")
-						com._transitions.Add(new Transition(com, (string)sub.Attribute("name"), new Attrs(sub).Float("time", 0)));
+						com._transitions.Add(new Transition((string)sub.Attribute("name"), new Attrs(sub).Float("time", 0)));
 					else
 					{
 						GObject child = CreateChild(sub, (string)e.Attribute("item"));

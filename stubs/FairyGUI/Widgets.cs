@@ -70,12 +70,9 @@ namespace FairyGUI
 
 	public class GGraph : GObject
 	{
-		DisplayObject _native;
-
 		/// <summary>Hangs the native object (a GoWrapper) under this graph's display object.</summary>
 		public void SetNativeObject(DisplayObject obj)
 		{
-			_native = obj;
 			if (obj != null)
 				obj.gameObject.transform.SetParent(displayObject.gameObject.transform, false);
 		}
@@ -185,15 +182,11 @@ namespace FairyGUI
 
 	public class GProgressBar : GComponent
 	{
-		public double min;
-		public double max = 100;
 		public double value;
 
 		internal override void ApplyAttributes(UIPackage.Attrs a)
 		{
 			base.ApplyAttributes(a);
-			if (a.Has("min")) min = a.Float("min", 0);
-			if (a.Has("max")) max = a.Float("max", 100);
 			if (a.Has("value")) value = a.Float("value", 0);
 		}
 	}
@@ -209,7 +202,7 @@ namespace FairyGUI
 		EventListener _onClickItem;
 		readonly Dictionary<string, Stack<GObject>> _pool = new Dictionary<string, Stack<GObject>>();
 
-		public EventListener onClickItem => _onClickItem ?? (_onClickItem = new EventListener(this, "onClickItem"));
+		public EventListener onClickItem => _onClickItem ?? (_onClickItem = new EventListener());
 
 		public void SetVirtual() { isVirtual = true; }
 
@@ -269,11 +262,11 @@ namespace FairyGUI
 		/// <summary>Nothing is drawn, so there is nothing to scroll.</summary>
 		public void ScrollToView(int index, bool ani = false, bool setFirst = false) { }
 
-		/// <summary>What a tap on an item does to the list: select it, then onClickItem with the item as data.</summary>
-		internal void HandleItemClick(GObject item, EventContext context)
+		/// <summary>What a tap on an item does to the list: select it, then onClickItem.</summary>
+		internal void HandleItemClick(GObject item)
 		{
 			selectedIndex = GetChildIndex(item);
-			_onClickItem?.Dispatch(new EventContext { initiator = context.initiator, inputEvent = context.inputEvent, data = item });
+			_onClickItem?.Dispatch();
 		}
 
 		internal override void ApplyAttributes(UIPackage.Attrs a)

@@ -1,7 +1,6 @@
 // Stand-in for the SMS verification service AuthorSDK calls (namespace Sms): sends a fresh random 4-digit code
 // (printed, as the phone would show it) and checks it; answers on the next frame.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -19,7 +18,7 @@ namespace Sms
 			string code = _random.Next(10000).ToString("D4");
 			_codes[zone + " " + phone] = code;
 			Debug.Log("[Sms] code for " + zone + " " + phone + ": " + code);
-			SmsRunner.NextFrame(() => onComplete(ActionGetCode, phone));
+			ServiceRunner.After(0, () => onComplete(ActionGetCode, phone));
 		}
 
 		public static void CommitCode(string zone, string phone, string code, Action<int, object> onComplete, Action<int, object> onError)
@@ -28,35 +27,11 @@ namespace Sms
 			bool ok = _codes.TryGetValue(key, out sent) && sent == code;
 			if (ok) _codes.Remove(key);
 			Debug.Log("[Sms] commit code for " + key + ": " + (ok ? "ok" : "wrong code"));
-			SmsRunner.NextFrame(() =>
+			ServiceRunner.After(0, () =>
 			{
 				if (ok) onComplete(ActionCommitCode, phone);
 				else onError(ActionCommitCode, "wrong code");
 			});
-		}
-	}
-
-	// hidden behaviour that runs the service's answers on the next frame
-	class SmsRunner : MonoBehaviour
-	{
-		static SmsRunner _runner;
-
-		internal static void NextFrame(Action answer)
-		{
-			if (_runner == null)
-			{
-				var go = new GameObject("[Sms]");
-				go.hideFlags = HideFlags.HideAndDontSave;
-				DontDestroyOnLoad(go);
-				_runner = go.AddComponent<SmsRunner>();
-			}
-			_runner.StartCoroutine(Run(answer));
-		}
-
-		static IEnumerator Run(Action answer)
-		{
-			yield return null;
-			answer();
 		}
 	}
 }

@@ -71,7 +71,6 @@ namespace Spine.Unity
 
 	public class SkeletonAnimation : MonoBehaviour
 	{
-		public SkeletonDataAsset skeletonDataAsset;
 		public AnimationState state;
 		public Skeleton skeleton;
 		public float timeScale = 1;
@@ -82,7 +81,6 @@ namespace Spine.Unity
 		{
 			gameObject.AddComponent<MeshRenderer>();
 			SkeletonAnimation animation = gameObject.AddComponent<SkeletonAnimation>();
-			animation.skeletonDataAsset = skeletonDataAsset;
 			animation.skeleton = new Skeleton();
 			animation.state = new AnimationState(skeletonDataAsset.GetAnimationDuration);
 			return animation;

@@ -20,8 +20,7 @@ namespace UnityEngine
 
 	public class RenderTexture : Texture
 	{
-		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
-		public int depth { get; set; }
+		internal RenderTexture(int width, int height) { this.width = width; this.height = height; }
 		public static RenderTexture active { get; set; }
 	}
 
@@ -29,7 +28,6 @@ namespace UnityEngine
 	{
 		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }
 
 		internal static Sprite Placeholder()
 		{
@@ -37,7 +35,7 @@ namespace UnityEngine
 			return Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
 		}
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-			new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height) };
+			new Sprite { texture = texture, rect = rect };
 	}
 
 	public class Shader : Object

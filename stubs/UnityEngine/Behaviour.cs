@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine (the Unity engine): Behaviour, MonoBehaviour, coroutines and the yield instructions.
+// Stand-in for UnityEngine (the Unity engine): Behaviour, MonoBehaviour, coroutines and the yield instructions;
+// also the hidden behaviour on which the outside services' stand-ins (Ads, Sms) answer later.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -56,6 +57,31 @@ namespace UnityEngine
 	public abstract class CustomYieldInstruction
 	{
 		public abstract bool keepWaiting { get; }
+	}
+
+	// Runs an outside service's answer after a delay in game time (0: on the next frame), on one hidden behaviour.
+	internal class ServiceRunner : MonoBehaviour
+	{
+		static ServiceRunner s_runner;
+
+		internal static void After(float seconds, Action answer)
+		{
+			if (s_runner == null)
+			{
+				var go = new GameObject("[Services]");
+				go.hideFlags = HideFlags.HideAndDontSave;
+				DontDestroyOnLoad(go);
+				s_runner = go.AddComponent<ServiceRunner>();
+			}
+			s_runner.StartCoroutine(Run(seconds, answer));
+		}
+
+		static IEnumerator Run(float seconds, Action answer)
+		{
+			if (seconds > 0) yield return new WaitForSeconds(seconds);
+			else yield return null;
+			answer();
+		}
 	}
 
 	// Finds Unity's messages (Awake, Start, Update, ...) by reflection, private or public, declared or inherited.

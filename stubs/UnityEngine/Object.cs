@@ -78,5 +78,5 @@ namespace UnityEngine
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public class PropertyAttribute : Attribute { }
-	public sealed class TooltipAttribute : PropertyAttribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
+	public sealed class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
 }

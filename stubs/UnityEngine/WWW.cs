@@ -16,7 +16,6 @@ namespace UnityEngine
 
 		public WWW(string url)
 		{
-			this.url = url;
 			if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
 				Task.Run(() => Download(url));
 			else
@@ -40,7 +39,6 @@ namespace UnityEngine
 			m_done = true;
 		}
 
-		public string url { get; }
 		public bool isDone => m_done;
 		public float progress => m_done ? 1f : 0f;
 		public string error => m_done ? m_error : null;
