@@ -9,52 +9,19 @@ namespace FairyGUI
 	public delegate void EventCallback0();
 	public delegate void EventCallback1(EventContext context);
 
-	public class InputEvent
-	{
-		public float x;
-		public float y;
-		public Vector2 position => new Vector2(x, y);
-	}
-
-	public class EventContext
-	{
-		public object sender;
-		public object initiator;
-		public string type;
-		public object data;
-		public InputEvent inputEvent;
-		internal bool _stopsPropagation;
-
-		public void StopPropagation() { _stopsPropagation = true; }
-	}
+	/// <summary>What a listener gets with the event (the game reads nothing from it).</summary>
+	public class EventContext { }
 
 	public class EventListener
 	{
-		readonly object _owner;
-		readonly string _type;
 		readonly List<Delegate> _callbacks = new List<Delegate>();
-
-		public EventListener(object owner, string type) { _owner = owner; _type = type; }
-
-		public bool isEmpty => _callbacks.Count == 0;
 
 		public void Add(EventCallback0 callback) { _callbacks.Remove(callback); _callbacks.Add(callback); }
 		public void Add(EventCallback1 callback) { _callbacks.Remove(callback); _callbacks.Add(callback); }
-		public void Remove(EventCallback0 callback) { _callbacks.Remove(callback); }
-		public void Remove(EventCallback1 callback) { _callbacks.Remove(callback); }
-		public void Set(EventCallback0 callback) { _callbacks.Clear(); if (callback != null) _callbacks.Add(callback); }
-		public void Set(EventCallback1 callback) { _callbacks.Clear(); if (callback != null) _callbacks.Add(callback); }
-		public void Clear() { _callbacks.Clear(); }
 
-		public bool Call() { return Call(null); }
-		public bool Call(object data) { return Dispatch(new EventContext { initiator = _owner, data = data }); }
-
-		internal bool Dispatch(EventContext context)
+		internal void Dispatch()
 		{
-			if (_callbacks.Count == 0)
-				return false;
-			context.sender = _owner;
-			context.type = _type;
+			var context = new EventContext();
 			foreach (Delegate d in _callbacks.ToArray())
 			{
 				if (d is EventCallback0 c0)
@@ -62,7 +29,6 @@ namespace FairyGUI
 				else
 					((EventCallback1)d)(context);
 			}
-			return true;
 		}
 	}
 
@@ -100,7 +66,6 @@ namespace FairyGUI
 	public class GObject
 	{
 		public string name = string.Empty;
-		public object data;
 		public bool draggable;
 		public Rect? dragBounds;
 		internal PackageItem packageItem;
@@ -120,10 +85,9 @@ namespace FairyGUI
 		public string baseUserData { get; set; }
 		public bool isDisposed { get; private set; }
 
-		public EventListener onClick => _onClick ?? (_onClick = new EventListener(this, "onClick"));
-		public EventListener onTouchBegin => _onTouchBegin ?? (_onTouchBegin = new EventListener(this, "onTouchBegin"));
-		public EventListener onTouchEnd => _onTouchEnd ?? (_onTouchEnd = new EventListener(this, "onTouchEnd"));
-		internal bool hasClickListeners => _onClick != null && !_onClick.isEmpty;
+		public EventListener onClick => _onClick ?? (_onClick = new EventListener());
+		public EventListener onTouchBegin => _onTouchBegin ?? (_onTouchBegin = new EventListener());
+		public EventListener onTouchEnd => _onTouchEnd ?? (_onTouchEnd = new EventListener());
 
 		public float x { get => _x; set => SetPosition(value, _y, _z); }
 		public float y { get => _y; set => SetPosition(_x, value, _z); }
@@ -169,7 +133,6 @@ namespace FairyGUI
 
 		public float scaleX { get => _scaleX; set => SetScale(value, _scaleY); }
 		public float scaleY { get => _scaleY; set => SetScale(_scaleX, value); }
-		public Vector2 scale { get => new Vector2(_scaleX, _scaleY); set => SetScale(value.x, value.y); }
 
 		public void SetScale(float sx, float sy)
 		{
@@ -299,11 +262,6 @@ namespace FairyGUI
 			for (int i = chain.Count - 1; i >= 0; i--)
 				pt = chain[i].ParentToLocal(pt);
 			return pt;
-		}
-
-		public Vector2 LocalToRoot(Vector2 pt, GRoot r)
-		{
-			return (r ?? GRoot.inst).GlobalToLocal(LocalToGlobal(pt));
 		}
 
 		public virtual void Dispose()

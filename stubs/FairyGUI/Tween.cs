@@ -120,31 +120,25 @@ namespace FairyGUI
 		static readonly List<Transition> _playing = new List<Transition>();
 
 		public string name;
-		public GComponent owner { get; private set; }
 		public float time;
-		public float timeScale = 1;
 		public bool ignoreEngineTimeScale = true;
 		public bool playing { get; private set; }
 
 		float _elapsed, _end;
 		PlayCompleteCallback _onComplete;
 
-		internal Transition(GComponent owner, string name, float time)
+		internal Transition(string name, float time)
 		{
-			this.owner = owner;
 			this.name = name;
 			this.time = time;
 		}
 
 		public void Play() { Play(1, 0, null); }
 		public void Play(PlayCompleteCallback onComplete) { Play(1, 0, onComplete); }
-		public void Play(int times, float delay, PlayCompleteCallback onComplete) { Start(times, delay, onComplete, false); }
-		public void PlayReverse() { PlayReverse(1, 0, null); }
-		public void PlayReverse(PlayCompleteCallback onComplete) { PlayReverse(1, 0, onComplete); }
-		public void PlayReverse(int times, float delay, PlayCompleteCallback onComplete) { Start(times, delay, onComplete, true); }
+		public void PlayReverse() { Play(1, 0, null); } // nothing moves, so backwards lasts as long
 
 		/// <summary>Plays times (-1: loops until Stop) after delay, then calls onComplete.</summary>
-		void Start(int times, float delay, PlayCompleteCallback onComplete, bool reverse)
+		public void Play(int times, float delay, PlayCompleteCallback onComplete)
 		{
 			Stop();
 			_onComplete = onComplete;
@@ -153,16 +147,17 @@ namespace FairyGUI
 			playing = true;
 			if (_end <= 0)
 			{
-				Complete();
+				End(true);
 				return;
 			}
 			UIUpdater.Ensure();
 			_playing.Add(this);
 		}
 
-		public void Stop() { Stop(true, false); }
+		public void Stop() { End(false); }
 
-		public void Stop(bool setToComplete, bool processCallback)
+		// stops playing; calls onComplete when it played to the end
+		void End(bool completed)
 		{
 			if (!playing)
 				return;
@@ -170,17 +165,8 @@ namespace FairyGUI
 			_playing.Remove(this);
 			PlayCompleteCallback cb = _onComplete;
 			_onComplete = null;
-			if (processCallback)
+			if (completed)
 				cb?.Invoke();
-		}
-
-		void Complete()
-		{
-			playing = false;
-			_playing.Remove(this);
-			PlayCompleteCallback cb = _onComplete;
-			_onComplete = null;
-			cb?.Invoke();
 		}
 
 		internal static void TickAll(float dt, float unscaledDt)
@@ -189,9 +175,9 @@ namespace FairyGUI
 			{
 				if (!t.playing)
 					continue;
-				t._elapsed += (t.ignoreEngineTimeScale ? unscaledDt : dt) * t.timeScale;
+				t._elapsed += t.ignoreEngineTimeScale ? unscaledDt : dt;
 				if (t._elapsed >= t._end)
-					t.Complete();
+					t.End(true);
 			}
 		}
 	}

@@ -53,7 +53,7 @@ namespace FairyGUI
 		}
 
 		/// <summary>Taps the object at PATH: touch begin/end, then onClick bubbling up to the stage; a Check/Radio
-		/// button on the way changes selected first (onChanged), a list item is selected (the list's onClickItem).</summary>
+		/// button on the way changes selected first, a list item is selected (the list's onClickItem).</summary>
 		public static bool Click(string path)
 		{
 			GObject target = Find(path);
@@ -70,24 +70,20 @@ namespace FairyGUI
 					return false;
 				}
 			}
-			Vector2 at = target.LocalToGlobal(new Vector2(target.width / 2, target.height / 2));
-			var input = new InputEvent { x = at.x, y = at.y };
-			target.onTouchBegin.Dispatch(new EventContext { initiator = target, inputEvent = input });
-			target.onTouchEnd.Dispatch(new EventContext { initiator = target, inputEvent = input });
-			var context = new EventContext { initiator = target, inputEvent = input };
-			for (GObject o = target; o != null && !context._stopsPropagation; o = o.parent)
+			target.onTouchBegin.Dispatch();
+			target.onTouchEnd.Dispatch();
+			for (GObject o = target; o != null; o = o.parent)
 			{
 				if (o is GButton button)
 					button.HandleClick();
-				if (o.hasClickListeners)
-					o.onClick.Dispatch(context);
+				o.onClick.Dispatch();
 				if (o.parent is GList list)
-					list.HandleItemClick(o, context);
+					list.HandleItemClick(o);
 			}
 			return true;
 		}
 
-		/// <summary>Types TEXT into the input (or label, text field) at PATH and fires onChanged.</summary>
+		/// <summary>Types TEXT into the input (or label, text field) at PATH.</summary>
 		public static bool Type(string path, string text)
 		{
 			GObject target = Find(path);
@@ -96,7 +92,6 @@ namespace FairyGUI
 			if (target is GTextField field)
 			{
 				field.text = text;
-				(field as GTextInput)?.onChanged.Call();
 				return true;
 			}
 			if (target is GLabel lbl)

@@ -39,11 +39,7 @@ namespace FairyGUI
 
 	public class GRichTextField : GTextField { }
 
-	public class GTextInput : GTextField
-	{
-		EventListener _onChanged;
-		public EventListener onChanged => _onChanged ?? (_onChanged = new EventListener(this, "onChanged"));
-	}
+	public class GTextInput : GTextField { }
 
 	public class GImage : GObject
 	{
@@ -74,12 +70,9 @@ namespace FairyGUI
 
 	public class GGraph : GObject
 	{
-		DisplayObject _native;
-
 		/// <summary>Hangs the native object (a GoWrapper) under this graph's display object.</summary>
 		public void SetNativeObject(DisplayObject obj)
 		{
-			_native = obj;
 			if (obj != null)
 				obj.gameObject.transform.SetParent(displayObject.gameObject.transform, false);
 		}
@@ -153,9 +146,6 @@ namespace FairyGUI
 	{
 		public ButtonMode mode;
 		bool _selected;
-		EventListener _onChanged;
-
-		public EventListener onChanged => _onChanged ?? (_onChanged = new EventListener(this, "onChanged"));
 
 		/// <summary>A controller named "button" follows it: page "down" (or 1) when selected, "up" (or 0) when not.</summary>
 		public bool selected
@@ -179,10 +169,7 @@ namespace FairyGUI
 			if (UIConfig.buttonSound != null && UIConfig.buttonSound.nativeClip != null && GRoot.inst.soundVolume > 0)
 				Debug.Log("[audio] sound " + UIConfig.buttonSound.nativeClip.name);
 			if (mode == ButtonMode.Check || (mode == ButtonMode.Radio && !_selected))
-			{
 				selected = !_selected;
-				_onChanged?.Call();
-			}
 		}
 
 		internal override void ApplyAttributes(UIPackage.Attrs a)
@@ -195,15 +182,11 @@ namespace FairyGUI
 
 	public class GProgressBar : GComponent
 	{
-		public double min;
-		public double max = 100;
 		public double value;
 
 		internal override void ApplyAttributes(UIPackage.Attrs a)
 		{
 			base.ApplyAttributes(a);
-			if (a.Has("min")) min = a.Float("min", 0);
-			if (a.Has("max")) max = a.Float("max", 100);
 			if (a.Has("value")) value = a.Float("value", 0);
 		}
 	}
@@ -219,7 +202,7 @@ namespace FairyGUI
 		EventListener _onClickItem;
 		readonly Dictionary<string, Stack<GObject>> _pool = new Dictionary<string, Stack<GObject>>();
 
-		public EventListener onClickItem => _onClickItem ?? (_onClickItem = new EventListener(this, "onClickItem"));
+		public EventListener onClickItem => _onClickItem ?? (_onClickItem = new EventListener());
 
 		public void SetVirtual() { isVirtual = true; }
 
@@ -263,12 +246,6 @@ namespace FairyGUI
 			stack.Push(child);
 		}
 
-		public void RemoveChildrenToPool()
-		{
-			while (numChildren > 0)
-				RemoveChildToPool(GetChildAt(numChildren - 1));
-		}
-
 		/// <summary>Selects one item (button items show it as selected; Check buttons keep their own state).</summary>
 		public int selectedIndex
 		{
@@ -285,11 +262,11 @@ namespace FairyGUI
 		/// <summary>Nothing is drawn, so there is nothing to scroll.</summary>
 		public void ScrollToView(int index, bool ani = false, bool setFirst = false) { }
 
-		/// <summary>What a tap on an item does to the list: select it, then onClickItem with the item as data.</summary>
-		internal void HandleItemClick(GObject item, EventContext context)
+		/// <summary>What a tap on an item does to the list: select it, then onClickItem.</summary>
+		internal void HandleItemClick(GObject item)
 		{
 			selectedIndex = GetChildIndex(item);
-			_onClickItem?.Dispatch(new EventContext { initiator = context.initiator, inputEvent = context.inputEvent, data = item });
+			_onClickItem?.Dispatch();
 		}
 
 		internal override void ApplyAttributes(UIPackage.Attrs a)
@@ -307,11 +284,7 @@ namespace FairyGUI
 		public NAudioClip(AudioClip clip) { nativeClip = clip; }
 	}
 
-	public class NTexture
-	{
-		public Texture nativeTexture;
-		public NTexture(Texture texture) { nativeTexture = texture; }
-	}
+	public class NTexture { }
 
 	public class BaseFont
 	{
