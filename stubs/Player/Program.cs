@@ -142,7 +142,10 @@ public static class Program
 				EngineLoop.Step();
 				break;
 			case "key":
-				Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest));
+				if (Enum.TryParse(rest, out KeyCode key))
+					Input.PressKey(key);
+				else
+					Console.WriteLine("key: the game reads no key " + rest);
 				EngineLoop.Step();
 				break;
 			case "pause":
