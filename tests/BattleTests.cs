@@ -140,6 +140,7 @@ public class BattleTests
 		Assert.Contains("怪兽scale", output); // the giant shrinks back after its 5 s
 		Assert.Contains("game_trap_spring", output);
 		Assert.Contains("game_trap_banana", output);
+		Assert.Contains("[audio] sound music/game_trap_obstacle", output);
 		Assert.Contains("game_bomb_fly_out", output); // launched when the HUD's warning line has twinkled
 	}
 

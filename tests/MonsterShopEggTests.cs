@@ -51,7 +51,8 @@ public class MonsterShopEggTests : IDisposable
 			"click MainUI/left_node/btn_monster;frames 30;ui;click MonsterUI/bottomList/list/0/list/3;frames 3;ui;" +
 			"click MonsterUI/bottomList/list/1/list/2;frames 3;ui;click MonsterUI/btn_attack;frames 30;ui;click ShopUI/comBack/btn_back;frames 30;" +
 			"click MonsterUI/bottomList/list/0/list/2;frames 3;ui;click MonsterUI/btn_attack;frames 30;ui;click EggUI/comBack/btn_back;frames 30;" +
-			"click MonsterUI/bottomList/list/0/list/1;frames 3;click MonsterUI/btn_attack;frames 40;ui;click MainUI/left_node/btn_monster;frames 30;ui");
+			"click MonsterUI/bottomList/list/0/list/1;frames 3;click MonsterUI/btn_attack;frames 40;ui;click MainUI/left_node/btn_monster;frames 30;ui;" +
+			"click MonsterUI/btn_upgrade;frames 30;ui");
 		string[] d = Dumps(o);
 		string first = d[1];
 		Has(first, "MonsterUI [Window] state=current", "txt_monster_name [Text] \"Rexo\"", "star=1", "txt_name [Text] \"Giant\"");
@@ -64,6 +65,7 @@ public class MonsterShopEggTests : IDisposable
 		Has(d[6], "EggUI [Window]");
 		Assert.StartsWith("MainUI [Window]", d[7]);
 		Has(d[8], "MonsterUI [Window] state=current", "txt_monster_name [Text] \"Puddle\"", "star=2");
+		Has(d[9], "UpgradeUI [Window]", "  txt_name [Text] \"Puddle\"", "star=2");
 	}
 
 	[Fact]
@@ -84,7 +86,7 @@ public class MonsterShopEggTests : IDisposable
 	{
 		string o = Play(Owns(Mon(1001, 3)) + ",'CompBag':{'items':[{'id':3001,'num':3},{'id':3002,'num':1},{'id':3004,'num':1}]}",
 			"click MainUI/right_node/btn_upgrade;frames 30;ui;click UpgradeUI/material2;frames 10;ui;click FoodInfo/btn_feed;frames 40;" +
-			"click UpgradeUI/material1;frames 10;ui;click PropSynthesis/btn_produce;frames 10;ui;click FoodInfo/btn_feed;frames 40;ui;" +
+			"click UpgradeUI/material1;frames 10;ui;click PropSynthesis/btn_produce;frames 10;ui;click FoodInfo/btn_feed;frames 40;click UpgradeUI/material1;frames 10;ui;" +
 			"click UpgradeUI/upgrade;frames 60;ui");
 		string[] d = Dumps(o);
 		Has(d[1], "UpgradeUI [Window] upgrade=feed", "star=3", "state=compose num=hide color=normal\n    icon [Loader] url=icon/item/3007",
@@ -92,7 +94,7 @@ public class MonsterShopEggTests : IDisposable
 		Has(d[2], "FoodInfo [Window] c1=feed", "txt_foodId [Text] \"Mushroom\"");
 		Has(d[3], "PropSynthesis [Window] status=two", "material2 [Button:ItemCell] state=fed", "url=icon/item/3001\n    txt_own [Text] \"3\"\n    txt_need [Text] \"2\"");
 		Has(d[4], "FoodInfo [Window] c1=feed", "txt_foodId [Text] \"Fish Burger\"");
-		Has(d[5], "UpgradeUI [Window] upgrade=can");
+		Has(d[5], "FoodInfo [Window] c1=fed", "UpgradeUI [Window] upgrade=can"); // slot 0 fed
 		Has(d[6], "star=4", "state=gray num=hide color=normal\n    icon [Loader] url=icon/item/3005");
 	}
 
@@ -159,7 +161,8 @@ public class MonsterShopEggTests : IDisposable
 	[Fact]
 	public void GiftPackIsClaimedThroughAVideo()
 	{
-		string o = Play("", "click MainUI/right_node/btn_gift;frames 30;ui;click GiftUI/btn_go;wait 5;ui");
+		string o = Play("", "click MainUI/right_node/btn_gift;frames 30;click GiftUI/popFrame/btn_close;click MainUI/right_node/btn_shop;frames 30;" +
+			"click ShopUI/comBack/btn_back;frames 40;click MainUI/right_node/btn_gift;frames 30;ui;click GiftUI/btn_go;wait 5;ui"); // still there once closed
 		string[] d = Dumps(o);
 		Has(d[1], "item_0 [Label:GiftItem] \"x250\"\n    icon [Loader] url=ui://Common/icon_gold");
 		Assert.Matches("item_1 \\[Label:GiftItem\\] \"x1\"\n    icon \\[Loader\\] url=icon/item/300[456]", d[1]);

@@ -30,7 +30,7 @@ public class FoodInfo : UIWindow
         item.icon = GameCfg.ITEM_ICON_PATH + item2.pic;
         txtFoodId.text = item2.name.ToString();
         txtFood.text = "";
-        if (info.monster > 0 && info.feedIndex > 0)
+        if (info.monster > 0 && info.feedIndex >= 0)
         {
             if (ClientData.I.CheckMonsterFeeded(info.monster, info.feedIndex))
             {

@@ -163,11 +163,6 @@ public class UpgradeUI : UIWindow
             monsterSpine.ShowSpine(_monsterData.spine, _monsterData.dir, 1f, false);
         }
 
-        if (monsterId == selectMonsterId)
-        {
-            return;
-        }
-        this.selectMonsterId = monsterId;
         if (_monsterData != null)
         {
             txtName.text = _monsterData.name;
@@ -176,6 +171,11 @@ public class UpgradeUI : UIWindow
         {
             txtName.text = "";
         }
+        if (monsterId == selectMonsterId)
+        {
+            return;
+        }
+        this.selectMonsterId = monsterId;
         int index = DataCache.GetItemIndex<TableMonster>((t) => { return t.id == monsterId; });
         //更新信息
         if (monsterInfo != null)

@@ -288,7 +288,6 @@ public enum SkillType
 public enum BuildingType
 {
     ROAD = 0,
-    TRAP = 1,
     BIG = 2,
     SMALL = 3,
     TREE = 4,
@@ -296,6 +295,7 @@ public enum BuildingType
     OTHER = ETC,
     GOLD = 6,
     OBSTACLE = 7,
+    TRAP = OBSTACLE,
     BARBETTE = 8,
     BOMB = BARBETTE,
     SPRING = 9,
