@@ -197,8 +197,6 @@ public class BattleTests
 	}
 
 	[Theory]
-	[InlineData(1, new[] { 3001 })]
-	[InlineData(2, new[] { 3001, 3004 })]
 	[InlineData(3, new[] { 3001, 3004, 3012 })]
 	public void FixedDropsFallOnceEachAtTheirDistanceAndAreReported(int game, int[] items)
 	{

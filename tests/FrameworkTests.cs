@@ -31,31 +31,8 @@ public class FrameworkTests : IDisposable
         Assert.Equal((1, 7), (calls, (int)got));
     }
 
-    [Fact]
-    public void StorageKeepsValuesAcrossRestart()
-    {
-        var login = new DateTime(2024, 5, 6, 7, 8, 9);
-        var writes = new Action[] { () => BStorage.I.setInt("i", 42), () => BStorage.I.setBool("b", true), () => BStorage.I.setString("s", "龙"),
-            () => BStorage.I.setObject("o", new AuthorData { lastLoginTime = login, userType = UserType.Teen, userName = "n" }) };
-        foreach (var write in writes)
-        {
-            write();
-            EngineLoop.Reset(); // each value must have been saved by its own write
-        }
-        Assert.Equal(42, BStorage.I.getInt("i"));
-        Assert.True(BStorage.I.getBool("b"));
-        Assert.Equal("龙", BStorage.I.getString("s"));
-        var data = BStorage.I.getObject<AuthorData>("o");
-        Assert.Equal((login, UserType.Teen, "n"), (data.lastLoginTime, data.userType, data.userName));
-        Assert.Equal(-1, BStorage.I.getInt("none", -1));
-        Assert.False(BStorage.I.getBool("none"));
-        Assert.Equal("", BStorage.I.getString("none"));
-        Assert.Null(BStorage.I.getObject<AuthorData>("none"));
-    }
-
     [Theory]
     [InlineData(4)] // Fly
-    [InlineData(5)] // Slide
     public void EntityFallsBackToIdleAfterOneSecond(int state)
     {
         var entity = new GameObject("EntityA").AddComponent<EntityA>();

@@ -72,13 +72,13 @@ namespace FairyGUI
 		internal Controller _gearController;
 		internal HashSet<int> _gearPages;
 
-		float _x, _y, _z, _width, _height, _scaleX = 1, _scaleY = 1, _pivotX, _pivotY, _alpha = 1, _rotation;
+		float _x, _y, _z, _width, _height, _scaleX = 1, _scaleY = 1, _pivotX, _pivotY, _alpha = 1;
 		bool _pivotAsAnchor, _visible = true, _touchable = true, _grayed;
 		int _sortingOrder;
 		string _gameObjectName;
 		DisplayObject _displayObject;
 		List<KeyValuePair<GObject, RelationType>> _relationOwners;
-		EventListener _onClick, _onTouchBegin, _onTouchEnd;
+		EventListener _onClick;
 
 		public GComponent parent { get; internal set; }
 		public GGroup group { get; set; }
@@ -86,8 +86,6 @@ namespace FairyGUI
 		public bool isDisposed { get; private set; }
 
 		public EventListener onClick => _onClick ?? (_onClick = new EventListener());
-		public EventListener onTouchBegin => _onTouchBegin ?? (_onTouchBegin = new EventListener());
-		public EventListener onTouchEnd => _onTouchEnd ?? (_onTouchEnd = new EventListener());
 
 		public float x { get => _x; set => SetPosition(value, _y, _z); }
 		public float y { get => _y; set => SetPosition(_x, value, _z); }
@@ -147,7 +145,6 @@ namespace FairyGUI
 		public void SetPivot(float px, float py, bool asAnchor = false) { _pivotX = px; _pivotY = py; _pivotAsAnchor = asAnchor; }
 
 		public float alpha { get => _alpha; set => _alpha = value; }
-		public float rotation { get => _rotation; set => _rotation = value; }
 		public bool visible { get => _visible; set => _visible = value; }
 		public bool touchable { get => _touchable; set => _touchable = value; }
 		public virtual bool grayed { get => _grayed; set => _grayed = value; }
@@ -215,18 +212,11 @@ namespace FairyGUI
 		public GGroup asGroup => this as GGroup;
 		public GImage asImage => this as GImage;
 
-		// this object's local point -> its parent's space (pivot, scale, rotation, position)
+		// this object's local point -> its parent's space (pivot, scale, position)
 		Vector2 LocalToParent(Vector2 pt)
 		{
 			float px = _pivotX * _width, py = _pivotY * _height;
 			float vx = (pt.x - px) * _scaleX, vy = (pt.y - py) * _scaleY;
-			if (_rotation != 0)
-			{
-				float r = _rotation * Mathf.Deg2Rad, c = Mathf.Cos(r), s = Mathf.Sin(r);
-				float rx = vx * c - vy * s;
-				vy = vx * s + vy * c;
-				vx = rx;
-			}
 			float ox = _pivotAsAnchor ? _x - px : _x, oy = _pivotAsAnchor ? _y - py : _y;
 			return new Vector2(vx + px + ox, vy + py + oy);
 		}
@@ -236,13 +226,6 @@ namespace FairyGUI
 			float px = _pivotX * _width, py = _pivotY * _height;
 			float ox = _pivotAsAnchor ? _x - px : _x, oy = _pivotAsAnchor ? _y - py : _y;
 			float vx = pt.x - ox - px, vy = pt.y - oy - py;
-			if (_rotation != 0)
-			{
-				float r = -_rotation * Mathf.Deg2Rad, c = Mathf.Cos(r), s = Mathf.Sin(r);
-				float rx = vx * c - vy * s;
-				vy = vx * s + vy * c;
-				vx = rx;
-			}
 			return new Vector2((_scaleX != 0 ? vx / _scaleX : 0) + px, (_scaleY != 0 ? vy / _scaleY : 0) + py);
 		}
 
@@ -283,7 +266,6 @@ namespace FairyGUI
 			if (a.Has("scaleX") || a.Has("scaleY")) SetScale(a.Float("scaleX", _scaleX), a.Float("scaleY", _scaleY));
 			if (a.Has("pivotX") || a.Has("pivotY")) SetPivot(a.Float("pivotX", _pivotX), a.Float("pivotY", _pivotY), a.Bool("pivotAsAnchor", _pivotAsAnchor));
 			if (a.Has("alpha")) alpha = a.Float("alpha", 1);
-			if (a.Has("rotation")) rotation = a.Float("rotation", 0);
 			if (a.Has("visible")) visible = a.Bool("visible", true);
 			if (a.Has("touchable")) touchable = a.Bool("touchable", true);
 			if (a.Has("grayed")) grayed = a.Bool("grayed", false);

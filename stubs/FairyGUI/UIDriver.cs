@@ -52,7 +52,7 @@ namespace FairyGUI
 			return obj;
 		}
 
-		/// <summary>Taps the object at PATH: touch begin/end, then onClick bubbling up to the stage; a Check/Radio
+		/// <summary>Taps the object at PATH: onClick bubbling up to the stage; a Check/Radio
 		/// button on the way changes selected first, a list item is selected (the list's onClickItem).</summary>
 		public static bool Click(string path)
 		{
@@ -70,8 +70,6 @@ namespace FairyGUI
 					return false;
 				}
 			}
-			target.onTouchBegin.Dispatch();
-			target.onTouchEnd.Dispatch();
 			for (GObject o = target; o != null; o = o.parent)
 			{
 				if (o is GButton button)
@@ -155,7 +153,6 @@ namespace FairyGUI
 				case GProgressBar _: return "ProgressBar";
 				case GList _: return "List";
 				case GComponent _: return "Component";
-				case GRichTextField _: return "RichText";
 				case GTextInput _: return "Input";
 				case GTextField _: return "Text";
 				case GImage _: return "Image";

@@ -8,11 +8,11 @@
 //   </component>
 //   <sound name="ui_btn" file="music/ui_btn"/>           (GetItemAssetByURL gives an NAudioClip)
 // </package>
-// KIND: component button label text richtext input image loader graph group progressbar list, and inside a list
+// KIND: component button label text input image loader graph group progressbar list, and inside a list
 // item (an instance of the list's item URL). A KIND with src="ui://Pkg/Comp" is an instance of that component:
 // its class is the extension set for that URL, else the component's type, else the KIND; its ATTRS override the
 // component's. A KIND without src may hold controllers, transitions and children, like a component.
-// ATTRS (all optional): name x y width height scaleX scaleY pivotX pivotY pivotAsAnchor alpha rotation visible
+// ATTRS (all optional): name x y width height scaleX scaleY pivotX pivotY pivotAsAnchor alpha visible
 // touchable grayed sortingOrder userData; group="g" (member of the group child g: GetChildInGroup, visibility);
 // gearDisplay="c:page,page" (shown only on those pages of controller c of the same component; name or index);
 // text (text, input, label, button); title icon (label, button; also set the child named title / icon);
@@ -62,7 +62,7 @@ namespace FairyGUI
 		static readonly Dictionary<string, Type> _kinds = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase)
 		{
 			{ "component", typeof(GComponent) }, { "button", typeof(GButton) }, { "label", typeof(GLabel) },
-			{ "text", typeof(GTextField) }, { "richtext", typeof(GRichTextField) }, { "input", typeof(GTextInput) },
+			{ "text", typeof(GTextField) }, { "input", typeof(GTextInput) },
 			{ "image", typeof(GImage) }, { "loader", typeof(GLoader) }, { "graph", typeof(GGraph) },
 			{ "group", typeof(GGroup) }, { "progressbar", typeof(GProgressBar) }, { "list", typeof(GList) },
 		};

@@ -37,8 +37,6 @@ namespace FairyGUI
 		}
 	}
 
-	public class GRichTextField : GTextField { }
-
 	public class GTextInput : GTextField { }
 
 	public class GImage : GObject

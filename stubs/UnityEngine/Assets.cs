@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine (the Unity engine): the asset types (Sprite, Texture, Texture2D, RenderTexture, Material, Shader,
-// MaterialPropertyBlock, AudioClip, Font). Nothing is drawn: they keep their values; loaded art is a blank placeholder.
+// MaterialPropertyBlock, AudioClip). Nothing is drawn: they keep their values; loaded art is a blank placeholder.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -58,14 +58,7 @@ namespace UnityEngine
 		public float GetFloat(int id) => m_values.TryGetValue(id, out var v) && v is float f ? f : 0f;
 	}
 
-	public class Material : Object
-	{
-		public Material(Shader shader) { this.shader = shader; }
-		public Material(Material source) { shader = source.shader; }
-		public Shader shader { get; set; }
-	}
+	public class Material : Object { }
 
 	public class AudioClip : Object { }
-
-	public class Font : Object { }
 }

@@ -11,7 +11,6 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get; internal set; } = 1f / 30;
 		public static float time { get; internal set; }
 		public static float unscaledTime { get; internal set; }
-		public static float realtimeSinceStartup { get; internal set; }
 		public static int frameCount { get; internal set; }
 		public static float timeScale { get; set; } = 1f;
 	}
@@ -36,7 +35,6 @@ namespace UnityEngine
 			Time.deltaTime = Time.timeScale / fps;
 			Time.time += Time.deltaTime;
 			Time.unscaledTime += Time.unscaledDeltaTime;
-			Time.realtimeSinceStartup += Time.unscaledDeltaTime;
 			Time.frameCount++;
 			Input.BeginFrame();
 
@@ -83,7 +81,7 @@ namespace UnityEngine
 			s_coroutines.Clear();
 			s_destroys.Clear();
 			s_quit = false;
-			Time.time = Time.unscaledTime = Time.realtimeSinceStartup = 0;
+			Time.time = Time.unscaledTime = 0;
 			Time.frameCount = 0;
 			Time.timeScale = 1f;
 			Time.deltaTime = Time.unscaledDeltaTime = 1f / 30;

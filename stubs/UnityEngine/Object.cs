@@ -76,7 +76,6 @@ namespace UnityEngine
 		}
 	}
 
-	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public class PropertyAttribute : Attribute { }
 	public sealed class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
 }

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine (the Unity engine): PlayerPrefs, kept in PlayerPrefs.json in Application.persistentDataPath
-// as {"int": {...}, "float": {...}, "string": {...}}; loaded on first use, written on Save() and at Application.Quit().
+// as {"int": {...}, "string": {...}}; loaded on first use, written on Save() and at Application.Quit().
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Encodings.Web;
@@ -24,7 +24,7 @@ namespace UnityEngine
 					var file = JsonSerializer.Deserialize<Dictionary<string, Dictionary<string, JsonElement>>>(File.ReadAllText(FilePath));
 					foreach (var section in file)
 						foreach (var kv in section.Value)
-							s_values[kv.Key] = section.Key == "int" ? kv.Value.GetInt32() : section.Key == "float" ? kv.Value.GetSingle() : (object)kv.Value.GetString();
+							s_values[kv.Key] = section.Key == "int" ? kv.Value.GetInt32() : (object)kv.Value.GetString();
 				}
 				return s_values;
 			}
@@ -51,11 +51,10 @@ namespace UnityEngine
 			var file = new Dictionary<string, Dictionary<string, object>>
 			{
 				["int"] = new Dictionary<string, object>(),
-				["float"] = new Dictionary<string, object>(),
 				["string"] = new Dictionary<string, object>(),
 			};
 			foreach (var kv in s_values)
-				file[kv.Value is int ? "int" : kv.Value is float ? "float" : "string"][kv.Key] = kv.Value;
+				file[kv.Value is int ? "int" : "string"][kv.Key] = kv.Value;
 			File.WriteAllText(FilePath, JsonSerializer.Serialize(file, new JsonSerializerOptions { WriteIndented = true, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }));
 		}
 	}

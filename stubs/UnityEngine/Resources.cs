@@ -79,8 +79,7 @@ namespace UnityEngine
 			else if (type == typeof(Texture) || type == typeof(Texture2D)) asset = new Texture2D(Texture.PlaceholderSize, Texture.PlaceholderSize);
 			else if (type == typeof(RenderTexture)) asset = new RenderTexture(Texture.PlaceholderSize, Texture.PlaceholderSize);
 			else if (type == typeof(AudioClip)) asset = new AudioClip();
-			else if (type == typeof(Material)) asset = new Material((Shader)null);
-			else if (type == typeof(Font)) asset = new Font();
+			else if (type == typeof(Material)) asset = new Material();
 			if (asset == null) return null;
 			if (!(asset is GameObject)) asset.name = path;
 			s_cache[(type, path)] = asset;

@@ -24,22 +24,8 @@ namespace UnityEngine.UI
 	public class InputField : MonoBehaviour
 	{
 		public class SubmitEvent : UnityEvent<string> { }
-		public class OnChangeEvent : UnityEvent<string> { }
 
-		string m_text = "";
 		public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
-		public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-		// setting the text fires onValueChanged when it changes, as Unity does
-		public string text
-		{
-			get => m_text;
-			set
-			{
-				value ??= "";
-				if (m_text == value) return;
-				m_text = value;
-				onValueChanged.Invoke(value);
-			}
-		}
+		public string text { get; set; } = "";
 	}
 }
