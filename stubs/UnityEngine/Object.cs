@@ -36,7 +36,7 @@ namespace UnityEngine
 		public static void Destroy(Object obj, float t) => EngineLoop.DestroyLater(obj, t);
 		public static void DontDestroyOnLoad(Object target) { }
 
-		public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null);
+		public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original);
 
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 		public static Object FindObjectOfType(Type type)
