@@ -67,10 +67,10 @@ public class ToolsTests : IDisposable
         TimeZoneInfo.ClearCachedData();
     }
 
-    // an ID number (region 110105) of someone born in the year that makes this age, with its check digit
-    static string Id(int age)
+    // an ID number (region 110105) of someone who turns this age today (or that many days later), with its check digit
+    static string Id(int age, int days = 0)
     {
-        string id = "110105" + (DateTime.Now.Year - age) + "0615001";
+        string id = "110105" + DateTime.Today.AddYears(-age).AddDays(days).ToString("yyyyMMdd") + "001";
         int[] w = { 7, 9, 10, 5, 8, 4, 2, 1, 6, 3, 7, 9, 10, 5, 8, 4, 2 };
         return id + "10X98765432"[id.Select((c, i) => (c - '0') * w[i]).Sum() % 11];
     }
@@ -194,12 +194,13 @@ public class ToolsTests : IDisposable
     [InlineData("张三", "1101051949123100", UserType.None)]
     [InlineData("Tom", "11010519491231002X", UserType.None)]
     [InlineData("张三", "19", UserType.Adult)]
-    [InlineData("张三", "18", UserType.Young)]
+    [InlineData("张三", "18", UserType.Adult)]
+    [InlineData("张三", "18", UserType.Young, 1)] // turns 18 tomorrow
     [InlineData("张三", "16", UserType.Teen)]
     [InlineData("张三", "8", UserType.Child)]
-    public void IdNumberIsCheckedAndItsBirthYearSetsTheAgeBand(string name, string id, UserType band)
+    public void IdNumberIsCheckedAndItsBirthDateSetsTheAgeBand(string name, string id, UserType band, int days = 0)
     {
-        Assert.Equal(band != UserType.None, AuthorSDK.I.Verification(name, id.Length < 3 ? Id(int.Parse(id)) : id));
+        Assert.Equal(band != UserType.None, AuthorSDK.I.Verification(name, id.Length < 3 ? Id(int.Parse(id), days) : id));
         Assert.Equal(band, ((AuthorData)typeof(AuthorSDK).GetField("_data", Hidden).GetValue(AuthorSDK.I)).userType);
         Assert.Equal(band == UserType.Adult, AuthorSDK.I.IsAdult());
     }
@@ -323,7 +324,10 @@ public class ToolsTests : IDisposable
         Task.Run(() =>
         {
             for (HttpListenerContext c; (c = server.GetContext()) != null; c.Response.Close())
-                c.Response.OutputStream.Write(Encoding.UTF8.GetBytes(files[c.Request.Url.AbsolutePath.Trim('/')]));
+                if (files.TryGetValue(c.Request.Url.AbsolutePath.Trim('/'), out string body))
+                    c.Response.OutputStream.Write(Encoding.UTF8.GetBytes(body));
+                else
+                    c.Response.StatusCode = 404;
         });
         List<ResUpdate.ResFileInfo> List() => files.Select(f => new ResUpdate.ResFileInfo(f.Key, url + f.Key,
             Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(f.Value))).ToLower(), f.Value.Length)).ToList();
@@ -345,6 +349,18 @@ public class ToolsTests : IDisposable
             Assert.Equal("second, changed", File.ReadAllText(Path.Combine(dir, "b.ab")));
             Assert.Equal(List()[1].md5, ResRecord.CheckRecordFileTime("b.ab"));
             Assert.False(ResUpdate.I.CheckHotFixDownList(List()));
+
+            // a copy whose md5 never matches (tried twice), a file the server lacks, one that can't be written: none is done
+            var bad = new List<ResUpdate.ResFileInfo> { new ResUpdate.ResFileInfo("c.ab", url + "a.ab", List()[1].md5, 5),
+                new ResUpdate.ResFileInfo("d.ab", url + "d.ab", List()[0].md5, 5), new ResUpdate.ResFileInfo("e/a.ab", url + "a.ab", List()[0].md5, 5) };
+            Assert.True(ResUpdate.I.CheckHotFixDownList(bad));
+            progress.Clear();
+            Run(ResUpdate.I.Download((p, text) => progress.Add(p + " " + text)));
+            Assert.Equal(Enumerable.Repeat("0 正在更新资源文件...（0/3）", 4), progress);
+            Assert.True(ResUpdate.I.CheckHotFixDownList(bad));
+            progress.Clear();
+            Run(ResUpdate.I.DownloadDllFile(bad[0], (p, text) => progress.Add(p + " " + text)));
+            Assert.Equal("0 下载失败", progress.Last());
         }
         finally
         {
@@ -369,7 +385,7 @@ public class ToolsTests : IDisposable
                 d.setHandler(type, t => got.Add(name + " " + type + " " + t.x + " " + t.deltaX));
             return d;
         }
-        var all = new[] { Make("late", 2, Screen.width, false), Make("whole", 1, Screen.width, false), Make("left", 0, 300, true) };
+        var all = new List<TouchDelegate> { Make("late", 2, Screen.width, false), Make("whole", 1, Screen.width, false), Make("left", 0, 300, true) };
         new GameObject("touch").AddComponent<TouchPump>();
         try
         {
@@ -381,6 +397,13 @@ public class ToolsTests : IDisposable
             }
             Assert.Equal(new[] { "left OnTouchDown 100 0", "left OnTouchMove 120 20", "left OnTouchUp 120 0", "whole OnTouchDown 500 0",
                 "late OnTouchDown 500 0", "whole OnTouchUp 500 0", "late OnTouchUp 500 0" }, got);
+
+            // a handler that opens a panel (a new listener) as the touch goes down: the later ones still get it
+            all[1].setHandler(TouchHandlerType.OnTouchDown, t => all.Add(new TouchDelegate()));
+            got.Clear();
+            Input.Touch(500, 400);
+            EngineLoop.Steps(2);
+            Assert.Equal(new[] { "late OnTouchDown 500 0", "whole OnTouchUp 500 0", "late OnTouchUp 500 0" }, got);
         }
         finally
         {

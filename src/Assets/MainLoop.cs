@@ -13,8 +13,9 @@ public class MainLoop : BMonoSingleton<MonoBehaviour>
     {
         Application.targetFrameRate = 30;
 
-        int width = (int)(Screen.width * 320 / Screen.dpi);
-        int height = (int)(Screen.height * 320 / Screen.dpi);
+        float dpi = Screen.dpi > 0 ? Screen.dpi : 320;
+        int width = (int)(Screen.width * 320 / dpi);
+        int height = (int)(Screen.height * 320 / dpi);
         Screen.SetResolution(width, height, true);
 
         UIManager.I.InitLoadingUI();

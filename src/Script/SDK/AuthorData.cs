@@ -21,7 +21,7 @@ namespace PelbeRio
     {
         None = 0,   //未认证
         Adult,      //成年
-        Young,      //17-18岁
+        Young,      //17岁
         Teen,       //9-16岁
         Child,      //8岁及以下
     }

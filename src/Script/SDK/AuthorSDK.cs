@@ -115,6 +115,10 @@ namespace PelbeRio
             }
             ParseData();
             int age = DateTime.Now.Year - time.Year;
+            if (DateTime.Now < time.AddYears(age))
+            {
+                age--;
+            }
             _data.userType = GetTypeByAge(age);
             _data.userName = name;
             _data.userIDCard = IDCard;
@@ -128,7 +132,7 @@ namespace PelbeRio
         UserType GetTypeByAge(int age)
         {
             UserType type = UserType.None;
-            if (age > 18)
+            if (age >= 18)
             {
                 type = UserType.Adult;
             }
@@ -226,7 +230,7 @@ namespace PelbeRio
         {
             if (_data != null && GameCfg.OpenCertification)
             {
-                if (_data.lastLoginTime.Day != DateTime.Now.Day)
+                if (_data.lastLoginTime.Date != DateTime.Now.Date)
                 {
                     _data.todayOnlineTime = 0;
                     _data.lastLoginTime = DateTime.Now;
@@ -391,6 +395,7 @@ namespace PelbeRio
             {
                 return;
             }
+            _popAuthentication = true;
             UIUtil.ShowUI(UIId.AuthenticationTip);
         }
 

@@ -34,7 +34,7 @@ namespace PelbeRio
             {  
                _Instance = this as T;  
             }
-            else{
+            else if (_Instance != this){
                 //防止多次创建 现阶段，我们切换场景先不销毁 get只是调用init方法，实例已经存在直接返回
                 Destroy(gameObject);
             }

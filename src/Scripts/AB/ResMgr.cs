@@ -120,8 +120,11 @@ namespace PelbeRio
                     return;
                 }
 
-                pool = new BPool(path, model, this.transform);
-                instGoPools.Add(path, pool);
+                if (!instGoPools.TryGetValue(path, out pool))
+                {
+                    pool = new BPool(path, model, this.transform);
+                    instGoPools.Add(path, pool);
+                }
                 callback(pool.Get());
             }));
         }
@@ -144,7 +147,10 @@ namespace PelbeRio
                     item = new ResItem();
                     item.asset = o;
                     item.createTime = System.DateTime.Now;
-                    resItemMap.Add(path, item);
+                    if (o != null)
+                    {
+                        resItemMap[path] = item;
+                    }
                     callback(o as T);
                 }));
 
@@ -159,7 +165,10 @@ namespace PelbeRio
 
                 yield return StartCoroutine(RealLoadAsync(path, (o) =>
                 {
-                    resMap.Add(path, o);
+                    if (o != null)
+                    {
+                        resMap[path] = o;
+                    }
                     callback(o as T);
                 }));
             }
@@ -226,6 +235,7 @@ namespace PelbeRio
                 BPool pool;
                 if (!instGoPools.TryGetValue(path, out pool))
                 {
+                    bundleLoader.UnloadAssetBundleByAsset(path);
                     return;
                 }
 
@@ -245,6 +255,7 @@ namespace PelbeRio
                 BPool pool;
                 if (!instGoPools.TryGetValue(path, out pool))
                 {
+                    bundleLoader.UnloadAssetBundleByAsset(path);
                     return;
                 }
 

@@ -101,6 +101,7 @@ namespace PelbeRio
             using (WWW www = new WWW(info.url))
             {
                 var str = string.Empty;
+                bool done = false;
                 while (!www.isDone)
                 {
                     var sizeProgress = ResUtils.GetFileSize(www.bytesDownloaded);
@@ -126,6 +127,7 @@ namespace PelbeRio
                         File.WriteAllBytes(fileFullName, www.bytes);
                         if (ResUtils.CheckFileEqualMD5(fileFullName, info.md5))
                         {
+                            done = true;
                             if (callback != null)
                                 callback(100, "下载完成");
                         }
@@ -143,6 +145,8 @@ namespace PelbeRio
                         BLog.LogError($"DownloadDllFile {info.url} Error: {e.Message}");
                     }
                 }
+                if (!done && callback != null)
+                    callback(0, "下载失败");
 
                 www.Dispose();
                 
@@ -234,6 +238,7 @@ namespace PelbeRio
             }
             _loadingCount = 0;
             _loadingTotal = _needDownloadList.Count;
+            ResFileInfo retried = null;
             //逐个下载
             for (int i = 0; i < _loadingTotal; i++)
             {
@@ -255,13 +260,22 @@ namespace PelbeRio
                         }else
                         {
                             BLog.Log($"{info.name} md5校验失败");
-                            i--;
+                            if (retried != info)
+                            {
+                                retried = info;
+                                i--;
+                            }
                             _loadingCount--;
                         }
                     }catch (System.Exception e)
                     {
                         BLog.Log("VersionControl" + e.Message);
+                        _loadingCount--;
                     }
+                }
+                else
+                {
+                    _loadingCount--;
                 }
                 _currentWWW.Dispose();
                 _currentWWW = null;

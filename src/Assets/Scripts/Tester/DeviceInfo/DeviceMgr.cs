@@ -64,7 +64,7 @@ public class DeviceMgr
                     info = GetDevicePixels();
                 }
                 break;
-            case PhoneTag.ROM:
+            case PhoneTag.RAM:
                 info = SystemInfo.systemMemorySize.ToString();
                 break;
             case PhoneTag.NET:

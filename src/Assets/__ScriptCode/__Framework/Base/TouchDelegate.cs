@@ -202,20 +202,20 @@ public class TouchManager {
     }
 
     static void onMouseDown(Touch touch) {
-        foreach (var item in targets) {
+        foreach (var item in targets.ToArray()) {
 			if (item.checkTouchDown (touch) && item.swallow)
 				break;
         }
     }
 
 	static void onMouseMove(Touch touch) {
-        foreach (var item in targets) {
+        foreach (var item in targets.ToArray()) {
 			item.checkTouchMove (touch);
         }
     }
 
     static void onMouseUp(Touch touch) {
-		foreach (var item in targets) {
+		foreach (var item in targets.ToArray()) {
 			item.checkTouchUp (touch);
 		}
     }

@@ -92,7 +92,7 @@ namespace PelbeRio
                 audioSource.Pause();
                 return;
             }
-            this.TweenVolume(0, 0.5f, () =>
+            this.TweenVolume(0, duration, () =>
            {
                audioSource.Pause();
            });
@@ -124,7 +124,7 @@ namespace PelbeRio
                 audioSource.Stop();
                 return;
             }
-            this.TweenVolume(0, 0.5f, () =>
+            this.TweenVolume(0, duration, () =>
            {
                audioSource.Stop();
            });

@@ -124,8 +124,8 @@ namespace PelbeRio
                     rsNode = RootWordNode;
                     if (replaceStartIndex > -1)
                     {
-                        string badWord = content.Substring(replaceStartIndex, i - replaceStartIndex + 1);
-                        builder.Append(badWord);
+                        builder.Append(content[replaceStartIndex]);
+                        i = replaceStartIndex;
                         replaceStartIndex = -1;
                     }
                     else

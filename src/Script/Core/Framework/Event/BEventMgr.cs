@@ -297,14 +297,14 @@ namespace PelbeRio
                 {
                     if (data._hasParam == true)
                     {
-                        foreach (var item in bridges)
+                        foreach (var item in bridges.ToArray())
                         {
                             item.Dispatch(data._data);
                         }
                     }
                     else
                     {
-                        foreach (var item in bridges)
+                        foreach (var item in bridges.ToArray())
                         {
                             item.Dispatch();
                         }
