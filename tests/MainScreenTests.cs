@@ -306,6 +306,22 @@ public class MainScreenTests : IDisposable
 	}
 
 	[Theory]
+	[InlineData(6, new[] { 0, 1, 2, 5, 4, 3 })]
+	[InlineData(5, new[] { 0, 1, 2, 4, 3 })] // a short last row that runs right to left keeps to the cities there are
+	[InlineData(4, new[] { 0, 1, 2, 3 })]
+	public void CityMapPutsTheCitiesOfEveryOtherRowRightToLeft(int cities, int[] order)
+	{
+		PlayerRun.LoadTables();
+		var ui = new CityUI();
+		const System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+		typeof(CityUI).GetField("citys", hidden).SetValue(ui, DataCache.GetTable<TableMap>().GetRange(0, cities));
+		var shown = new int[cities]; // the city each place of the list shows
+		for (int i = 0; i < cities; i++)
+			shown[i] = (int)typeof(CityUI).GetMethod("CalcCityIndex", hidden).Invoke(ui, new object[] { i });
+		Assert.Equal(order, shown);
+	}
+
+	[Theory]
 	[InlineData(5, 299, false, 5)]   // within the cool-down
 	[InlineData(5, 301, true, 5)]
 	[InlineData(0, 301, false, 0)]   // none left today

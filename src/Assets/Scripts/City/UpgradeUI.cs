@@ -171,12 +171,6 @@ public class UpgradeUI : UIWindow
         {
             txtName.text = "";
         }
-        if (monsterId == selectMonsterId)
-        {
-            return;
-        }
-        this.selectMonsterId = monsterId;
-        int index = DataCache.GetItemIndex<TableMonster>((t) => { return t.id == monsterId; });
         //更新信息
         if (monsterInfo != null)
         {
@@ -196,6 +190,12 @@ public class UpgradeUI : UIWindow
                 itemcells[i].icon = "";
             }
         }
+        if (monsterId == selectMonsterId)
+        {
+            return;
+        }
+        this.selectMonsterId = monsterId;
+        int index = DataCache.GetItemIndex<TableMonster>((t) => { return t.id == monsterId; });
     }
 
     protected override void OnHideEnd()

@@ -210,8 +210,8 @@ public class BattleMainUI : UIWindow
             for (int i = dropEffect.Count - 1; i >= 0; i--)
             {
                 dropEffect[i].ForceStop();
-                RemoveEffect();
             }
+            RemoveEffect();
 
         }
     }

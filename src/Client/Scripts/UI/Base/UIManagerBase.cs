@@ -75,6 +75,8 @@ public class UIManagerBase : BSingleton<UIManager>
         {
             //首先关闭所有的Normal类型的界面并清空历史记录栈
             HideAllUIByType(1 | 2 | 4);
+            _currentNormalUi = null;
+            _uihistory.Clear();
         }
         //不是Main界面是Normal类型的界面
         else if (UIType.Normal == ui._uiType && _currentNormalUi != null)

@@ -38,8 +38,9 @@ public class BottomList : GComponent
         if (uiId == UIId.Monster)
         {
             len = allCfg.Count;
-            if (sortedList.Count <= 0)
+            if (sortedList.Count != len)
             {
+                sortedList.Clear();
                 foreach (TableMonster cfg in allCfg)
                 {
                     sortedList.Add(cfg);

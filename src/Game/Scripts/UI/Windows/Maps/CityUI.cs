@@ -68,6 +68,8 @@ public class CityUI : UIWindow
             {
                 this.index = line * 3;
             } 
+            //最后一行不满3个时，在这一行里倒序
+            this.index -= Math.Max(0, line * 3 + 3 - citys.Count);
         }
         return this.index;
     }

@@ -135,7 +135,7 @@ using Game.User;
 		
 		void OnNetBack(object msg) {
 			if(msg != null) {
-				var ret = Util.NetObjToClient<S2CLoginResponse>(msg);
+				var ret = Util.NetObjToClient<S2CEvolutionResponse>(msg);
 				if(ret.result == 0) {
 					UpdateNode();
 				}
