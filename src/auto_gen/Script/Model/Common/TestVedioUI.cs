@@ -35,7 +35,7 @@ public class TestVedioUI : UIWindow
 
 	public override void Update(float dt, float now, int frame)
 	{
-		if(leftTime < 0)
+		if(leftTime <= 0)
 		{
 			_callBackData = true;
 			ctr.SetSelectedIndex(1);

@@ -97,6 +97,7 @@ public class CommonSpine : GComponent
         anim.skeleton.SetToSetupPose();
         anim.state.ClearTracks();
         anim.state.SetAnimation(0,animation, _loop);
+        anim.state.Complete -= OnAnimationEnd;
         anim.state.Complete += OnAnimationEnd;
     }
 
@@ -111,6 +112,7 @@ public class CommonSpine : GComponent
         animationName = string.Empty;
         if (spineObj != null)
         {
+            spineObj.GetComponent<SkeletonAnimation>().state.Complete -= OnAnimationEnd;
             BSingleton<SpineFactory>.I.RecoveryToPool(spineObj);
             spineObj = null;
         }
