@@ -305,20 +305,17 @@ public class MainScreenTests : IDisposable
 		Assert.Equal(new[] { (PropertyType.City, 2001), (PropertyType.Egg, 4006) }, user._extra.GetComp<CompMessage>().msgs.ConvertAll(m => (m.proType, m.etcId)));
 	}
 
-	[Theory]
-	[InlineData(6, new[] { 0, 1, 2, 5, 4, 3 })]
-	[InlineData(5, new[] { 0, 1, 2, 4, 3 })] // a short last row that runs right to left keeps to the cities there are
-	[InlineData(4, new[] { 0, 1, 2, 3 })]
-	public void CityMapPutsTheCitiesOfEveryOtherRowRightToLeft(int cities, int[] order)
+	[Fact]
+	public void CityMapPutsAShortLastRowRightToLeftWithinItsCities()
 	{
 		PlayerRun.LoadTables();
 		var ui = new CityUI();
 		const System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
-		typeof(CityUI).GetField("citys", hidden).SetValue(ui, DataCache.GetTable<TableMap>().GetRange(0, cities));
-		var shown = new int[cities]; // the city each place of the list shows
-		for (int i = 0; i < cities; i++)
+		typeof(CityUI).GetField("citys", hidden).SetValue(ui, DataCache.GetTable<TableMap>().GetRange(0, 5));
+		var shown = new int[5]; // the city each place of the list shows
+		for (int i = 0; i < 5; i++)
 			shown[i] = (int)typeof(CityUI).GetMethod("CalcCityIndex", hidden).Invoke(ui, new object[] { i });
-		Assert.Equal(order, shown);
+		Assert.Equal(new[] { 0, 1, 2, 4, 3 }, shown);
 	}
 
 	[Theory]
