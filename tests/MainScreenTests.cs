@@ -305,6 +305,19 @@ public class MainScreenTests : IDisposable
 		Assert.Equal(new[] { (PropertyType.City, 2001), (PropertyType.Egg, 4006) }, user._extra.GetComp<CompMessage>().msgs.ConvertAll(m => (m.proType, m.etcId)));
 	}
 
+	[Fact]
+	public void CityMapPutsAShortLastRowRightToLeftWithinItsCities()
+	{
+		PlayerRun.LoadTables();
+		var ui = new CityUI();
+		const System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+		typeof(CityUI).GetField("citys", hidden).SetValue(ui, DataCache.GetTable<TableMap>().GetRange(0, 5));
+		var shown = new int[5]; // the city each place of the list shows
+		for (int i = 0; i < 5; i++)
+			shown[i] = (int)typeof(CityUI).GetMethod("CalcCityIndex", hidden).Invoke(ui, new object[] { i });
+		Assert.Equal(new[] { 0, 1, 2, 4, 3 }, shown);
+	}
+
 	[Theory]
 	[InlineData(5, 299, false, 5)]   // within the cool-down
 	[InlineData(5, 301, true, 5)]
