@@ -269,10 +269,12 @@ public class BattleTests
 		Tables();
 		var user = new LocalUser("battle", "");
 		var battle = user._extra.GetComp<CompBattle>();
+		battle.Parse(user, "{'gameTotal':1}"); // a stored record without the damaged buildings
 		var reward = user._extra.GetComp<CompReward>();
 		var city = user._extra.GetComp<CompCity>();
 		battle.BattleOver(user, 2001, 120, 99, new List<int> { 3001 }, new Dictionary<int, int> { { 2, 3 } }, new S2CBattleOverResponse());
 		Assert.Equal((120L, 1, 1), ((long)user._info.Gold, battle.superProgress, city.cityOwns.Count)); // 99 < 100 m: 2002 stays shut
+		Assert.Equal(3, battle.damages[2]);
 		string etc = "";
 		var list = new List<RewardInfo>();
 		Assert.True(reward.RecieveReward(user, RecieveRewardType.Double, ref etc, ref list, new NetMessageBase()));

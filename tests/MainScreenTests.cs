@@ -65,6 +65,10 @@ public class MainScreenTests : IDisposable
 		InOrder(d[3], "lv=normal", "tab_strength [Button] selected", "btn_next", "txt_cost [Text] \"20\"", "txt_lv [Text] \"0\"", "\"+0%\"");
 		// 20 for level 1, 20 for level 2, then 50 is more than the 20 left: the gold-limit tip plays
 		InOrder(d[4], "playing=goldTip", "btn_gold [Button] \"20\"", "txt_cost [Text] \"50\"", "txt_lv [Text] \"2\"", "\"+40%\"");
+		// a save without the upgrades (levels start at 0) and gold past the 32-bit range: next spends 20 and the gold syncs
+		d = Dumps(Run("ui\n" + next + "ui\n", Saved((user, extra) => { user["Gold"] = 3000000010L; extra.Remove("CompUpgrade"); })));
+		InOrder(d[1], "btn_gold [Button] \"3B\"", "txt_lv [Text] \"0\"");
+		InOrder(d[2], "btn_gold [Button] \"2.99B\"", "txt_lv [Text] \"1\"");
 	}
 
 	[Fact]

@@ -254,12 +254,18 @@ public class MonsterShopEggTests : IDisposable
 		Assert.Equal((0L, 2L * ShopControl.CalRewardGold(0, 0)), (user._info.Diamond, user._info.Gold));
 		Assert.False(shop.BuyGoods(user, 2, rep) || rep.result != 10004);
 		Assert.DoesNotContain(Comp<CompEgg>().eggList, e => e.id == 4007);
+		DataCache.GetTable<TableShop>().Add(new TableShop { id = 4, type = ShopType.KeepSake, price = 1500, costtype = BasicType.GOLD, get = 4007 });
+		Assert.True(shop.BuyGoods(user, 4, new NetMessageBase())); // an egg priced in gold
+		Assert.Equal(500L, user._info.Gold);
+		Assert.Contains(Comp<CompEgg>().eggList, e => e.id == 4007);
 	}
 
 	[Fact]
 	public void EggsFillTheOpenSlotsUpToThreeSpeedUpHatchAndShare()
 	{
 		var eggs = Comp<CompEgg>();
+		eggs.Parse(user, "{'opendNum':1,'cacheEggId':-1}"); // a stored record without the egg list
+		eggs.FreshOnLogin(user);
 		foreach (int id in new[] { 4001, 4002, 4003, 4004 })
 			eggs.UnlockEgg(user, id, DataChangeReason.GM);
 		var rep = new NetMessageBase();
@@ -276,6 +282,8 @@ public class MonsterShopEggTests : IDisposable
 		Assert.True(Ope(4001, EggOpeType.Speed) && Ope(4002, EggOpeType.Speed));
 		Assert.Equal((EggState.Finish, EggState.Running, 28800.0 - GameCfg.WATCH_REDUCE_TIME),
 			(eggs.eggList[0].state, eggs.eggList[1].state, (eggs.eggList[1].endTime - eggs.eggList[1].startTime).TotalSeconds));
+		Assert.False(Ope(4002, EggOpeType.Finish) || Ope(4004, EggOpeType.Finish)); // still running, not started
+		Assert.Equal((4, "尚未孵化完成"), (eggs.eggList.Count, rep.errMsg));
 		Assert.True(Ope(4001, EggOpeType.Finish) && Comp<CompMonster>().GetMonsterInfo(1003) != null);
 		Assert.DoesNotContain(eggs.eggList, e => e.id == 4001);
 		Assert.True(Ope(4008, EggOpeType.Share)); // a shared egg waits for its reward
@@ -291,8 +299,12 @@ public class MonsterShopEggTests : IDisposable
 	{
 		var seen = new HashSet<int>();
 		for (int i = 0; i < 200; i++)
-			foreach (var gift in LotteryControl.RandomGiftList())
+		{
+			var gifts = LotteryControl.RandomGiftList();
+			Assert.NotEqual(gifts[0].value, gifts[1].value); // two different rows
+			foreach (var gift in gifts)
 				seen.Add(DataCache.GetTable<TableGift>().FindIndex(t => t.item == gift.value && t.num == gift.num && gift.type == RewardType.Item));
+		}
 		Assert.Equal(DataCache.GetTable<TableGift>().Count, seen.Count); // every row is picked, never anything else
 		Assert.DoesNotContain(-1, seen);
 		var rewards = Comp<CompReward>();

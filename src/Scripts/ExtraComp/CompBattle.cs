@@ -35,7 +35,7 @@ public class CompBattle : IUserComp
         this.gameTotal = comp.gameTotal;
         this.finishedTotal = comp.finishedTotal;
         this.superProgress = comp.superProgress;
-        this.damages = comp.damages;
+        this.damages = comp.damages ?? new Dictionary<int, int>();
     }
 
     public override void SetDefaultData(LocalUser self)

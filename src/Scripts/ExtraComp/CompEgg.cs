@@ -31,7 +31,7 @@ public class CompEgg : IUserComp
             return;
         }
 
-        this.eggList = comp.eggList;
+        this.eggList = comp.eggList ?? new List<EggInfo>();
         this.opendNum = comp.opendNum;
         this.cacheEggId = comp.cacheEggId;
     }
@@ -318,6 +318,13 @@ public class CompEgg : IUserComp
             //请求同步
             else if (eggOpeType == EggOpeType.Finish)
             {
+                RefreshFinishState();
+                if (eggInfo.state != EggState.Finish)
+                {
+                    response.SetActionError(1, "尚未孵化完成");
+                    return false;
+                }
+
                 var tableEgg = DataCache.GetTableData<TableEgg>((item) => { return item.id == eggId; });
                 //解锁怪兽
                 self._extra.GetComp<CompMonster>().UnlockMonter(self, tableEgg.monster);

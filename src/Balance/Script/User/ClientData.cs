@@ -104,6 +104,7 @@ namespace Game.User
             monsterDic.Clear();
             buyGoodsDic.Clear();
             eggList.Clear();
+            runningEggs.Clear();
             giftList.Clear();
         }
 
@@ -369,11 +370,11 @@ namespace Game.User
                 switch (type)
                 {
                     case PropertyType.Gold:
-                        Gold = int.Parse(prop.value);
+                        Gold = long.Parse(prop.value);
                         BEventMgr.I.dispatchEvent(GameEvent.UIUpdateGold);
                         break;
                     case PropertyType.Diamond:
-                        Diamond = int.Parse(prop.value);
+                        Diamond = long.Parse(prop.value);
                         BEventMgr.I.dispatchEvent(GameEvent.UIUpdateDiamond);
                         break;
                     case PropertyType.Upgrades:

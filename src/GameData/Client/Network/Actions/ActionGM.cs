@@ -30,7 +30,7 @@ public class ActionGM {
         if (msgList.Length > 1) {
             try {
                 param1 = int.Parse(msgList[1]);
-            } catch (FormatException e) {
+            } catch (Exception e) {
                 BLog.Log(e.Message);
             }
         }
@@ -38,7 +38,7 @@ public class ActionGM {
         if (msgList.Length > 2) {
             try {
                 param2 = int.Parse(msgList[2]);
-            } catch (FormatException e) {
+            } catch (Exception e) {
                 BLog.Log(e.Message);
             }
         }

@@ -54,7 +54,8 @@ public partial class LotteryControl
     {
         List<TableGift> list = Table.DataCache.GetTable<Table.TableGift>();
 
-        int random = Util.RandomInt(0, GiftSumWeight);
+        TableGift exclude = list.Find(t => t.id == excludeId);
+        int random = Util.RandomInt(0, GiftSumWeight - (exclude == null ? 0 : exclude.height));
         TableGift res = null;
         int low = 0;
         for (int i = 0; i < list.Count; i++)
@@ -65,7 +66,7 @@ public partial class LotteryControl
             {
                 break;
             }
-            low += res.height;
+            low += res.id == excludeId ? 0 : res.height;//排除的礼包不占权重
         }
         return res;
     }

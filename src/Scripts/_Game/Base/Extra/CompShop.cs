@@ -81,7 +81,7 @@ public class CompShop : IUserComp
                 return false;
             }
         }
-        else if(good.costtype == BasicType.DIAMOND)
+        if (good.costtype == BasicType.GOLD || good.costtype == BasicType.DIAMOND)
         {
             if (buyGoods.Contains(good.id))
             {
@@ -89,7 +89,7 @@ public class CompShop : IUserComp
                 return false;
             }
             
-            if (self._info.Diamond < good.price)
+            if (good.costtype == BasicType.DIAMOND && self._info.Diamond < good.price)
             {
                 response.SetActionError(10004, "钻石不足");
                 return false;
@@ -102,7 +102,7 @@ public class CompShop : IUserComp
                 {
                     if(AddBuyGoods(good.id))
                         self.ChangedProperty<UserExtraInfo>(PropertyType.Shop, GetClientInfo());
-                    self.ChangedProperty<int>(PropertyType.Diamond, -good.price,"购买道具");
+                    self.ChangedProperty<int>((PropertyType)good.costtype, -good.price,"购买道具");
                 }
                 else
                 {
@@ -127,7 +127,7 @@ public class CompShop : IUserComp
                 var gold = ShopControl.CalRewardGold(maxType, maxLv);
                 
                 self.ChangedProperty<int>(PropertyType.Gold, gold,"商店购买");
-                self.ChangedProperty<int>(PropertyType.Diamond, -good.price,"购买道具");
+                self.ChangedProperty<int>((PropertyType)good.costtype, -good.price,"购买道具");
             }
         }
         return true;

@@ -54,6 +54,7 @@ public class LocalUserExtra
         }
 
         var isNextVersion = BSingleton<BStorage>.I.getBool(LocalKey.VERSION_1_0_8);
+        SetDefaultData();//存档中没有的组件保持默认数据
         foreach (var item in realObj)
         {
             var key = item.Key;
