@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading;
+using FairyGUI;
 using Game.User;
 using Newtonsoft.Json.Linq;
 using PelbeRio;
@@ -191,9 +193,14 @@ public class BattleTests
 				var trap = Assert.Single(stage._builds, b => b._type == type);
 				Assert.InRange(trap._gridX, 10, 52 - 10 - trap._areaX); // within the 32 columns the monster runs in
 			}
+			foreach (var building in stage._builds) // drawn over the middle of its cells (0.23 wide), an odd width too
+				Assert.Equal((building._gridX + building._areaX / 2f) * 0.23f, building._x, 4);
 			Assert.DoesNotContain(stage._builds, b => b._type == BuildingType.Z_ENERGY); // no monster with the Z-rush gene
 			pre = stage;
 		}
+		var root = new GameObject("stage").AddComponent<StageRoot>();
+		root._stageStartY = -5f; // stages are 3.68 high from there
+		Assert.Equal(new[] { -1, 0, 1 }, new[] { -6f, -4f, 0.6f }.Select(root.GetStageIdFromMapPosY));
 	}
 
 	[Theory]
@@ -261,6 +268,77 @@ public class BattleTests
 		skills.PlayFinalRush(true);
 		Assert.IsType<FinalRush>(skills.GetCurrentSkill()); // a perfect start with the Final Slam gene
 		BEventMgr.I.Update();
+	}
+
+	[Fact]
+	public void EachStartReadsTheObstacleSkillAndOnlyTheRushRunsFaster()
+	{
+		PlayerRun.InProcess();
+		var ctrl = new BattleCtrl();
+		var start = new BattleStartParam { gameTimes = 4, power = 1, speed = 1, coin = 1, skillObstacle = 100, drops = new List<int>(), cfgDistance = 100 };
+		ctrl.Start(start);
+		ctrl.Start(start); // a second game on the same controller
+		Assert.Equal(0.5f, ctrl._obstacleRatio); // obstacles cost half the time
+		float normal = 120 * ctrl._angleRatio; // the base speed, times the bonus of a perfect start
+		ctrl.Process(null);
+		Assert.Equal(normal * 1.5f, ctrl._curSpeed, 2); // the rush
+		while (!ctrl._rushOver)
+			ctrl.Process(null);
+		Assert.Equal(normal, ctrl._curSpeed, 2);
+	}
+
+	[Fact]
+	public void SkillsOnTheMapSpinTheBananaAndAStoppedGiantLeavesNothingBehind()
+	{
+		Tables();
+		var cam = new GameObject("Main Camera") { tag = "MainCamera" };
+		cam.AddComponent<Camera>().orthographic = true;
+		cam.AddComponent<AmplifyColorEffect>();
+		ClientData.I.InitNetData(new S2CLoginResponse { info = new UserBaseInfo(), extra = new UserExtraInfo { curCity = 2005, curMonster = 1001, guideOver = true,
+			monsterOwns = new List<MonsterInfo> { new MonsterInfo { id = 1001, level = 1 } }, cityOwns = new List<CityInfo> { new CityInfo { id = 2005 } } } });
+		BattleMgr.I.InitScene();
+		CityMap map = BattleMgr.I.GetMap();
+		map.StartGame(1);
+		var skills = map.GetSkillController();
+		var monster = map.GetMonster();
+		float edge = monster._edge;
+		skills.TryToPlaySkill(skills.GetSkillByType(SkillType.TRAP_BANANA));
+		for (int i = 0; i < 3; i++)
+			map.Process();
+		Assert.Equal(20f, monster._body.transform.localEulerAngles.z, 2); // started, then two turns of 10°
+
+		skills.TryToPlaySkill(skills.GetSkillByType(SkillType.GIANT));
+		map.Process();
+		EngineLoop.Steps(150); // 2.5 s at 60 frames a second: grown, the camera widened, it runs
+		map.Process();
+		skills.ResetData();
+		Assert.Single(SpineFactory.I._spineObjs["ani/effect/bigsmoke/skeleton"]); // its smoke is back in the pool
+		Assert.Equal((edge, 32f), (monster._edge, BattleMgr.I.GetCamera()._curColNum)); // the edges and camera of 32 columns
+		BEventMgr.I.removeAllEvent(BattleMgr.I);
+	}
+
+	[Fact]
+	public void PooledAnimationsPlayTheNameAskedAndForgetTheLastHoldersSettings()
+	{
+		PlayerRun.InProcess();
+		string played = null;
+		var spine = AnimateMgr.AddMonsterSpine(new GGraph(), "monster_1", out _, "idle").GetComponent<Spine.Unity.SkeletonAnimation>();
+		spine.state.Complete += entry => played = entry.Animation.Name;
+		EngineLoop.Steps(40);
+		Assert.Equal("idle", played);
+
+		var drop = FrameAnimateFactory.I.GetFrameAnimate("weather/drop", "pooled", 2);
+		drop.SetAutoRemove(true);
+		drop.RemoveSelf();
+		Assert.Same(drop, FrameAnimateFactory.I.GetFrameAnimate("weather/drop", "pooled", 2));
+		drop.Play(false);
+		for (int i = 0; i < 8; i++)
+		{
+			Thread.Sleep(50);
+			EngineLoop.Step();
+		}
+		Assert.False(drop.isPlaying); // played through once
+		Assert.Empty(FrameAnimateFactory.I._cache["pooled"]); // and still with its new holder
 	}
 
 	[Fact]

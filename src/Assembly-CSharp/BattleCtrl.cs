@@ -105,7 +105,7 @@ public class BattleCtrl
         int maxTime = City.TIME_MAX;
         _rushTime = rushTime;    // s
         _normalTime = normalTime;
-        _obstacleRatio = 1 / (1 + _obstacleRatio / 100f);
+        _obstacleRatio = 1 / (1 + param.skillObstacle / 100f);
 
         _extraRatio = 0f;
         float rotate = param.rotate;
@@ -139,8 +139,7 @@ public class BattleCtrl
         _angleRatio = 1 + (1 - rotate / City.ARROW_ROTATION) * City.ARROW_RATIO;
         _maxSpeed *= _angleRatio;
 
-        _maxSpeed *= City.RUSH_SPEED_POWER;
-        _curSpeed = _maxSpeed;
+        _curSpeed = _maxSpeed * City.RUSH_SPEED_POWER;
         _totalTime = _rushTime + _normalTime;
 
         _startMode = GameStartMode.UMM;

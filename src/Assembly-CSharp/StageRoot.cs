@@ -127,7 +127,7 @@ public class StageRoot : MonoBehaviour
 
     public int GetStageIdFromMapPosY(float y)
     {
-        return GetStageIdFromStagePos(0, y + _stageStartY);
+        return GetStageIdFromStagePos(0, y - _stageStartY);
     }
 
     public int GetStageIdFromStagePos(float x, float y)

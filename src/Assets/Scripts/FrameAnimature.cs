@@ -146,6 +146,8 @@ public class FrameAnimature : MonoBehaviour
     public void ResetData()
     {
         frameIndex = 0;
+        frameRate = 1f / 24;
+        autoRemove = false;
         lastChangeTime = DateTime.Now;
         callBack = null;
         userData = null;

@@ -14,7 +14,7 @@ public class AnimateMgr
     {
         var spineObj = SpineFactory.I.GetSpineObject(City.RES_SPINE_MONSTER + name);
         var animation = spineObj.GetComponent<SkeletonAnimation>();
-        animation.state.SetAnimation(0, "loading", true);
+        animation.state.SetAnimation(0, aniName, true);
         wrapper = new GoWrapper(spineObj);
         wrapper.SetScale(30, 30);
         parent.SetNativeObject(wrapper);

@@ -68,6 +68,7 @@ public class BananaPeel:SkillEffectBase
         {
             _rotateNumber += City.SKILL_ROTATE_SEEPD;
             _rotateAngle.z = _rotateNumber;
+            _body.transform.localEulerAngles = _rotateAngle;
             float speed =  Slower(_ctrl._curSpeed);
             _map.MoveMonster(speed);
             if (_spine != null)

@@ -182,6 +182,12 @@ public class TurnGiant : SkillEffectBase
 			_ani.Kill ();
 			_ani = null;
 		}
+		if (_spine != null) {
+            SpineFactory.I.RecoveryToPool(_spine.gameObject);
+			_spine = null;
+		}
+		_map.OnEdgeSizeChange (City.GRID_COL);
+		_camera.SetCameraColumn (City.GRID_COL);
 
 		this.AllOver();
 	}

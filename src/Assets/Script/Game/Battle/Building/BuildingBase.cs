@@ -109,7 +109,7 @@ public class BuildingBase
     }
     public virtual void UpdatePosition()
     {
-        _x = (float)(_areaX / 2 + _gridX) * City.GRID_SIZE * 0.01f;
+        _x = (float)(_areaX / 2f + _gridX) * City.GRID_SIZE * 0.01f;
         _y = _texHeight / 2 + _gridY * City.GRID_SIZE * 0.01f;
         Vector3 pos = _obj.transform.localPosition;
         pos.x = _x;
