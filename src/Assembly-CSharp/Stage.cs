@@ -242,7 +242,7 @@ public class StageGrids
     public List<GridPos> GetFreeAbleList(int areaX, int areaY, int limitSide = 0)
     {
         List<GridPos> poses = new List<GridPos>();
-        for (int i = limitSide; i < City.GRID_COL_MAX - limitSide - areaX; i++)
+        for (int i = limitSide; i <= City.GRID_COL_MAX - limitSide - areaX; i++)
         {
             for (int j = 0; j < City.GRID_LINE; j++)
             {

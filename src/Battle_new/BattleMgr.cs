@@ -134,6 +134,7 @@ public class BattleMgr
         if (showGuide)
         {
             _guideStep = 2;
+            guideStatus = GuideStatus.NULL;
             if (controlMode == (int)ControlMode.SingleTouch)
             {
                 _isInGuide = true;

@@ -132,7 +132,10 @@ public class FrameAnimature : MonoBehaviour
             frameIndex = 0;
         }
 
-        render.sprite = animationSprites[frameIndex];
+        if (animationSprites.Count > 0)
+        {
+            render.sprite = animationSprites[frameIndex];
+        }
         lastChangeTime = DateTime.Now;
 
     }

@@ -129,7 +129,7 @@ public class Road : BuildingBase
         {
             if (preStage != null)
             {
-                if (preStage.GetGridRoad(_gridX, City.GRID_LINE - _areaX) != null)
+                if (preStage.GetGridRoad(_gridX, City.GRID_LINE - _areaY) != null)
                 {
                     _link[(int)LinkDir.DOWM] = true;
                 }

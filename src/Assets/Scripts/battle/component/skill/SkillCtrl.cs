@@ -55,7 +55,7 @@ public class SkillCtrl
         }
 
         //排序用，最终冲刺避免受到其他技能的影响
-        _allDatas.Sort((l, r) => { return (l.skType == SkillType.Z_RUSH) ? -1 : 1; });
+        _allDatas.Sort((l, r) => { return (l.skType == SkillType.Z_RUSH ? 0 : 1).CompareTo(r.skType == SkillType.Z_RUSH ? 0 : 1); });
     }
 
     //关闭游戏时重置数据

@@ -112,7 +112,9 @@ public class SpringJump : SkillEffectBase
         var t217 = _shaddow.transform.DOScale(_shaddowPreScale, City.SKILL_JUMP_DOWN_TIME)
             .SetEase(Ease.InQuint);
         sequence22.Append(t217);
+        _shaddowAni.AppendInterval(City.SKILL_BEFORE_TIME);
         _shaddowAni.Append(sequence21);
+        _shaddowAni.AppendInterval(City.SKILL_Y_TIME);
         _shaddowAni.Append(sequence22);
     }
 

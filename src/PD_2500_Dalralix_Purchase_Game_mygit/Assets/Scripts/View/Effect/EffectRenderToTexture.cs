@@ -13,6 +13,7 @@ using UnityEngine;
         void OnPostRender()
         {
             if (renderLock) return;
+            if (tex != null) GameObject.Destroy(sr.sprite);
             if (tex != null) GameObject.Destroy(tex);
             RenderTexture rt = shotCam.targetTexture;//从rt相机引入已经生成好的RT图就可以了
             RenderTexture.active = rt;

@@ -19,9 +19,9 @@ public class GameEffectBase : object
         if (!_isPlaying)
             return;
 
-        _isPlaying = false;
         _obj.SetActive(false);
         GameEffectFactory.I.Recover(this);
+        _isPlaying = false;
     }
 
     public virtual void Reset()
