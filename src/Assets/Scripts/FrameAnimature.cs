@@ -132,7 +132,10 @@ public class FrameAnimature : MonoBehaviour
             frameIndex = 0;
         }
 
-        render.sprite = animationSprites[frameIndex];
+        if (animationSprites.Count > 0)
+        {
+            render.sprite = animationSprites[frameIndex];
+        }
         lastChangeTime = DateTime.Now;
 
     }
@@ -146,6 +149,8 @@ public class FrameAnimature : MonoBehaviour
     public void ResetData()
     {
         frameIndex = 0;
+        frameRate = 1f / 24;
+        autoRemove = false;
         lastChangeTime = DateTime.Now;
         callBack = null;
         userData = null;
