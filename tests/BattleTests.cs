@@ -105,7 +105,7 @@ public class BattleTests
 		Assert.Contains("SuperRewardUI [Window] state=spin", dumps[3]);
 		Assert.Contains("SuperRewardUI [Window] state=done", dumps[4]);
 		int coins = int.Parse(Coins(dumps[1])), digit = int.Parse(Regex.Match(dumps[4], "txt_2 \\[Text\\] \"(\\d+)\"").Groups[1].Value);
-		Assert.Equal(coins * digit, int.Parse(Gold(dumps[5])));
+		Assert.Contains("btn_gold [Button] \"" + Util.NumberToString(coins * digit) + "\"", dumps[5]); // 1000 and more read 1K
 		string next = PlayerRun.Run(PlayerRun.Login + "click MainUI/btn_bg\n" + Guide + Over, dir);
 		Assert.Contains("ProgressReward [Window] progress=1", next);
 	}
@@ -295,6 +295,8 @@ public class BattleTests
 		cam.AddComponent<AmplifyColorEffect>();
 		ClientData.I.InitNetData(new S2CLoginResponse { info = new UserBaseInfo(), extra = new UserExtraInfo { curCity = 2005, curMonster = 1001, guideOver = true,
 			monsterOwns = new List<MonsterInfo> { new MonsterInfo { id = 1001, level = 1 } }, cityOwns = new List<CityInfo> { new CityInfo { id = 2005 } } } });
+		BattleMgr.I.InitScene();
+		BattleMgr.I.ChangeMonster(0); // the manager outlives another test's engine and may still hold its monster id
 		BattleMgr.I.InitScene();
 		CityMap map = BattleMgr.I.GetMap();
 		map.StartGame(1);
