@@ -314,11 +314,11 @@ public class MainScreenTests : IDisposable
 	{
 		PlayerRun.LoadTables();
 		var ui = new CityUI();
-		const System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
-		typeof(CityUI).GetField("citys", hidden).SetValue(ui, DataCache.GetTable<TableMap>().GetRange(0, 5));
+		typeof(CityUI).GetField("citys", ToolsTests.Hidden).SetValue(ui, DataCache.GetTable<TableMap>().GetRange(0, 5));
+		var calc = typeof(CityUI).GetMethod("CalcCityIndex", ToolsTests.Hidden);
 		var shown = new int[5]; // the city each place of the list shows
 		for (int i = 0; i < 5; i++)
-			shown[i] = (int)typeof(CityUI).GetMethod("CalcCityIndex", hidden).Invoke(ui, new object[] { i });
+			shown[i] = (int)calc.Invoke(ui, new object[] { i });
 		Assert.Equal(new[] { 0, 1, 2, 4, 3 }, shown);
 	}
 

@@ -78,7 +78,7 @@ public class ToolsTests : IDisposable
     static void StoreAuthor(float online, float today) =>
         BStorage.I.setObject(LocalKey.AuthorKey, new AuthorData { lastLoginTime = DateTime.Now, onlineTime = online, todayOnlineTime = today });
 
-    const BindingFlags Hidden = BindingFlags.NonPublic | BindingFlags.Instance;
+    internal const BindingFlags Hidden = BindingFlags.NonPublic | BindingFlags.Instance;
 
     // what AuthorSDK.Update does each frame with the switch on: the time checks, kept as the current limit
     static AutherLimitType CheckLimits()
