@@ -267,7 +267,7 @@ public class UIManager : UIManagerBase
 
         for (int i = 0; i < _readyWins.Count; i++)
         {
-            ShowUIImmediatly(_readyWins[i].uiId, _readyWins[i].openParam, _readyWins[i].callback);
+            ShowUIImmediately(_readyWins[i].uiId, _readyWins[i].openParam, _readyWins[i].callback);
         }
         _readyWins.Clear();
     }

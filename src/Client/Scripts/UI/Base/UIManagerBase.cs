@@ -56,7 +56,7 @@ public class UIManagerBase : BSingleton<UIManager>
         _readyWins.Add(new UIReadyWin(id, data, callback));
     }
 
-    protected void ShowUIImmediatly(UIId id, object data, UICallBack callback)
+    protected void ShowUIImmediately(UIId id, object data, UICallBack callback)
     {
         //检查是否是已经注册的UI
         var ui = GetUI(id);
