@@ -32,7 +32,7 @@ public class GetItemSimple : UIWindow
         loaderIncu = GetLoader("loader_fuhua");
         bgSpine = GetChildByName("commonSpine") as CommonSpine;
         AddButtonEvent("receive", Receive);
-        AddButtonEvent("double_receive", OnClickWatchVedio);
+        AddButtonEvent("double_receive", OnClickWatchVideo);
         shade = monsterSpine.GetController("shade");
     }
 
@@ -97,7 +97,7 @@ public class GetItemSimple : UIWindow
         }
     }
 
-    protected override void OnVedioResult(bool success)
+    protected override void OnVideoResult(bool success)
     {
         if (success)
         {

@@ -16,10 +16,10 @@ public class JewelCD : UIWindow
         txtCount = GetTextField("txt_count");
         txtTime = GetTextField("txt_time");
         stateButton = getController("stateButton");
-        AddButtonEvent("n9", OnClickWatchVedio);
+        AddButtonEvent("n9", OnClickWatchVideo);
     }
 
-    protected override void OnVedioResult(bool success)
+    protected override void OnVideoResult(bool success)
     {
         if (success)
         {

@@ -12,7 +12,7 @@ public class ProgressReward : UIWindow
     {
         base.OnInit();
         AddButtonEvent("btn_recive", OnTouchRecive);
-        AddButtonEvent("btn_double_recive", OnClickWatchVedio);
+        AddButtonEvent("btn_double_recive", OnClickWatchVideo);
         AddButtonEvent("btn_super_reward", OnTouchSuperReward);
         progressCtr = getController("progress");
         iconText = GetTextField("txt_num");
@@ -37,7 +37,7 @@ public class ProgressReward : UIWindow
         CloseSelf();
     }
 
-    protected override void OnVedioResult(bool success)
+    protected override void OnVideoResult(bool success)
     {
         if (success)
         {

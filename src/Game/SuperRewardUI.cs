@@ -28,7 +28,7 @@ public class SuperRewardUI:UIWindow
         lotteryText_1 = lotteryNode.GetChild("txt_1").asTextField;
         lotteryText_2 = lotteryNode.GetChild("txt_2").asTextField;
         AddButtonEvent("btn_recive", OnTouchRecive);
-        AddButtonEvent("btn_go", OnClickWatchVedio);
+        AddButtonEvent("btn_go", OnClickWatchVideo);
         initPosY_1 = lotteryText_1.y;
         initPosY_2 = lotteryText_2.y;
     }
@@ -69,7 +69,7 @@ public class SuperRewardUI:UIWindow
         CloseSelf();
     }
 
-    protected override void OnVedioResult(bool success)
+    protected override void OnVideoResult(bool success)
     {
         if (success)
         {

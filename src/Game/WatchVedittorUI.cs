@@ -6,10 +6,10 @@ public class WatchVedioUI : UIWindow
     protected override void OnInit()
     {
         base.OnInit();
-        AddButtonEvent("btn_watch", OnClickWatchVedio);
+        AddButtonEvent("btn_watch", OnClickWatchVideo);
     }
 
-    protected override void OnVedioResult(bool success)
+    protected override void OnVideoResult(bool success)
     {
         if (success)
         {

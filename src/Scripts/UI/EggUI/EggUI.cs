@@ -22,8 +22,8 @@ public class EggUI : UIWindow
     {
         base.OnInit();
 
-        AddButtonEvent("add_container_left", OnClickWatchVedio); // 免费获得按钮
-        AddButtonEvent("add_container_right", OnClickWatchVedio); // 免费获得按钮
+        AddButtonEvent("add_container_left", OnClickWatchVideo); // 免费获得按钮
+        AddButtonEvent("add_container_right", OnClickWatchVideo); // 免费获得按钮
         eggList = GetList("list");
         this.containerState = this.getController("containerState");
         this.listState = this.getController("list_state");
@@ -116,7 +116,7 @@ public class EggUI : UIWindow
         }
     }
 
-    protected override void OnVedioResult(bool success)
+    protected override void OnVideoResult(bool success)
     {
 		if (success)
         {

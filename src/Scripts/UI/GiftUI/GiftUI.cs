@@ -22,7 +22,7 @@ public class GiftUI : UIWindow
             var giftItem = GetChildByName("item_" + i) as GiftItem;
             giftItemList.Add(giftItem);
         }
-        AddButtonEvent("btn_go", OnClickWatchVedio);
+        AddButtonEvent("btn_go", OnClickWatchVideo);
     }
 
     protected override void OnShown()
@@ -43,7 +43,7 @@ public class GiftUI : UIWindow
         }
     }
 
-    protected override void OnVedioResult(bool success)
+    protected override void OnVideoResult(bool success)
     {
         if (success)
         {

@@ -482,11 +482,11 @@ public class UIWindow : Window
         }
     }
 
-    protected void OnClickWatchVedio() {
+    protected void OnClickWatchVideo() {
 
         if (GameCfg.OPEN_VEDIO_TEST) {
             UIUtil.ShowUI(UIId.TestVedio, callback: (object data)=> {
-                OnVedioResult(bool.Parse(data.ToString()));
+                OnVideoResult(bool.Parse(data.ToString()));
             });
             return;
         }
@@ -502,9 +502,9 @@ public class UIWindow : Window
 
         }
         SdkMgr.I.LogRequsetVideo(position);
-        ADMgr.I.PlayVedio(_uiName, OnVedioResult);
+        ADMgr.I.PlayVedio(_uiName, OnVideoResult);
     }
 
-    protected virtual void OnVedioResult(bool success) {
+    protected virtual void OnVideoResult(bool success) {
     }
 }
