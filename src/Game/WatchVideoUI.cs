@@ -1,7 +1,7 @@
 using PelbeRio;
 using FairyGUI;
 
-public class WatchVedioUI : UIWindow
+public class WatchVideoUI : UIWindow
 {
     protected override void OnInit()
     {

@@ -4,7 +4,7 @@ using UnityEngine;
 using DG.Tweening;
 
 //测试用
-public class TestVedioUI : UIWindow
+public class TestVideoUI : UIWindow
 {
 	GTextField txtTime;
 	Controller ctr;
