@@ -79,7 +79,7 @@ public class UIManager : UIManagerBase
         this.RegisterUI(UIId.Upgrade, UIType.Normal, "Upgrade", "UpgradeUI", new UpgradeUI());                 //升级界面
         this.RegisterUI(UIId.Shop, UIType.Normal, "Shop", "ShopUI", new ShopUI());                     //商店界面
         this.RegisterUI(UIId.Egg, UIType.Normal, "Egg", "EggUI", new EggUI());                       //抽蛋界面
-        this.RegisterUI(UIId.WatchVedio, UIType.Pop, "Pop", "WatchVedio", new WatchVideoUI());               //看广告获取奖励的说明
+        this.RegisterUI(UIId.WatchVideo, UIType.Pop, "Pop", "WatchVedio", new WatchVideoUI());               //看广告获取奖励的说明
         this.RegisterUI(UIId.SuperReward, UIType.Pop, "Pop", "SuperRewardUI", new SuperRewardUI());             //看广告获取超级奖励
         this.RegisterUI(UIId.NewCityTip, UIType.Pop, "Pop", "NewCityTip", new NewCityTip());                //解锁新城市
         this.RegisterUI(UIId.FoodSource, UIType.Pop, "Pop", "FoodSource", new FoodSource());
@@ -90,7 +90,7 @@ public class UIManager : UIManagerBase
         this.RegisterUI(UIId.ProgressReward, UIType.Pop, "Pop", "ProgressReward", new ProgressReward());
         this.RegisterUI(UIId.CommonPop, UIType.Pop, "Pop", "ComPopUI", new CommonPopUI());
         this.RegisterUI(UIId.Gift, UIType.Pop, "Gift", "GiftUI", new GiftUI());
-        this.RegisterUI(UIId.TestVedio, UIType.Top, "ADTest", "VedioUI", new TestVideoUI());               //测试视频UI
+        this.RegisterUI(UIId.TestVideo, UIType.Top, "ADTest", "VedioUI", new TestVideoUI());               //测试视频UI
         this.RegisterUI(UIId.AdLoading, UIType.Top, "ADTest", "AdLoading", new AdLoading());                //广告LOADING
         this.RegisterUI(UIId.MainExtend, UIType.Top , "SDK", "MainExtendUI", new MainExtendUI());           //拓展主界面
         this.RegisterUI(UIId.Like, UIType.Pop, "SDK", "LikeUI", new LikeUI());                       //点赞

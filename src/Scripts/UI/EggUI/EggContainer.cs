@@ -226,7 +226,7 @@ public class EggContainer:GComponent
         }
         if (GameCfg.OPEN_VEDIO_TEST)
         {
-            UIUtil.ShowUI(UIId.TestVedio, null, (data) =>
+            UIUtil.ShowUI(UIId.TestVideo, null, (data) =>
             {
                 if (bool.Parse(data.ToString()))
                 {

@@ -485,7 +485,7 @@ public class UIWindow : Window
     protected void OnClickWatchVideo() {
 
         if (GameCfg.OPEN_VEDIO_TEST) {
-            UIUtil.ShowUI(UIId.TestVedio, callback: (object data)=> {
+            UIUtil.ShowUI(UIId.TestVideo, callback: (object data)=> {
                 OnVideoResult(bool.Parse(data.ToString()));
             });
             return;

@@ -109,7 +109,7 @@ public class CommonBack : GComponent
             return;
         }
         if (GameCfg.OPEN_VEDIO_TEST) {
-            UIUtil.ShowUI(UIId.TestVedio, null, (data) =>
+            UIUtil.ShowUI(UIId.TestVideo, null, (data) =>
             {
                 if (bool.Parse(data.ToString()))
                 {
@@ -171,7 +171,7 @@ public class CommonBack : GComponent
             UIUtil.ShowUI(UIId.JewelCD, null, null);
             return;
         }
-        UIUtil.ShowUI(UIId.WatchVedio, null, null);
+        UIUtil.ShowUI(UIId.WatchVideo, null, null);
     }
     #endregion
 
