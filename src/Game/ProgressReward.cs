@@ -11,7 +11,7 @@ public class ProgressReward : UIWindow
     protected override void OnInit()
     {
         base.OnInit();
-        AddButtonEvent("btn_recive", OnTouchRecive);
+        AddButtonEvent("btn_recive", OnTouchReceive);
         AddButtonEvent("btn_double_recive", OnClickWatchVideo);
         AddButtonEvent("btn_super_reward", OnTouchSuperReward);
         progressCtr = getController("progress");
@@ -30,7 +30,7 @@ public class ProgressReward : UIWindow
         }
     }
 
-    private void OnTouchRecive()
+    private void OnTouchReceive()
     {
         EffectManager.I.Fly(goldIcon.LocalToGRoot(),MainUI.COIN_POS);
         NetUtils.GameRecieveReward(RecieveRewardType.Battle,"");

@@ -27,7 +27,7 @@ public class SuperRewardUI:UIWindow
         lotteryNode = GetChildByName("lottery").asCom;
         lotteryText_1 = lotteryNode.GetChild("txt_1").asTextField;
         lotteryText_2 = lotteryNode.GetChild("txt_2").asTextField;
-        AddButtonEvent("btn_recive", OnTouchRecive);
+        AddButtonEvent("btn_recive", OnTouchReceive);
         AddButtonEvent("btn_go", OnClickWatchVideo);
         initPosY_1 = lotteryText_1.y;
         initPosY_2 = lotteryText_2.y;
@@ -62,7 +62,7 @@ public class SuperRewardUI:UIWindow
         }
     }
 
-    private void OnTouchRecive()
+    private void OnTouchReceive()
     {
         EffectManager.I.Fly(goldIcon.LocalToGRoot(), MainUI.COIN_POS);
         NetUtils.GameRecieveReward(RecieveRewardType.Double,"");

@@ -148,7 +148,7 @@ public class EffectManager : BSingleton<EffectManager>
             var cp3 = mid.x + cosn * randomLength;
             var cp4 = mid.y + sinn * randomLength;
             GoldEffect goldImg = GetGoldEffect();
-            goldImg.SetPositon(mid.x, mid.y);
+            goldImg.SetPosition(mid.x, mid.y);
             goldImg.fly((float)cp3, (float)(cp4), to.x, to.y);
             activeGoldList.Add(goldImg);
         }

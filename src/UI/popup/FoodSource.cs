@@ -89,10 +89,10 @@ public class FoodSource : UIWindow
             }
         }
 
-        UnlockAfertSort();
+        UnlockAfterSort();
     }
 
-    private void UnlockAfertSort()
+    private void UnlockAfterSort()
     {
         int count = 0;
         for (var i = 0; i < list.Count; i++)

@@ -205,7 +205,7 @@ public class MainUI : UIWindow
         if (collectBg.visible)
         {
             collectBg.visible = false;
-           collectBtn.tipVisble.SetSelectedIndex(1);
+           collectBtn.tipVisible.SetSelectedIndex(1);
         }
     }
 

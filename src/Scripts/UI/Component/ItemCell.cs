@@ -34,7 +34,7 @@ public class ItemCell : GButton
     int monsterId = -1;
     int feedIndex = -1;
     StateType _state = StateType.Normal;
-    bool TouchEable
+    bool TouchEnable
     {
         get;
         set;
@@ -54,7 +54,7 @@ public class ItemCell : GButton
     public void Reset()
     {
         this._state = StateType.Normal;
-        this.TouchEable = false;
+        this.TouchEnable = false;
         this._itemId = -1;
         this.monsterId = -1;
         this.feedIndex = -1;
@@ -79,7 +79,7 @@ public class ItemCell : GButton
     //* 点击道具按钮
     public void OnClickItem()
     {
-        if(!TouchEable)return;
+        if(!TouchEnable)return;
         switch(_state)
         {
             case StateType.Normal:
@@ -114,7 +114,7 @@ public class ItemCell : GButton
         if(itemCfg==null)return;
         this.monsterId = monsterId;
         this.feedIndex = feedIndex;
-        TouchEable = true;
+        TouchEnable = true;
         // 已喂养条件
         if(ClientData.I.CheckMonsterFeeded(monsterId, feedIndex))
         {
@@ -168,14 +168,14 @@ public class ItemCell : GButton
                     this.icon = GameCfg.ITEM_ICON_PATH + itemCfg.pic;
                 }
             }
-            this.TouchEable = false;
+            this.TouchEnable = false;
         }
     }
     public int Cost // 物品消耗数量 显示"拥有/消耗"
     {
         set
         {
-            TouchEable = true;
+            TouchEnable = true;
             numCtr.SetSelectedIndex(1);
             var item = ClientData.I.GetItemInfo(_itemId);
             int own = 0;

@@ -67,7 +67,7 @@ public class SkillEnergy : GComponent
 
 		if(info.isAdd)
 		{
-			ShowAddEneryEffect(info.worldPos);
+			ShowAddEnergyEffect(info.worldPos);
 		}
 	}
 
@@ -76,7 +76,7 @@ public class SkillEnergy : GComponent
 		battleParent = p;
 	}
 
-	private void ShowAddEneryEffect(Vector3 worldPos)
+	private void ShowAddEnergyEffect(Vector3 worldPos)
 	{
 		string iconUrl = skillIcon.url;
 		Vector2 toVec = LocalToGlobal(new Vector2(skillIcon.x, skillIcon.y));

@@ -30,7 +30,7 @@ public class GoldEffect
         node.SetNativeObject(wrapper);
     }
 
-    public void SetPositon(float x,float y)
+    public void SetPosition(float x,float y)
     {
         ActionOver = false;
         guiNode.SetXY(x, y);
@@ -91,7 +91,7 @@ public class GoldEffect
             if (posArr.Count > 0)
             {
                 curPos = posArr.Dequeue();
-                SetPositon(curPos.x, curPos.y);
+                SetPosition(curPos.x, curPos.y);
             }
             else
             {

@@ -15,13 +15,13 @@ using Table;
 		GObject goldIcon;
 		
 		int CollectionTime;
-		public Controller tipVisble;
+		public Controller tipVisible;
 		
 		override public void ConstructFromXML(FairyGUI.Utils.XML xml) {
 			base.ConstructFromXML(xml);
 
-			tipVisble = GetController("visble");
-			tipVisble.SetSelectedIndex(0);
+			tipVisible = GetController("visble");
+			tipVisible.SetSelectedIndex(0);
 
 			imgCircle = GetChild("img_circle").asImage;
 
@@ -46,7 +46,7 @@ using Table;
 			}
 			if(!ClientData.I.GuideOffline) {
 				BEventMgr.I.dispatchEvent(GameEvent.CLICK_OFFLINE);
-				tipVisble.SetSelectedIndex(2);
+				tipVisible.SetSelectedIndex(2);
 				NetUtils.Guide(GuideType.Offline);
 			}
 			double diff = Util.GetDiffSeconds(ClientData.I.LastCollectTime);

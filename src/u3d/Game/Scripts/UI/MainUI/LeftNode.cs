@@ -29,7 +29,7 @@ using PelbeRio;
 			eggBtn.onClick.Add(OnClickEgg);
 			shareBtn.onClick.Add(OnClickShare);
 			
-			BEventMgr.I.addEvent(GameEvent.UIMonsterTip, this, CheckMonterTip);
+			BEventMgr.I.addEvent(GameEvent.UIMonsterTip, this, CheckMonsterTip);
 			BEventMgr.I.addEvent(GameEvent.UIEggTip, this, CheckEggTip);
 			BEventMgr.I.addEvent(GameEvent.UIEggFinishTip, this, CheckEggTip);
 		}
@@ -86,7 +86,7 @@ using PelbeRio;
 			BMonoSingleton<SdkMgr>.I.shareApp();
 		}
 
-		void CheckMonterTip(object data) {
+		void CheckMonsterTip(object data) {
 			SetMonsterTip(bool.Parse(data.ToString()));
 		}
 
