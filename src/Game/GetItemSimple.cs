@@ -64,9 +64,9 @@ public class GetItemSimple : UIWindow
             var selectMonster =
                 DataCache.GetTableData<TableMonster>((t) => { return t.id == msg.etcId; });
             //砸蛋动画
-            var selecEgg =
+            var selectEgg =
                 DataCache.GetTableData<TableEgg>((t) => { return t.monster == msg.etcId; });
-            loaderIncu.icon = GameCfg.EGG_ICON_PATH_2 + selecEgg.pic;
+            loaderIncu.icon = GameCfg.EGG_ICON_PATH_2 + selectEgg.pic;
             loaderIncu.SetScale(0.7f, 0.7f);
             PlayAniIncubation();
             BLog.Log("怪物弹出窗口");

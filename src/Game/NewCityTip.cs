@@ -40,11 +40,11 @@ public class NewCityTip : UIWindow
         {
             return t.id == selectIdMsg.etcId;
         });
-        var seletCity = DataCache.GetItemIndex<TableMap>((t) =>
+        var cityIndex = DataCache.GetItemIndex<TableMap>((t) =>
         {
             return t.id == selectIdMsg.etcId;
         })+1;
-        cityId.text = seletCity.ToString();
+        cityId.text = cityIndex.ToString();
         if (tableCity == null)
         {
             clearance.SetSelectedIndex(1);
@@ -52,7 +52,7 @@ public class NewCityTip : UIWindow
         else
         {
             clearance.SetSelectedIndex(0);
-            unlockCity.text = (1+seletCity).ToString();
+            unlockCity.text = (1+cityIndex).ToString();
             bgSpine.ShowSpine(City.RES_SPINE_NEWCITY,false,null,true);
             bgSpine.Play("animation");
         }

@@ -26,9 +26,9 @@ public class FoodInfo : UIWindow
     protected override void OnShown()
     {
         info = _initParam as FeedInfo;
-        var item2 = DataCache.GetTableData<TableItem>(t => t.id == info.itemId);
-        item.icon = GameCfg.ITEM_ICON_PATH + item2.pic;
-        txtFoodId.text = item2.name.ToString();
+        var itemCfg = DataCache.GetTableData<TableItem>(t => t.id == info.itemId);
+        item.icon = GameCfg.ITEM_ICON_PATH + itemCfg.pic;
+        txtFoodId.text = itemCfg.name.ToString();
         txtFood.text = "";
         if (info.monster > 0 && info.feedIndex >= 0)
         {

@@ -46,10 +46,10 @@ public class FoodSource : UIWindow
             list.Insert(0, -1);
         }
 
-        var item2 = DataCache.GetTableData<TableItem>(t => t.id == itemId);
+        var itemCfg = DataCache.GetTableData<TableItem>(t => t.id == itemId);
 
-        foodId.text = item2.name.ToString();
-        item.icon = GameCfg.ITEM_ICON_PATH + item2.pic;
+        foodId.text = itemCfg.name.ToString();
+        item.icon = GameCfg.ITEM_ICON_PATH + itemCfg.pic;
         listGetCity.SetVirtual();
         listGetCity.itemRenderer = RenderItem;
         listGetCity.numItems = list.Count;

@@ -76,8 +76,8 @@ public class MonsterUI : UIWindow
 
     private void OnNetChangeRep(object data)
     {
-        S2CChangeMonsterResponse repones = Util.NetObjToClient<S2CChangeMonsterResponse>(data);
-        if (repones != null && repones.result == 0)
+        S2CChangeMonsterResponse response = Util.NetObjToClient<S2CChangeMonsterResponse>(data);
+        if (response != null && response.result == 0)
         {
             BSingleton<UIManager>.I.UIBack();
         }

@@ -193,11 +193,11 @@ public class EggContainer:GComponent
 
     private string TimeDis(int costTime)
     {
-        var b1 = costTime / 3600;
+        var costHour = costTime / 3600;
         int costMin;
-        if (b1 > 0)
+        if (costHour > 0)
         {
-            costMin = (costTime - 3600 * b1) / 60;
+            costMin = (costTime - 3600 * costHour) / 60;
         }
         else
         {
@@ -205,13 +205,13 @@ public class EggContainer:GComponent
         }
         var costSec = costTime % 60;
         string time;
-        if (b1 == 0)
+        if (costHour == 0)
         {
             time = $"{costMin:D2}" + ":" + $"{costSec:D2}";
         }
         else
         {
-            time = $"{b1:D2}" + ":" + $"{costMin:D2}" + ":" + $"{costSec:D2}";
+            time = $"{costHour:D2}" + ":" + $"{costMin:D2}" + ":" + $"{costSec:D2}";
         }
         return time;
     }

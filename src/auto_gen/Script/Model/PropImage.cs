@@ -42,10 +42,10 @@ public class ItemEffect : GLoader {
 	public void DropEffect(object data)
 	{
 		itemEffect = DOTween.Sequence();
-		DropItemInfo dorpData = data as DropItemInfo;
-		Vector3 tmpVec = Camera.main.WorldToScreenPoint(dorpData.worldPos);
+		DropItemInfo dropData = data as DropItemInfo;
+		Vector3 tmpVec = Camera.main.WorldToScreenPoint(dropData.worldPos);
 		Vector3 vec = (Vector3) GRoot.inst.GlobalToLocal(tmpVec);
-		TableItem itemData = DataCache.GetTableData<TableItem>(t => t.id == dorpData.id);
+		TableItem itemData = DataCache.GetTableData<TableItem>(t => t.id == dropData.id);
 		this.url = GameCfg.ITEM_ICON_PATH + itemData.pic;
 		this.x = vec.x;
 		this.y = vec.y;

@@ -36,9 +36,9 @@ public class CellRow : GComponent {
     {
         for (int i = 0; i < Len; i++)
         {
-            int tmpTdx = Len * index + i;
-            if (tmpTdx < data.Count) {
-                TableMonster dataItem = data[tmpTdx];
+            int dataIndex = Len * index + i;
+            if (dataIndex < data.Count) {
+                TableMonster dataItem = data[dataIndex];
                 cells[i].SetMonster(dataItem.id, uiId, selectId);
             }
             else

@@ -94,8 +94,8 @@ public class CityCell : GButton {
             }
             else
             {
-                int xx = Mathf.Abs(cityIndex-index) / 3;
-                if (xx % 2 == 0)
+                int row = Mathf.Abs(cityIndex-index) / 3;
+                if (row % 2 == 0)
                 {
                     setCtrEnable(lineRight, nextLvInfo != null);
                 }
@@ -114,12 +114,12 @@ public class CityCell : GButton {
             }
            
             state.SetSelectedIndex(2);
-            TableMonster eggCfg = DataCache.GetTableData<TableMonster>((TableMonster t) => { return t.id == BSingleton<ClientData>.I.CurMonsterId; });
-            if (eggCfg != null) {
-                monsterSpine.ShowSpine(eggCfg.spine, eggCfg.dir, 0.8f, true);
+            TableMonster monsterCfg = DataCache.GetTableData<TableMonster>((TableMonster t) => { return t.id == BSingleton<ClientData>.I.CurMonsterId; });
+            if (monsterCfg != null) {
+                monsterSpine.ShowSpine(monsterCfg.spine, monsterCfg.dir, 0.8f, true);
             }
             //播放动画
-            if (eggCfg != null)
+            if (monsterCfg != null)
             {
                 PlayAniFire();
             }

@@ -89,9 +89,9 @@ using Table;
 
 			if(DebugMgr.CheckDebug(DebugType.InputAccount)) {
 				ctr.SetSelectedIndex(2);
-				string accout = BStorage.I.getString(LocalKey.ACCOUNT, "");
-				if(!string.IsNullOrEmpty(accout)) {
-					txtInput.text = accout;
+				string account = BStorage.I.getString(LocalKey.ACCOUNT, "");
+				if(!string.IsNullOrEmpty(account)) {
+					txtInput.text = account;
 				}
 			} else {
 				if(!QuickMgr.I.AutoLogin()) {
