@@ -55,8 +55,7 @@ public class UpgradeUI : UIWindow
     {
         if (_initParam != null)
         {
-            var ss = _initParam.ToString();
-            selectMonsterId = int.Parse(ss);
+            selectMonsterId = int.Parse(_initParam.ToString());
         }
         monsterData = DataCache.GetTable<TableMonster>();
         this.AddCustomEvent(GameEvent.UIUpdateMonster, UpdateMonsterList);

@@ -17,7 +17,7 @@ public class GiftItem:GLabel
 
     public void SetGift(RewardInfo gift)
     {
-        var pType = (RewardType)gift.type;
+        var pType = gift.type;
         switch (pType)
         {
             case RewardType.Gold:

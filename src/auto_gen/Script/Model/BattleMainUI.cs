@@ -145,8 +145,8 @@ public class BattleMainUI : UIWindow
 		if(City.DEBUG_INFO){
 			string debugStr = " ----- 调试信息 ----- ";
 			debugStr += "\n速度："+Mathf.CeilToInt(battleCtrl._curSpeed);
-			debugStr += "\n距离："+Mathf.CeilToInt((float)battleCtrl._distance);
-			debugStr += "\n金币："+Mathf.CeilToInt((float)battleCtrl._coin);
+			debugStr += "\n距离："+Mathf.CeilToInt(battleCtrl._distance);
+			debugStr += "\n金币："+Mathf.CeilToInt(battleCtrl._coin);
 			debugStr += "\n移动时间："+Util.ParseFloat(battleCtrl._useTime, 3)+" s";
 			debugStr += "\n时间上限："+Util.ParseFloat(battleCtrl._totalTime, 3)+" s";
 			debugStr += "\n减少时间："+Util.ParseFloat(battleCtrl._totalReduce, 3)+" s";
@@ -264,7 +264,7 @@ public class BattleMainUI : UIWindow
 	/// <param name="data"></param>
 	private void ShowTwinkle(object data)
 	{
-		float worldDis = float.Parse(data.ToString());;
+		float worldDis = float.Parse(data.ToString());
 		Vector3 vec = Vector3.zero;
 		vec.x = worldDis;
 		vec = Camera.main.WorldToScreenPoint(vec);

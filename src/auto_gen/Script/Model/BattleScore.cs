@@ -44,7 +44,7 @@ public class BattleScore : GComponent
 		Vector3 vec = Vector3.zero;
 		vec.y = _map.GetScoreTruePositionY(distance);
 		vec = Camera.main.WorldToScreenPoint(vec);
-		Vector3 vec2 = (Vector3)GRoot.inst.GlobalToLocal(vec);
+		Vector3 vec2 = GRoot.inst.GlobalToLocal(vec);
 		yPosition = vec2.y;
 		y = GRoot.inst.height - yPosition;
     }

@@ -16,9 +16,9 @@ public class ItemEffect : GLoader {
 	{
 		skillEffect = DOTween.Sequence();
 		Vector3 tmpVec = Camera.main.WorldToScreenPoint(worldPos);
-		Vector3 fromPos = (Vector3)GRoot.inst.GlobalToLocal(tmpVec);
+		Vector3 fromPos = GRoot.inst.GlobalToLocal(tmpVec);
 
-		Vector3 toPos1 = (Vector3)GRoot.inst.GlobalToLocal(toPos);
+		Vector3 toPos1 = GRoot.inst.GlobalToLocal(toPos);
 		this.url = iconUrl;
 		this.x = fromPos.x;
 		this.y = fromPos.y;
@@ -44,7 +44,7 @@ public class ItemEffect : GLoader {
 		itemEffect = DOTween.Sequence();
 		DropItemInfo dropData = data as DropItemInfo;
 		Vector3 tmpVec = Camera.main.WorldToScreenPoint(dropData.worldPos);
-		Vector3 vec = (Vector3) GRoot.inst.GlobalToLocal(tmpVec);
+		Vector3 vec = GRoot.inst.GlobalToLocal(tmpVec);
 		TableItem itemData = DataCache.GetTableData<TableItem>(t => t.id == dropData.id);
 		this.url = GameCfg.ITEM_ICON_PATH + itemData.pic;
 		this.x = vec.x;
