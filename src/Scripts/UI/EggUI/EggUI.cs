@@ -12,10 +12,10 @@ public class EggUI : UIWindow
     private Controller containerState;
     private Controller listState;
     //]]
-    EggContainer[] eggContainer = new EggContainer[3];
+    EggContainer[] eggContainer = new EggContainer[GameCfg.EGG_POS_MAX];
     List<EggCell> allCell = new List<EggCell>();
     private GList eggList;
-    bool[] states = new bool[3];
+    bool[] states = new bool[GameCfg.EGG_POS_MAX];
     float time = 0;
 
     protected override void OnInit()
@@ -28,7 +28,7 @@ public class EggUI : UIWindow
         this.containerState = this.getController("containerState");
         this.listState = this.getController("list_state");
 
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < GameCfg.EGG_POS_MAX; i++)
         {
             eggContainer[i] = GetChildByName("eggContainer_" + i) as EggContainer;
         }
@@ -36,7 +36,7 @@ public class EggUI : UIWindow
         this.containerState.SetSelectedIndex(1);
 
         this.allCell.Clear();
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < GameCfg.EGG_POS_MAX; i++)
         {
             states[i] = false;
         }

@@ -83,7 +83,7 @@ using Table;
 			title = Util.NumberToString(curValue);
 			
 			double diff = Util.GetDiffSeconds(ClientData.I.LastCollectTime);
-			leftTime = (int)diff % 10;
+			leftTime = (int)diff % GameCfg.OFFLINE_SPACE;
 			imgCircle.fillAmount = leftTime / GameCfg.OFFLINE_SPACE;
 		}
 
