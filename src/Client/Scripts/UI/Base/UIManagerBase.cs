@@ -265,17 +265,17 @@ public class UIManagerBase : BSingleton<UIManager>
     public UIWindow GetTopShownUI()
     {
         int maxOrder = -1, tmpOrder;
-        UIWindow index = null;
+        UIWindow topUI = null;
         foreach (var ui in _shownUIs)
         {
             tmpOrder = ui.Value.sortingOrder + GRoot.inst.GetChildIndex(ui.Value);
             if (tmpOrder > maxOrder)
             {
                 maxOrder = tmpOrder;
-                index = ui.Value;
+                topUI = ui.Value;
             }
         }
-        return index;
+        return topUI;
     }
 
     /// <summary>
