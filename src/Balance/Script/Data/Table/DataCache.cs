@@ -69,8 +69,7 @@ namespace Table
             {
                 return default(T);
             }
-            T data = table.Get(match);
-            return data;
+            return table.Get(match);
         }
 
         public static List<T> GetTableDataList<T>(Predicate<T> match)
