@@ -115,9 +115,9 @@ public class LocalData
                 ActionBuy.TakeAction(buyData);
                 break;
             case ActionType.UpgradeMonster: {
-                    ActionUpgradeMonter.MessageData message = new ActionUpgradeMonter.MessageData();
+                    ActionUpgradeMonster.MessageData message = new ActionUpgradeMonster.MessageData();
                     message.monsterId = int.Parse(args[0].ToString());
-                    ActionUpgradeMonter.TakeAction(message);
+                    ActionUpgradeMonster.TakeAction(message);
                 }
                 break;
             case ActionType.FeedMonster: {

@@ -1,6 +1,6 @@
 using GameLogic;
 
-public class ActionUpgradeMonter {
+public class ActionUpgradeMonster {
     public class MessageData : NetMessageBase {
         public int monsterId;
     }
@@ -27,7 +27,7 @@ public class ActionUpgradeMonter {
         return true;
     }
 
-    public ActionUpgradeMonter() {
+    public ActionUpgradeMonster() {
 
     }
 }
