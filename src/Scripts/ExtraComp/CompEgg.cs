@@ -327,7 +327,7 @@ public class CompEgg : IUserComp
 
                 var tableEgg = DataCache.GetTableData<TableEgg>((item) => { return item.id == eggId; });
                 //解锁怪兽
-                self._extra.GetComp<CompMonster>().UnlockMonter(self, tableEgg.monster);
+                self._extra.GetComp<CompMonster>().UnlockMonster(self, tableEgg.monster);
                 RemoveEgg(eggId);
             }
         }

@@ -88,7 +88,7 @@ public class CompMonster : IUserComp
         return true;
     }
 
-    public void UnlockMonter(LocalUser self, int id)
+    public void UnlockMonster(LocalUser self, int id)
     {
         if (AddNewMonster(id))
         {
