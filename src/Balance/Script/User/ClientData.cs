@@ -547,7 +547,7 @@ namespace Game.User
             return mon != null && mon.feeded.Contains(index);
         }
 
-        public int[] GetMonsterUpgrageCost(int id)
+        public int[] GetMonsterUpgradeCost(int id)
         {
             MonsterInfo mon = GetMonsterInfo(id);
             int lv = 1;

@@ -108,7 +108,7 @@ public class ItemCell : GButton
     public void SetFeedInfo(int monsterId, int feedIndex)
     {
         Reset();
-        var itemIdList = ClientData.I.GetMonsterUpgrageCost(monsterId);
+        var itemIdList = ClientData.I.GetMonsterUpgradeCost(monsterId);
         if(feedIndex >= itemIdList.Length)return;
         ItemId = itemIdList[feedIndex];
         if(itemCfg==null)return;
