@@ -58,7 +58,7 @@ public class FoodSource : UIWindow
 
     protected override void OnShown()
     {
-        farCity = ClientData.I.FarestCityId;
+        farCity = ClientData.I.FarthestCityId;
         int itemId = int.Parse(_initParam.ToString());
         UpdateFoodSource(itemId);
         AddCustomEvent(GameEvent.NetChangeCityRep, OnChangeCity);

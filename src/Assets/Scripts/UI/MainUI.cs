@@ -157,7 +157,7 @@ public class MainUI : UIWindow
         int playNum = ClientData.I.ShowLikePlayNum;
         if (playNum < GameCfg.FIRST_TIP_PLAY_NUM && playNum < GameCfg.SECOND_TIP_PLAY_NUM)
             return;
-        int farIndex = DataCache.GetItemIndex((TableMap t) => { return t.id == ClientData.I.FarestCityId; }) + 1;
+        int farIndex = DataCache.GetItemIndex((TableMap t) => { return t.id == ClientData.I.FarthestCityId; }) + 1;
         if (showLikeTime <= 0)
         {
             if (farIndex >= GameCfg.FIRST_TIP_CITY && playNum >= GameCfg.FIRST_TIP_PLAY_NUM)
@@ -178,10 +178,10 @@ public class MainUI : UIWindow
     private void UpdateBattleBar()
     {
         float targetProgress = 100;
-        if (ClientData.I.CurCityId == ClientData.I.FarestCityId)
+        if (ClientData.I.CurCityId == ClientData.I.FarthestCityId)
         {
-            var info = ClientData.I.GetCityInfo(ClientData.I.FarestCityId);
-            var cityCfg = DataCache.GetTableData<TableMap>((TableMap t) => { return t.id == ClientData.I.FarestCityId; });
+            var info = ClientData.I.GetCityInfo(ClientData.I.FarthestCityId);
+            var cityCfg = DataCache.GetTableData<TableMap>((TableMap t) => { return t.id == ClientData.I.FarthestCityId; });
             targetProgress = info.hisDistance * 100 / cityCfg.distance;
         }
         battleBar.progressTo(targetProgress,true);
@@ -264,7 +264,7 @@ public class MainUI : UIWindow
         rightNode.visible = true;
         NetUtils.CheckGiftInfo();
         RefreshExtendNode();
-        if (ClientData.I.FarestCityId < 2002)
+        if (ClientData.I.FarthestCityId < 2002)
         {
             leftNode.visible = false;
             rightNode.visible = false;

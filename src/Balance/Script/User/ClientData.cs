@@ -14,7 +14,7 @@ namespace Game.User
         public DateTime LastCollectTime { get; private set; }
 
         public int CurCityId { get; private set; }
-        public int FarestCityId { get; private set; }
+        public int FarthestCityId { get; private set; }
         public int CurMonsterId { get; private set; }
         public int OpenedNum { get; private set; }
         public int CacheEggId { get; private set; }
@@ -151,14 +151,14 @@ namespace Game.User
                 }
             }
 
-            FarestCityId = CurCityId;
+            FarthestCityId = CurCityId;
             if (extra.cityOwns != null)
             {
                 foreach (CityInfo city in extra.cityOwns)
                 {
                     cityDic.Add(city.id, city);
-                    if (city.id > FarestCityId)
-                        FarestCityId = city.id;
+                    if (city.id > FarthestCityId)
+                        FarthestCityId = city.id;
                 }
             }
 
@@ -416,14 +416,14 @@ namespace Game.User
                         {
                             cityDic.Clear();
                             CurCityId = info.curCity;
-                            FarestCityId = CurCityId;
+                            FarthestCityId = CurCityId;
                             if(info.cityOwns != null)
                             {
                                 foreach (CityInfo city in info.cityOwns)
                                 {
                                     cityDic.Add(city.id, city);
-                                    if (city.id > FarestCityId)
-                                        FarestCityId = city.id;
+                                    if (city.id > FarthestCityId)
+                                        FarthestCityId = city.id;
                                 }
                             }
                             BEventMgr.I.dispatchEvent(GameEvent.UIUpdateCity);

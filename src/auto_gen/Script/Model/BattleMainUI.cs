@@ -95,7 +95,7 @@ public class BattleMainUI : UIWindow
 			debugGroup.visible = false;
 		}
         int ratio = 100;
-	    if (ClientData.I.CurCityId == ClientData.I.FarestCityId)
+	    if (ClientData.I.CurCityId == ClientData.I.FarthestCityId)
 	    {
 	        TableMap cityRow = DataCache.GetTableData<TableMap>(c => c.id == cityData.id);
 	        ratio = cityData.hisDistance * 100 / cityRow.distance;
