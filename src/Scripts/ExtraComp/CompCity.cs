@@ -140,7 +140,7 @@ public class CompCity : IUserComp
         }
 
         bool isRealized = false;
-        bool unlocekdNew = false;
+        bool unlockedNew = false;
         if (GameCfg.BATTLE_SUCCESS)
         {
             distance = tableMap.distance;
@@ -173,7 +173,7 @@ public class CompCity : IUserComp
                     self._extra.GetComp<CompEgg>().UnlockEgg(self, nextMap.monster, DataChangeReason.GAME);
                 }
 
-                unlocekdNew = true;
+                unlockedNew = true;
             }
 
             //是否是成功通关
@@ -203,7 +203,7 @@ public class CompCity : IUserComp
         int maxIndex = DataCache.GetItemIndex<TableMap>((map) => { return map.id == maxId; }) + 1;
         //当前关卡是否解锁新序号
         //没解锁新关卡
-        if (!unlocekdNew || (maxIndex != GameCfg.FIRST_TIP_CITY && maxIndex != GameCfg.SECOND_TIP_CITY))
+        if (!unlockedNew || (maxIndex != GameCfg.FIRST_TIP_CITY && maxIndex != GameCfg.SECOND_TIP_CITY))
         {
             //两种场景至少展示一次
             CompGuide comp = self._extra.GetComp<CompGuide>();

@@ -103,17 +103,17 @@ public class LocalUserExtra
         return (T) (_comps[type.Name]);
     }
 
-    public void GainReward(int tp, int v, int c, string reason, DataChangeReason dataReason = DataChangeReason.NONE, int resonEtcId = 0)
+    public void GainReward(int tp, int v, int c, string reason, DataChangeReason dataReason = DataChangeReason.NONE, int reasonEtcId = 0)
     {
         switch (tp)
         {
             case BasicType.GOLD:
                 _userData.ChangedProperty<int>(PropertyType.Gold, v, reason);
-                PushUserMessage(PropertyType.Gold, dataReason, 0, v, (int) _userData._info.Gold, resonEtcId);
+                PushUserMessage(PropertyType.Gold, dataReason, 0, v, (int) _userData._info.Gold, reasonEtcId);
                 break;
             case BasicType.DIAMOND:
                 _userData.ChangedProperty<int>(PropertyType.Diamond, v, reason);
-                PushUserMessage(PropertyType.Diamond, dataReason, 0, v, (int) _userData._info.Diamond, resonEtcId);
+                PushUserMessage(PropertyType.Diamond, dataReason, 0, v, (int) _userData._info.Diamond, reasonEtcId);
                 break;
             case BasicType.ITEM:
                 var comp = this.GetComp<CompBag>();
@@ -121,7 +121,7 @@ public class LocalUserExtra
                 if (fac > 0)
                 {
                     _userData.ChangedProperty<UserExtraInfo>(PropertyType.Tool, comp.GetClientInfo());
-                    PushUserMessage(PropertyType.Tool, dataReason, v, fac, comp.GetItem(v).num, resonEtcId);
+                    PushUserMessage(PropertyType.Tool, dataReason, v, fac, comp.GetItem(v).num, reasonEtcId);
                 }
 
                 break;
