@@ -61,7 +61,7 @@ public class BattleTests
 	[Theory]
 	[InlineData(23, 0)] // UMM
 	[InlineData(29, 1)] // NICE
-	[InlineData(35, 2)] // GRATE
+	[InlineData(35, 2)] // GREAT
 	[InlineData(40, 3)] // PERFECT: the arrow swings ±40° at 2° a frame from 0° when the main screen shows; the tap's angle, read 2 frames later, sets the start
 	public void TapTimingSetsTheStartQuality(int frames, int quality)
 	{

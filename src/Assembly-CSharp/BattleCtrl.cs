@@ -150,7 +150,7 @@ public class BattleCtrl
         }
         else if (rotate < perferMax * 1.5f)
         {
-            _startMode = GameStartMode.GRATE;
+            _startMode = GameStartMode.GREAT;
         }
         else if (rotate < perferMax * 2.5f)
         {

@@ -375,7 +375,7 @@ public enum GameStartMode
 {
     UMM = 0,
     NICE = 1,
-    GRATE = 2,
+    GREAT = 2,
     PERFECT = 3,
 }
 
