@@ -107,7 +107,7 @@ public class CompBattle : IUserComp
         if (coin > 0)
         {
             self.ChangedProperty(PropertyType.Gold, coin, "战斗");
-            comp.PushLastReward(1, coin);
+            comp.PushLastReward(BasicType.GOLD, coin);
         }
 
         //掉落
@@ -117,7 +117,7 @@ public class CompBattle : IUserComp
             foreach (int drop in drops)
             {
                 comp1.AddItem(drop, 1);
-                comp.PushLastReward(3, drop);
+                comp.PushLastReward(BasicType.ITEM, drop);
             }
 
             self.ChangedProperty(PropertyType.Tool, comp1.GetClientInfo());

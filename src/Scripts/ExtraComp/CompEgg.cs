@@ -199,7 +199,7 @@ public class CompEgg : IUserComp
     private int GetEmptyContainerIndex()
     {
         //是否已经
-        bool[] haveEgg = new bool[3];
+        bool[] haveEgg = new bool[GameCfg.EGG_POS_MAX];
         int haveNum = 0;
         foreach (EggInfo egg in eggList)
         {

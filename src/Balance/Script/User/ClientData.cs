@@ -251,7 +251,7 @@ namespace Game.User
 
         public int GetOfflineAddition()
         {
-            int level = GetUpgradeLevel(4);
+            int level = GetUpgradeLevel(BasicType.HALL_OF_FAME);
             return OfflineControl.GetOfflineBaseGold(CurCityId,level);
         }
 

@@ -45,14 +45,14 @@ public class ActionGM {
 
         if (string.Compare(gmType, GMType.AddGem) == 0) {
             if (param1 > 0) {
-                target._extra.GainReward(2, param1, param1, "gm", DataChangeReason.GM);
+                target._extra.GainReward(BasicType.DIAMOND, param1, param1, "gm", DataChangeReason.GM);
 
                 response.SetActionError(0, "");
             }
         } else if (string.Compare(gmType, GMType.AddGold) == 0) {
             if (param1 > 0) {
                 response.SetActionError(0, "");
-                target._extra.GainReward(1, param1, param1, "gm", DataChangeReason.GM);
+                target._extra.GainReward(BasicType.GOLD, param1, param1, "gm", DataChangeReason.GM);
             }
         } else if (string.Compare(gmType, GMType.AddItem) == 0) {
             if (param1 <= 0) {

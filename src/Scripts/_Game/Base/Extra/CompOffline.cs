@@ -100,7 +100,7 @@ public class CompOffline : IUserComp
 
         //特殊: 防刷方式
         double oriValue = Util.GetDiffSeconds(lastCollectTime);
-        int realValue = (int)oriValue % 10 ; 
+        int realValue = (int)oriValue % GameCfg.OFFLINE_SPACE ; 
         int totalNum = (int)Math.Floor(oriValue / GameCfg.OFFLINE_SPACE);
         
         if (realValue > 0)
