@@ -32,7 +32,7 @@ public class LocalData
         data = null;
         userLogined = false;
 
-        PelbeRio.BSingleton<PelbeRio.BStorage>.I.setInt(LocalKey.CONTROL_KEY, 2);
+        PelbeRio.BSingleton<PelbeRio.BStorage>.I.setInt(LocalKey.CONTROL_KEY, (int)ControlMode.SingleTouch);
     }
 
     public static LocalUser getUser(string account = "") {

@@ -56,7 +56,7 @@ public class LocalUser
         _extra.SetDefaultData();
 
         BSingleton<QuickMgr>.I.CreateRole();
-        BSingleton<BStorage>.I.setInt(LocalKey.CONTROL_KEY,2);
+        BSingleton<BStorage>.I.setInt(LocalKey.CONTROL_KEY,(int)ControlMode.SingleTouch);
     }
 
     #endregion
