@@ -94,21 +94,21 @@ public class CompCity : IUserComp
     {
         if (cityId == curCity)
         {
-            response.SetActionError(1, "你已经处于该地图");
+            response.SetActionError(ActionErrorCode.Common_Error, "你已经处于该地图");
             return false;
         }
 
         TableMap tableMap = DataCache.GetTableData<TableMap>((item) => { return item.id == cityId; });
         if (tableMap == null)
         {
-            response.SetActionError(2, "配置表不存在");
+            response.SetActionError(ActionErrorCode.Common_TableInvalid, "配置表不存在");
             return false;
         }
 
         CityInfo cityInfo = GetCityInfo(cityId);
         if (cityInfo == null)
         {
-            response.SetActionError(1, "该地图尚未解锁");
+            response.SetActionError(ActionErrorCode.Common_Error, "该地图尚未解锁");
             return false;
         }
 

@@ -240,7 +240,7 @@ public class CompEgg : IUserComp
         {
             if (opendNum >= GameCfg.EGG_POS_MAX)
             {
-                response.SetActionError(1, "槽位已满");
+                response.SetActionError(ActionErrorCode.Common_Error, "槽位已满");
                 return false;
             }
 
@@ -258,7 +258,7 @@ public class CompEgg : IUserComp
             //是否已经拥有该鸡蛋
             if (!HaveEgg(eggId))
             {
-                response.SetActionError(1, "你尚未拥有该物品");
+                response.SetActionError(ActionErrorCode.Common_Error, "你尚未拥有该物品");
                 return false;
             }
 
@@ -269,7 +269,7 @@ public class CompEgg : IUserComp
             {
                 if (eggInfo.state != EggState.Idle)
                 {
-                    response.SetActionError(1, "已经在孵化中");
+                    response.SetActionError(ActionErrorCode.Common_Error, "已经在孵化中");
                     return false;
                 }
 
@@ -277,7 +277,7 @@ public class CompEgg : IUserComp
                 int index = GetEmptyContainerIndex();
                 if (index < 0)
                 {
-                    response.SetActionError(1, "位置已满", true);
+                    response.SetActionError(ActionErrorCode.Common_Error, "位置已满", true);
                     return false;
                 }
 
@@ -321,7 +321,7 @@ public class CompEgg : IUserComp
                 RefreshFinishState();
                 if (eggInfo.state != EggState.Finish)
                 {
-                    response.SetActionError(1, "尚未孵化完成");
+                    response.SetActionError(ActionErrorCode.Common_Error, "尚未孵化完成");
                     return false;
                 }
 

@@ -87,7 +87,7 @@ public class CompGuide : IUserComp
             {
                 if (guideOver)
                 {
-                    response.SetActionError(1, "引导已结束");
+                    response.SetActionError(ActionErrorCode.Common_Error, "引导已结束");
                     return false;
                 }
 

@@ -109,20 +109,20 @@ public class CompMonster : IUserComp
         MonsterInfo monsterInfo = GetMonsterInfo(monsterId);
         if (monsterInfo.level >= GameCfg.MONSTER_MAX_LEVEL)
         {
-            response.SetActionError(1, "怪兽已满级");
+            response.SetActionError(ActionErrorCode.Common_Error, "怪兽已满级");
             return false;
         }
 
         int[] feed = MonsterControl.GetUpgradeCost(monsterId, monsterInfo.level);
         if (index >= feed.Length)
         {
-            response.SetActionError(1, "喂食位置不合法");
+            response.SetActionError(ActionErrorCode.Common_Error, "喂食位置不合法");
             return false;
         }
 
         if (monsterInfo.feeded.Contains(index))
         {
-            response.SetActionError(1, "该位置已喂食");
+            response.SetActionError(ActionErrorCode.Common_Error, "该位置已喂食");
             return false;
         }
 
@@ -130,7 +130,7 @@ public class CompMonster : IUserComp
         CompBag bag = self._extra.GetComp<CompBag>();
         if (!bag.HaveItem(feed[index], 1))
         {
-            response.SetActionError(10003, "道具不足");
+            response.SetActionError(ActionErrorCode.LimitTool, "道具不足");
             return false;
         }
 
@@ -155,7 +155,7 @@ public class CompMonster : IUserComp
         MonsterInfo monsterInfo = GetMonsterInfo(monsterId);
         if (monsterInfo.level >= GameCfg.MONSTER_MAX_LEVEL)
         {
-            response.SetActionError(1, "怪兽已满级");
+            response.SetActionError(ActionErrorCode.Common_Error, "怪兽已满级");
             return false;
         }
 
@@ -163,7 +163,7 @@ public class CompMonster : IUserComp
         int[] feed = MonsterControl.GetUpgradeCost(monsterId, monsterInfo.level);
         if (monsterInfo.feeded.Count < feed.Length)
         {
-            response.SetActionError(1, "条件不满足");
+            response.SetActionError(ActionErrorCode.Common_Error, "条件不满足");
             return false;
         }
 
@@ -182,7 +182,7 @@ public class CompMonster : IUserComp
     {
         if (curMonster == monsterId)
         {
-            response.SetActionError(1, "该怪兽已出战");
+            response.SetActionError(ActionErrorCode.Common_Error, "该怪兽已出战");
             return false;
         }
 
@@ -219,7 +219,7 @@ public class CompMonster : IUserComp
         {
             if (response != null)
             {
-                response.SetActionError(2, "怪兽配置表不存在");
+                response.SetActionError(ActionErrorCode.Common_TableInvalid, "怪兽配置表不存在");
             }
 
             return false;
@@ -229,7 +229,7 @@ public class CompMonster : IUserComp
         {
             if (response != null)
             {
-                response.SetActionError(1, "尚未拥有该怪兽");
+                response.SetActionError(ActionErrorCode.Common_Error, "尚未拥有该怪兽");
             }
 
             return false;

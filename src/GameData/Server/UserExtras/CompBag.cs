@@ -128,14 +128,14 @@ public class CompBag : IUserComp
     public bool ComposeItem(LocalUser self, int itemId, NetMessageBase response) {
         TableItem table = DataCache.GetTableData<TableItem>(t => t.id == itemId);
         if (table == null) {
-            response.SetActionError(2, "道具不存在");
+            response.SetActionError(ActionErrorCode.Common_TableInvalid, "道具不存在");
             return false;
         }
 
         List<ItemInfo> listAll = ItemControl.GetComposeCost(itemId);
         for (int i = 0; i < listAll.Count; ++i) {
             if (!this.HaveItem(listAll[i].id, listAll[i].num)) {
-                response.SetActionError(10003, "道具不足");
+                response.SetActionError(ActionErrorCode.LimitTool, "道具不足");
                 return false;
             }
         }

@@ -11,7 +11,7 @@ public class ActionBattleOver {
 
     public static bool TakeAction(MessageData message) {
         S2CBattleOverResponse response = new S2CBattleOverResponse();
-        response.SetActionError(1, "");
+        response.SetActionError(ActionErrorCode.Common_Error, "");
 
         LocalUser target = LocalData.getUser();
         CompBattle battle = target._extra.GetComp<CompBattle>();
@@ -21,7 +21,7 @@ public class ActionBattleOver {
             response.progress = battle.superProgress;
             response.cityId = message.cityId;
 
-            response.SetActionError(0, "");
+            response.SetActionError(ActionErrorCode.Common_Succeed, "");
 
             target.SendPropChange();
         }

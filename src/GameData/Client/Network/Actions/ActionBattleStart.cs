@@ -5,7 +5,7 @@ public class ActionBattleStart {
 
     public static bool TakeAction(MessageData message) {
         S2CBattleStartResponse response = new S2CBattleStartResponse();
-        response.SetActionError(1, "");
+        response.SetActionError(ActionErrorCode.Common_Error, "");
 
         LocalUser target = LocalData.getUser();
         CompBattle battle = target._extra.GetComp<CompBattle>();
@@ -15,7 +15,7 @@ public class ActionBattleStart {
             response.gameTimes = battle.gameTotal;
             response.finishedTimes = battle.finishedTotal;
 
-            response.SetActionError(0, "");
+            response.SetActionError(ActionErrorCode.Common_Succeed, "");
 
             target.SendPropChange();
         }

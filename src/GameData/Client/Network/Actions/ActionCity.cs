@@ -6,14 +6,14 @@ public class ActionCity {
 
     public static bool TakeAction(MessageData message) {
         S2CChangeCityResponse response = new S2CChangeCityResponse();
-        response.SetActionError(1, "");
+        response.SetActionError(ActionErrorCode.Common_Error, "");
 
         LocalUser target = LocalData.getUser();
         CompCity city = target._extra.GetComp<CompCity>();
         if (city.ChangeCity(target, message.cityId, response)) {
             response.cityId = message.cityId;
 
-            response.SetActionError(0, "");
+            response.SetActionError(ActionErrorCode.Common_Succeed, "");
 
             target.SendPropChange();
         }

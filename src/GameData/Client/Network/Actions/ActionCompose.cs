@@ -7,14 +7,14 @@ public class ActionCompose {
 
     public static bool TakeAction(MessageData message) {
         S2CComposeResponse response = new S2CComposeResponse();
-        response.SetActionError(1, "");
+        response.SetActionError(ActionErrorCode.Common_Error, "");
 
         LocalUser target = LocalData.getUser();
         CompBag bag = target._extra.GetComp<CompBag>();
         if (bag.ComposeItem(target, message.itemId, response)) {
             response.itemId = message.itemId;
 
-            response.SetActionError(0, "");
+            response.SetActionError(ActionErrorCode.Common_Succeed, "");
 
             target.SendPropChange();
         }

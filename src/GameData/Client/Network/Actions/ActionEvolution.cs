@@ -8,14 +8,14 @@ public class ActionEvolution {
 
     public static bool TakeAction(MessageData message) {
         S2CEvolutionResponse response = new S2CEvolutionResponse();
-        response.SetActionError(1, "");
+        response.SetActionError(ActionErrorCode.Common_Error, "");
 
         LocalUser target = LocalData.getUser();
         CompUpgrade upgrade = target._extra.GetComp<CompUpgrade>();
         if (upgrade.Evolution(target, message.type, message.free, response)) {
             response.type = message.type;
 
-            response.SetActionError(0, "");
+            response.SetActionError(ActionErrorCode.Common_Succeed, "");
 
             target.SendPropChange();
         }

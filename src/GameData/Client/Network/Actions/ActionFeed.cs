@@ -8,14 +8,14 @@ public class ActionFeed {
 
     public static bool TakeAction(MessageData message) {
         S2CFeedMonsterResponse response = new S2CFeedMonsterResponse();
-        response.SetActionError(1, "");
+        response.SetActionError(ActionErrorCode.Common_Error, "");
 
         LocalUser target = LocalData.getUser();
         CompMonster monster = target._extra.GetComp<CompMonster>();
         if (monster.FeedMonster(target, message.monsterId, message.index, response)) {
             response.monsterId = message.monsterId;
 
-            response.SetActionError(0, "");
+            response.SetActionError(ActionErrorCode.Common_Succeed, "");
 
             target.SendPropChange();
         }

@@ -8,7 +8,7 @@ public class ActionGetReward {
 
     public static bool TakeAction(MessageData message) {
         S2CRewardResponse response = new S2CRewardResponse();
-        response.SetActionError(1, "");
+        response.SetActionError(ActionErrorCode.Common_Error, "");
 
         response.rewardType = message.rewardType;
 
@@ -19,7 +19,7 @@ public class ActionGetReward {
             response.list = list;
             response.extValue = message.ext;
 
-            response.SetActionError(0, "");
+            response.SetActionError(ActionErrorCode.Common_Succeed, "");
 
             target.SendPropChange();
         }

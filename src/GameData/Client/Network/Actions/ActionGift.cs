@@ -4,7 +4,7 @@ public class ActionGift
 {
     public static bool TakeAction() {
         S2CGiftResponse response = new S2CGiftResponse();
-        response.SetActionError(1, "");
+        response.SetActionError(ActionErrorCode.Common_Error, "");
 
         LocalUser target = LocalData.getUser();
         List<RewardInfo> list = new List<RewardInfo>();
@@ -15,7 +15,7 @@ public class ActionGift
             response.isNew = isNew;
             response.list = list;
 
-            response.SetActionError(0, "");
+            response.SetActionError(ActionErrorCode.Common_Succeed, "");
 
             target.SendPropChange();
         }

@@ -8,7 +8,7 @@ public class ActionGuide  {
 
     public static bool TakeAction(MessageData message) {
         S2CGuideResponse response = new S2CGuideResponse();
-        response.SetActionError(1, "");
+        response.SetActionError(ActionErrorCode.Common_Error, "");
 
         LocalUser target = LocalData.getUser();
         CompGuide guide = target._extra.GetComp<CompGuide>();
@@ -17,7 +17,7 @@ public class ActionGuide  {
             response.guideIndex = guide.guideIndex;
             response.guideOver = guide.guideOver;
 
-            response.SetActionError(0, "");
+            response.SetActionError(ActionErrorCode.Common_Succeed, "");
 
             target.SendPropChange();
         }

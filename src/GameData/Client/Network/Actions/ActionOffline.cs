@@ -6,12 +6,12 @@ public class ActionOffline {
 
     public static bool TakeAction(MessageData message) {
         S2COfflineResponse response = new S2COfflineResponse();
-        response.SetActionError(1, "");
+        response.SetActionError(ActionErrorCode.Common_Error, "");
 
         LocalUser target = LocalData.getUser();
         CompOffline gold = target._extra.GetComp<CompOffline>();
         if (gold.GetOfflineGold(target, response, message.hand, message.isDouble)) {
-            response.SetActionError(0, "");
+            response.SetActionError(ActionErrorCode.Common_Succeed, "");
 
             target.SendPropChange();
         }

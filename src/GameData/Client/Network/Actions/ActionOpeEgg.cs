@@ -8,7 +8,7 @@ public class ActionOpeEgg {
 
     public static bool TakeAction(MessageData message) {
         S2CEggResponse response = new S2CEggResponse();
-        response.SetActionError(1, "");
+        response.SetActionError(ActionErrorCode.Common_Error, "");
 
         LocalUser target = LocalData.getUser();
         CompEgg egg = target._extra.GetComp<CompEgg>();
@@ -16,7 +16,7 @@ public class ActionOpeEgg {
             response.opeType = (EggOpeType)message.opeType;
             response.eggId = message.eggId;
 
-            response.SetActionError(0, "");
+            response.SetActionError(ActionErrorCode.Common_Succeed, "");
 
             target.SendPropChange();
         }

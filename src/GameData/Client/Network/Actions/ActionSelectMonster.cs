@@ -7,14 +7,14 @@ public class ActionSelectMonster {
 
     public static bool TakeAction(MessageData message) {
         S2CChangeMonsterResponse response = new S2CChangeMonsterResponse();
-        response.SetActionError(1, "");
+        response.SetActionError(ActionErrorCode.Common_Error, "");
 
         LocalUser target = LocalData.getUser();
         CompMonster monster = target._extra.GetComp<CompMonster>();
         if (monster.ChangeMonster(target, message.monsterId, response)) {
             response.monsterId = message.monsterId;
 
-            response.SetActionError(0, "");
+            response.SetActionError(ActionErrorCode.Common_Succeed, "");
 
             target.SendPropChange();
         }

@@ -7,7 +7,7 @@ public class ActionUpgradeMonster {
 
     public static bool TakeAction(MessageData message) {
         S2CUpgradeMonsterResponse response = new S2CUpgradeMonsterResponse();
-        response.SetActionError(1, "");
+        response.SetActionError(ActionErrorCode.Common_Error, "");
 
         LocalUser target = LocalData.getUser();
         CompMonster monster = target._extra.GetComp<CompMonster>();
@@ -18,7 +18,7 @@ public class ActionUpgradeMonster {
             }
             response.monsterId = message.monsterId;
 
-            response.SetActionError(0, "");
+            response.SetActionError(ActionErrorCode.Common_Succeed, "");
 
             target.SendPropChange();
         }
