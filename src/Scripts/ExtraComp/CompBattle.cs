@@ -113,14 +113,14 @@ public class CompBattle : IUserComp
         //掉落
         if (drops != null && drops.Count > 0)
         {
-            CompBag comp1 = self._extra.GetComp<CompBag>();
+            CompBag bag = self._extra.GetComp<CompBag>();
             foreach (int drop in drops)
             {
-                comp1.AddItem(drop, 1);
+                bag.AddItem(drop, 1);
                 comp.PushLastReward(BasicType.ITEM, drop);
             }
 
-            self.ChangedProperty(PropertyType.Tool, comp1.GetClientInfo());
+            self.ChangedProperty(PropertyType.Tool, bag.GetClientInfo());
         }
 
         if (damageBuildings != null && damageBuildings.Count > 0)

@@ -117,11 +117,11 @@ public class LocalUserExtra
                 break;
             case BasicType.ITEM:
                 var comp = this.GetComp<CompBag>();
-                var fac = comp.AddItem(v, c);
-                if (fac > 0)
+                var added = comp.AddItem(v, c);
+                if (added > 0)
                 {
                     _userData.ChangedProperty<UserExtraInfo>(PropertyType.Tool, comp.GetClientInfo());
-                    PushUserMessage(PropertyType.Tool, dataReason, v, fac, comp.GetItem(v).num, reasonEtcId);
+                    PushUserMessage(PropertyType.Tool, dataReason, v, added, comp.GetItem(v).num, reasonEtcId);
                 }
 
                 break;
