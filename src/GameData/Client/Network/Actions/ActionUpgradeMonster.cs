@@ -1,13 +1,13 @@
 using GameLogic;
 
-public class ActionUpgradeMonter {
+public class ActionUpgradeMonster {
     public class MessageData : NetMessageBase {
         public int monsterId;
     }
 
     public static bool TakeAction(MessageData message) {
         S2CUpgradeMonsterResponse response = new S2CUpgradeMonsterResponse();
-        response.SetActionError(1, "");
+        response.SetActionError(ActionErrorCode.Common_Error, "");
 
         LocalUser target = LocalData.getUser();
         CompMonster monster = target._extra.GetComp<CompMonster>();
@@ -18,7 +18,7 @@ public class ActionUpgradeMonter {
             }
             response.monsterId = message.monsterId;
 
-            response.SetActionError(0, "");
+            response.SetActionError(ActionErrorCode.Common_Succeed, "");
 
             target.SendPropChange();
         }
@@ -27,7 +27,7 @@ public class ActionUpgradeMonter {
         return true;
     }
 
-    public ActionUpgradeMonter() {
+    public ActionUpgradeMonster() {
 
     }
 }
