@@ -41,7 +41,7 @@ public class Monster : MonoBehaviour
     /// <summary>
     ///  init without resource.
     /// </summary>
-    public void InitCompnent()
+    public void InitComponent()
     {
         if (_inited)
         {
@@ -86,7 +86,7 @@ public class Monster : MonoBehaviour
 
     public void ChangeMonster(Table.TableMonster cfg)
     {
-        InitCompnent();
+        InitComponent();
 
         _cfg = cfg;
         int[] size = _cfg.size;

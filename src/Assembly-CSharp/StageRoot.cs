@@ -11,7 +11,7 @@ public class StageRoot : MonoBehaviour
     public StageRule _rule;
     public List<Stage> _stages;
     
-    public void InitCompnent()
+    public void InitComponent()
     {
         if (_stages != null)
         {

@@ -62,7 +62,7 @@ public class BattleMgr
             obj.name = "CityMap";
             obj.transform.localPosition = Vector3.zero;
             _map = obj.transform.GetComponent<CityMap>();
-            _map.InitCompnent();
+            _map.InitComponent();
         }
         else
         {

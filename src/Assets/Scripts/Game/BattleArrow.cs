@@ -14,7 +14,7 @@ public class BattleArrow : MonoBehaviour
     private bool _isInGuide;
     private int _guideStep;
 
-    public void InitCompnent()
+    public void InitComponent()
     {
 
         Vector3 pos = Vector3.zero;        

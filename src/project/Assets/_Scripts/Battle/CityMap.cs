@@ -80,7 +80,7 @@ public class CityMap : MonoBehaviour
         return _damagePoly;
     }
 
-    public void InitCompnent()
+    public void InitComponent()
     {
         if(_ctrl != null)
             return;
@@ -96,13 +96,13 @@ public class CityMap : MonoBehaviour
             _damagePoly[i] = Vector2.zero;
 
         _arrow = transform.Find("arrow").GetComponent<BattleArrow>();
-        _arrow.InitCompnent();
+        _arrow.InitComponent();
         _monster = transform.Find("monster").GetComponent<Monster>();
-        _monster.InitCompnent();
+        _monster.InitComponent();
         _ground = transform.Find("ground").GetComponent<GroundRoot>();
-        _ground.InitCompnent();
+        _ground.InitComponent();
         _stage = transform.Find("stage").GetComponent<StageRoot>();
-        _stage.InitCompnent();
+        _stage.InitComponent();
 
         GameEffectFactory.I._cacheRoot.transform.parent = transform;
         InitGuide();

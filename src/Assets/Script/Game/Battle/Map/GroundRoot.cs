@@ -10,7 +10,7 @@ public class GroundRoot : MonoBehaviour
     public float _groundStartY;
 
     #region 初始化
-    public void InitCompnent()
+    public void InitComponent()
     {
         if(_grass != null)
         {
