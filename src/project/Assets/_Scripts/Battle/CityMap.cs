@@ -6,10 +6,10 @@ using UnityEngine;
 
 public class CityMap : MonoBehaviour
 {
-    private bool                      _isRuning;          // 游戏开始后，就算还没准备完成也是true
+    private bool                      _isRunning;         // 游戏开始后，就算还没准备完成也是true
     private bool                      _isPrepareOver;     // 游戏内部准备是否完成，游戏没死亡前一直是true
     private TableMap                  _cityCfg;           // 当前城市配置
-    private FinilyLine                _finLin;            // 终点线
+    private FinishLine                _finLin;            // 终点线
     private BattleArrow               _arrow;             // 瞄准箭头
     private Monster                   _monster;           // 怪物控制器
     private GroundRoot                _ground;            // 地板控制器
@@ -20,9 +20,9 @@ public class CityMap : MonoBehaviour
     private SkillCtrl                 _skill;             // 技能控制器
     private Vector2[]                 _damagePoly;        // 用于调试
 
-    public bool IsRuning()
+    public bool IsRunning()
     {
-        return _isRuning;
+        return _isRunning;
     }
 
     public bool IsPrepareOver()
@@ -30,7 +30,7 @@ public class CityMap : MonoBehaviour
         return _isPrepareOver;
     }
 
-    public FinilyLine GetFinilyLine()
+    public FinishLine GetFinishLine()
     {
         return _finLin;
     }
@@ -55,7 +55,7 @@ public class CityMap : MonoBehaviour
         return _stage;
     }
 
-    public WeatherCtrl GetWether()
+    public WeatherCtrl GetWeather()
     {
         return _weather;
     }
@@ -85,7 +85,7 @@ public class CityMap : MonoBehaviour
         if(_ctrl != null)
             return;
 
-        _finLin = new FinilyLine();
+        _finLin = new FinishLine();
         _ctrl = new BattleCtrl();
         _skill = new SkillCtrl();
         _weather = new WeatherCtrl();
@@ -120,7 +120,7 @@ public class CityMap : MonoBehaviour
     // 重置游戏数据状态
     public void ResetData()
     {
-        _isRuning = false;
+        _isRunning = false;
         _isPrepareOver = false;
 
         _arrow.Show();
@@ -143,7 +143,7 @@ public class CityMap : MonoBehaviour
             _monster.RemoveGuideNode();
         }
 
-        _isRuning = true;
+        _isRunning = true;
         float         rotate  = _arrow.GetRotate();
         _arrow.Hide();
 
@@ -151,7 +151,7 @@ public class CityMap : MonoBehaviour
         _stage._rule.FreshEnergyBuildingAble();
         _monster.StartToRun(rotate >= 0 ? -1 : 1);
 
-        CityInfo      cityy   = ClientData.I.GetCityInfo(_cityCfg.id);
+        CityInfo      cityInfo = ClientData.I.GetCityInfo(_cityCfg.id);
 
         // 计算城市的固定加速因素(道具以及局外建筑)，CityRush只主管比赛时间释放的道具加速
         int           powerLv = ClientData.I.GetUpgradeLevel(1) - _cityCfg.reduce;
@@ -201,7 +201,7 @@ public class CityMap : MonoBehaviour
             skillCoin   = _skill.SumValueByType(SkillType.GOLD) / 100.0f,   // 收集金币技能的加成
             skillObstacle = _skill.SumValueByType(SkillType.TRAP_OBSTACLE),   // 头上雷电技能障碍的概率
             cfgDistance = _cityCfg.distance,
-            hisDistance = cityy.hisDistance,
+            hisDistance = cityInfo.hisDistance,
             rotate      = rotate,                                       // 箭头旋转角度
             drops       = drops                                         // 可掉落列表
         };
@@ -213,7 +213,7 @@ public class CityMap : MonoBehaviour
 
     public void Process()
     {
-        if (_isRuning)
+        if (_isRunning)
             TickInGaming();
         else
             TickOutSideGaming();

@@ -2,7 +2,7 @@ using PelbeRio;
 using Game.User;
 using UnityEngine;
 
-public class FinilyLine
+public class FinishLine
 {
     private GameObject objSp;
     private Vector3 pos;
@@ -13,8 +13,8 @@ public class FinilyLine
         objSp = Utils.NewSpriteObject(_map.gameObject, "city/other/finish", 0, "");
         pos = objSp.transform.localPosition;
         pos.z = BuildingBase.GetRoadZOrder() - 0.01f;
-        var wordCfg = Table.DataCache.GetTableData<Table.TableMap>(c => c.id == BSingleton<ClientData>.I.CurCityId);
-        int distance = wordCfg.distance;
+        var cityCfg = Table.DataCache.GetTableData<Table.TableMap>(c => c.id == BSingleton<ClientData>.I.CurCityId);
+        int distance = cityCfg.distance;
         if (distance > 0)
         {
             pos.y = _map.GetScoreTruePositionY(distance);
