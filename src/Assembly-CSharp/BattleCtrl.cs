@@ -58,7 +58,7 @@ public class BattleCtrl
     public int _hitEdgeTimes;
     public int _hitBuildingTimes;
     public float _totalReduce;
-    public int[] _destorys;
+    public int[] _destroys;
     public float _obstacleRatio = 1f;
     public float _extraRatio;
     public float _angleRatio;
@@ -77,7 +77,7 @@ public class BattleCtrl
     public BattleCtrl()
     {
         _drop = new DropCtrl();
-        _destorys = new int[14];
+        _destroys = new int[14];
     }
 
     public void Start(BattleStartParam param)
@@ -97,7 +97,7 @@ public class BattleCtrl
         _drop.SetDropAbleList(param.gameTimes, param.drops);
         for (int i = 0; i < 14; i++)
         {
-            _destorys[i] = 0;
+            _destroys[i] = 0;
         }
 
         float rushTime = City.TIME_RUSH;
@@ -255,19 +255,19 @@ public class BattleCtrl
         _totalTime -= (float)City.HIT_EDGE_REDUCE / 1000;
     }
 
-    public void DestoryBuilding(Table.TableBuild cfg, bool isPlayingSkill = false)
+    public void DestroyBuilding(Table.TableBuild cfg, bool isPlayingSkill = false)
     {
         _hitBuildingTimes++;
-        _destorys[cfg.type]++;
+        _destroys[cfg.type]++;
         switch (cfg.type)
         {
             case (int)BuildingType.SMALL:
             case (int)BuildingType.BIG:
             case (int)BuildingType.TREE:
-                AudioMgr.I.PlaySound(City.MUSIC_DESTORY_1, false);
+                AudioMgr.I.PlaySound(City.MUSIC_DESTROY_1, false);
                 break;
             case (int)BuildingType.ETC:
-                AudioMgr.I.PlaySound(City.MUSIC_DESTORY_2, false);
+                AudioMgr.I.PlaySound(City.MUSIC_DESTROY_2, false);
                 break;
             case (int)BuildingType.TRAP:
                 AudioMgr.I.PlaySound(City.MUSIC_TRAP_OBSTACLE, false);

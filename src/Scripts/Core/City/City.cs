@@ -271,8 +271,8 @@ class City
     public static string MUSIC_START_NORMAL = "music/game_start_normal";
     public static string MUSIC_START_PERFECT = "music/game_start_perfect";
     public static string MUSIC_HIT_EDGE = "music/game_hit_edge";
-    public static string MUSIC_DESTORY_1 = "music/game_hit_build_1";
-    public static string MUSIC_DESTORY_2 = "music/game_hit_build_2";
+    public static string MUSIC_DESTROY_1 = "music/game_hit_build_1";
+    public static string MUSIC_DESTROY_2 = "music/game_hit_build_2";
 
     public static string MUSIC_BOMB_FLY_OUT = "music/game_bomb_fly_out";
     public static string MUSIC_BOMB_HIT = "music/game_bomb_hit";

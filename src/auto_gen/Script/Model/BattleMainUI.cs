@@ -160,7 +160,7 @@ public class BattleMainUI : UIWindow
 			debugStr += "\n---------------";
 			debugStr += "\n撞墙次数："+battleCtrl._hitEdgeTimes;
 			debugStr += "\n摧毁总数："+battleCtrl._hitBuildingTimes;
-			int[] beats = battleCtrl._destorys;
+			int[] beats = battleCtrl._destroys;
 			debugStr += "\n -- 树："+(beats[4]+beats[5]);
 			debugStr += "\n -- 小房子："+beats[3];
 			debugStr += "\n -- 大房子："+beats[2];

@@ -450,7 +450,7 @@ public class CityMap : MonoBehaviour
         pos.x += building._width / 2f;
 
         _skill.HitBuilding(building);
-        _ctrl.DestoryBuilding(building._cfg, _skill.IsPlaying);
+        _ctrl.DestroyBuilding(building._cfg, _skill.IsPlaying);
         int dropId;
         if (_ctrl.CheckDropItem(building._type, _skill.IsPlaying, out dropId))
         {
@@ -514,10 +514,10 @@ public class CityMap : MonoBehaviour
             result.drops.Add(id);
 
         result.damages = new Dictionary<int, int>();
-        for (int i = 0; i < _ctrl._destorys.Length; i++)
+        for (int i = 0; i < _ctrl._destroys.Length; i++)
         {
-            if(_ctrl._destorys[i] > 0)
-                result.damages.Add(i, _ctrl._destorys[i]);
+            if(_ctrl._destroys[i] > 0)
+                result.damages.Add(i, _ctrl._destroys[i]);
         }
 
         return result;
