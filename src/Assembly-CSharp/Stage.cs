@@ -72,10 +72,10 @@ public class Stage
         rule.CreateObstacle(this);
         rule.CreateGoldBuilding(this);
         rule.CreateTraps(this);
-        rule.CreateBuildingWithRandList(this, rule._bigList, City.BUILING_BIG, BuildingType.BIG);
-        rule.CreateBuildingWithRandList(this, rule._smallList, City.BUILING_SMALL, BuildingType.SMALL);
-        rule.CreateBuildingWithRandList(this, rule._treeList, City.BUILING_TREE, BuildingType.TREE);
-        rule.CreateBuildingWithRandList(this, rule._etcList, City.BUILING_ETC, BuildingType.ETC);
+        rule.CreateBuildingWithRandList(this, rule._bigList, City.BUILDING_BIG, BuildingType.BIG);
+        rule.CreateBuildingWithRandList(this, rule._smallList, City.BUILDING_SMALL, BuildingType.SMALL);
+        rule.CreateBuildingWithRandList(this, rule._treeList, City.BUILDING_TREE, BuildingType.TREE);
+        rule.CreateBuildingWithRandList(this, rule._etcList, City.BUILDING_ETC, BuildingType.ETC);
     }
 
     public List<Road> GetTopRoad()

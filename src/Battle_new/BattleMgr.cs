@@ -287,7 +287,7 @@ public class BattleMgr
     {
         _map.OnFinalRushOver();
         Status = BattleStatus.OVER;
-        _prepareOverTime = City.GAME_OVER_WATING;
+        _prepareOverTime = City.GAME_OVER_WAITING;
     }
 
     public void ChangeCameraSize(int col, bool isReset = false)

@@ -22,11 +22,11 @@ public class WeatherThunder : WeatherBase
 
     public WeatherThunder() : base(WeatherType.THUNDER)
     {
-		GameObject go = SpineFactory.I.GetSpineObject(City.RES_WETHER_THUNDER_WARNING);
+		GameObject go = SpineFactory.I.GetSpineObject(City.RES_WEATHER_THUNDER_WARNING);
 		this._spineWarning = go.GetComponent<SkeletonAnimation>();
 		this._spineWarning.gameObject.GetComponent<MeshRenderer>().sortingOrder = City.Z_MONSTER - 10;
 		this._spineWarning.state.SetAnimation(0, ANI_WARNING, true);
-        go = SpineFactory.I.GetSpineObject(City.RES_WETHER_THUNDER_LIGHTING);
+        go = SpineFactory.I.GetSpineObject(City.RES_WEATHER_THUNDER_LIGHTING);
 		this._spineLighting = go.GetComponent<SkeletonAnimation>();
         this._spineLighting.state.Complete += OnLightingOver;
         this._spineLighting.gameObject.GetComponent<MeshRenderer>().sortingOrder = City.Z_EFFECT + 10;
@@ -259,14 +259,14 @@ public class WeatherThunder : WeatherBase
 		
 		ClearMaskAnimation();
 		Color white = Color.white;
-		white.a = City.WEATHER_THNUNDER_MASK_ALPHA;
+		white.a = City.WEATHER_THUNDER_MASK_ALPHA;
 		Color clear = Color.white;
 		clear.a = 0f;
-		float time = City.WEATHER_THNUNDER_FLASH_TIME;
+		float time = City.WEATHER_THUNDER_FLASH_TIME;
 
 		_maskAni = DOTween.Sequence();
 		_maskAni.SetDelay(0.1f);
-		for (int i = 0; i < City.WEATHER_THNUNDER_FLASH_COUNT; ++i)
+		for (int i = 0; i < City.WEATHER_THUNDER_FLASH_COUNT; ++i)
 			{
 				_maskAni.Append(DOTween.To(() => _mask.color, delegate(Color c)
 					{

@@ -29,7 +29,7 @@ public class SnowDrop {
         _obj.name = "snow" + index;
 
         _sp = _obj.AddComponent<SpriteRenderer>();
-        _sp.sprite = Utils.GetSpriteByName(City.RES_WETHER_SNOW + index);
+        _sp.sprite = Utils.GetSpriteByName(City.RES_WEATHER_SNOW + index);
         _sp.sortingOrder = City.Z_TOP; 
 
         _camera = BattleMgr.I.GetCamera ();
@@ -121,7 +121,7 @@ public class SnowDrop {
 		this._obj.transform.localPosition = pos;
 
 		this._angleSpeed = Util.RandomFloat (1.0f,5.0f,2);
-		this._lastsTime = Util.RandomFloatSimple (City.SNOW_LASTES_TIME -1.0f, City.SNOW_LASTES_TIME +1.0f);
+		this._lastsTime = Util.RandomFloatSimple (City.SNOW_LASTS_TIME -1.0f, City.SNOW_LASTS_TIME +1.0f);
         this._dropSpeed = Util.RandomFloatSimple (0.005f,0.025f);
         this._dirRand = 150;
         this._dir = -1;

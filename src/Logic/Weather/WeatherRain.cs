@@ -52,11 +52,11 @@ public class WeatherRain : WeatherBase
       
 	public void CreateOneDrop()
 	{
-		string aniName = City.RES_WETHER_RAIN_NAME_1;
+		string aniName = City.RES_WEATHER_RAIN_NAME_1;
 		int frameSize = 4;
         if (PelbeRio.Util.RandomInt(0, 100) > 50)
         {
-            aniName = City.RES_WETHER_RAIN_NAME_2;
+            aniName = City.RES_WEATHER_RAIN_NAME_2;
             frameSize = 6;
         }
         
@@ -73,7 +73,7 @@ public class WeatherRain : WeatherBase
 			rate = rate / 2;
 		}
 
-		var anim = FrameAnimateFactory.I.GetFrameAnimate (City.RES_WETHER_RAIN, aniName, frameSize, camera.gameObject);
+		var anim = FrameAnimateFactory.I.GetFrameAnimate (City.RES_WEATHER_RAIN, aniName, frameSize, camera.gameObject);
         anim.render.sortingOrder = City.Z_TOP;
 		anim.transform.localPosition = pos;
 

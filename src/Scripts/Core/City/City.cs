@@ -20,12 +20,12 @@ class City
     public static int GRID_COL_MAX = 52;
     public static int GRID_SIZE = GameCfg.SCREEN_WIDTH / GRID_COL;
 
-    public static int[] BUILING_BIG = { 3, 4 };
-    public static int[] BUILING_SMALL = { 8, 13 };
-    public static int[] BUILING_TREE = { 9, 15 };
-    public static int[] BUILING_ETC = { 3, 4 };
-    public static float BUILING_GIANT = 1.3f;
-    public static float BUILING_Z = 1.3f;
+    public static int[] BUILDING_BIG = { 3, 4 };
+    public static int[] BUILDING_SMALL = { 8, 13 };
+    public static int[] BUILDING_TREE = { 9, 15 };
+    public static int[] BUILDING_ETC = { 3, 4 };
+    public static float BUILDING_GIANT = 1.3f;
+    public static float BUILDING_Z = 1.3f;
 
     public static int[] DROP_DISTANCE = { 300, 600, 1000, 1500, 2300, 3500, 5200, 7500, 10500, 14300, 19000, 24600, 31200, 38900, 47800 };
     public static int[] DROP_CHANCE = { 200, 100, 100, 100, 50, 50, 50, 50, 20, 20, 20, 10, 10, 10, 10 };
@@ -41,7 +41,7 @@ class City
     public static int TIME_MAX = 30;
     public static float TIME_RUSH = 3f;
     public static float TIME_GAME = 8f;
-    public static float GAME_OVER_WATING = 2f;
+    public static float GAME_OVER_WAITING = 2f;
 
     public static float RUSH_SPEED_POWER = 1.5f;
     public static float ARROW_RATIO = 0.5f;
@@ -79,8 +79,8 @@ class City
     public static float SKILL_GHOST_FADETIME = 0.3f;
     public static float SKILL_GHOST_SCALE = 1.6f;
     public static float SKILL_GHOST_SCALE_FINAL = 0.5f;
-    public static float SKILL_GIANT_MONSTER_SCALE_TIEM = 0.4f;
-    public static float SKILL_GIANT_MONSTER_REDUCE_TIEM = 0.4f;
+    public static float SKILL_GIANT_MONSTER_SCALE_TIME = 0.4f;
+    public static float SKILL_GIANT_MONSTER_REDUCE_TIME = 0.4f;
 
     public static int SKILL_GIANT_MONSTER_REDUCE_NUM = 3;
     public static int SKILL_GIANT_MONSTER_BIG_NUM = 3;
@@ -104,7 +104,7 @@ class City
     public static float SKILL_JUMP_RATE = 0.33f;
     public static float SKILL_JUMP_DISTANCE = 300f;
 
-    public static float SKILL_ROTATE_SEEPD = 10f;
+    public static float SKILL_ROTATE_SPEED = 10f;
     public static float SKILL_ROTATE_TIME = 3f;
     public static float SKILL_ROTATE_SLOWER = 0.8f;
 
@@ -131,9 +131,9 @@ class City
 
     public static float WEATHER_MASK_FADE = 0.5f;
     public static float WEATHER_MASK_ALPHA = 0.2f;
-    public static int WEATHER_THNUNDER_FLASH_COUNT = 3;
-    public static float WEATHER_THNUNDER_FLASH_TIME = 0.07f;
-    public static float WEATHER_THNUNDER_MASK_ALPHA = 0.3f;
+    public static int WEATHER_THUNDER_FLASH_COUNT = 3;
+    public static float WEATHER_THUNDER_FLASH_TIME = 0.07f;
+    public static float WEATHER_THUNDER_MASK_ALPHA = 0.3f;
 
     public static int RAIN_COUNT_NORMAL = 20;
 
@@ -145,8 +145,8 @@ class City
     public static float SNOW_DROP_SPEED = 0.02f;
 
 
-    public static float SNOW_LASTES_TIME = 2;
-    public static float FREEZE_LASTES_TIME = 1;
+    public static float SNOW_LASTS_TIME = 2;
+    public static float FREEZE_LASTS_TIME = 1;
 
     public static float[] THUNDER_OUTSIDE_TIME = { 10, 20 }; //雷的时间范围
     public static int[] THUNDER_AREA = { 8, 4 }; // 雷的范围
@@ -156,7 +156,7 @@ class City
 
     // 炸弹
     public static float BOMB_SPEED = 0.2f;
-    public static float BOMB_HITING_SPEED = 0.13f;
+    public static float BOMB_HITTING_SPEED = 0.13f;
     public static float BOMB_HIT_DISTANCE = 4f;
     public static int BOMB_SCALE_FRAME = 3;
     public static float BOMB_SCALE = 0.1f;
@@ -225,7 +225,7 @@ class City
     // 金币
     public static string RES_SPINE_GOLD = "ani/gold/skeleton";
     public static string RES_SPINE_EGGTIME = "ani/egg/skeleton";
-    public static string RES_SPINT_WAITING = "ani/adLoading/skeleton";
+    public static string RES_SPINE_WAITING = "ani/adLoading/skeleton";
     public static string RES_SPINE_BGEFFECT = RES_SPINE_EFFECT + "bgeffect/skeleton";
     public static string RES_SPINE_NEWCITY = RES_SPINE_EFFECT + "newcity/skeleton";
 
@@ -240,15 +240,15 @@ class City
     public static string RES_EFFECT_SPEED_RIGHT = RES_SPINE_EFFECT + "speed/right";
     public static string RES_EFFECT_BIGSMOKE = RES_SPINE_EFFECT + "bigsmoke/skeleton";
 
-    public static string RES_WETHER_RAIN = "ani/weather/rain/";
-    public static string RES_WETHER_RAIN_NAME_1 = "rain1";
-    public static string RES_WETHER_RAIN_NAME_2 = "rain2";
-    public static string RES_WETHER_SNOW = "ani/weather/snow/snow";
+    public static string RES_WEATHER_RAIN = "ani/weather/rain/";
+    public static string RES_WEATHER_RAIN_NAME_1 = "rain1";
+    public static string RES_WEATHER_RAIN_NAME_2 = "rain2";
+    public static string RES_WEATHER_SNOW = "ani/weather/snow/snow";
 
-    public static string RES_WETHER_CLOUD = "ani/weather/cloud/cloud";
+    public static string RES_WEATHER_CLOUD = "ani/weather/cloud/cloud";
 
-    public static string RES_WETHER_THUNDER_LIGHTING = "ani/weather/thunder/lighting/skeleton";
-    public static string RES_WETHER_THUNDER_WARNING = "ani/weather/thunder/warning/skeleton";
+    public static string RES_WEATHER_THUNDER_LIGHTING = "ani/weather/thunder/lighting/skeleton";
+    public static string RES_WEATHER_THUNDER_WARNING = "ani/weather/thunder/warning/skeleton";
 
     public static string RES_DEBUFF_BILIBILI = "ani/debuff/bilibili/skeleton";
     public static string RES_DEBUFF_FREEZE = "ani/debuff/freeze/skeleton";

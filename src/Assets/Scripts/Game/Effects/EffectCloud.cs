@@ -35,12 +35,12 @@ public class EffectCloud : GameEffectBase
 		cloudSpr = cloudObj.AddComponent<SpriteRenderer>();
 		cloudSpr.sortingOrder = City.Z_TOP + 1;
 		cloudSpr.transform.localPosition = new Vector3(0, 0.7f, 0);
-		cloudSpr.sprite = Utils.GetSpriteByName(City.RES_WETHER_CLOUD + "_" + (res));
+		cloudSpr.sprite = Utils.GetSpriteByName(City.RES_WEATHER_CLOUD + "_" + (res));
 
 		shaddowSpr = shaddowObj.AddComponent<SpriteRenderer>();
 		shaddowSpr.sortingOrder = City.Z_MONSTER - 1;
 		shaddowSpr.transform.localPosition = new Vector3(0, -0.7f, 0);
-		shaddowSpr.sprite = Utils.GetSpriteByName(City.RES_WETHER_CLOUD + "_" + res + "_1");
+		shaddowSpr.sprite = Utils.GetSpriteByName(City.RES_WEATHER_CLOUD + "_" + res + "_1");
 
 		SetAlpha(0);
 

@@ -321,12 +321,12 @@ public class StageRule
             if (CheckSpecialBuildAble (trap, curLine)) {
                 if (CreateBuilding (stage, trap.cfg, (BuildingType)trap.cfg.type, (City.GRID_COL_MAX - City.GRID_COL) / 2)) {
                     if (trap.cfg.type == (int)BuildingType.ENERGY_GIANT) {
-                        trap.range [0] = (int)(trap.range [0] * City.BUILING_GIANT);
-                        trap.range [1] = (int)(trap.range [1] * City.BUILING_GIANT);
+                        trap.range [0] = (int)(trap.range [0] * City.BUILDING_GIANT);
+                        trap.range [1] = (int)(trap.range [1] * City.BUILDING_GIANT);
                     }
                     if (trap.cfg.type == (int)BuildingType.ENERGY_Z) {
-                        trap.range [0] = (int)(trap.range [0] * City.BUILING_Z);
-                        trap.range [1] = (int)(trap.range [1] * City.BUILING_Z);
+                        trap.range [0] = (int)(trap.range [0] * City.BUILDING_Z);
+                        trap.range [1] = (int)(trap.range [1] * City.BUILDING_Z);
                     }
                     trap.next = (RandSpecialNext (trap));
                 }

@@ -66,7 +66,7 @@ public class BananaPeel:SkillEffectBase
         _rotateTime += delta;
         if (_rotateTime <=City.SKILL_ROTATE_TIME )
         {
-            _rotateNumber += City.SKILL_ROTATE_SEEPD;
+            _rotateNumber += City.SKILL_ROTATE_SPEED;
             _rotateAngle.z = _rotateNumber;
             _body.transform.localEulerAngles = _rotateAngle;
             float speed =  Slower(_ctrl._curSpeed);

@@ -55,7 +55,7 @@ public class BarbetteBomb : SkillEffectBase
         {
             return;
         }
-        float speed = City.BOMB_HITING_SPEED;
+        float speed = City.BOMB_HITTING_SPEED;
         CanTickGameTime = true;
 
         if (_leftScaleFrames > 0)

@@ -102,7 +102,7 @@ public class TurnGiant : SkillEffectBase
 			destScale.x += percent;
 			destScale.y += percent;
 			_ani.Append (DOTween.To (() => _monster.transform.localScale, p => _monster.transform.localScale = p, destScale,
-				           City.SKILL_GIANT_MONSTER_SCALE_TIEM).SetEase (Ease.OutBack));                  
+				           City.SKILL_GIANT_MONSTER_SCALE_TIME).SetEase (Ease.OutBack));                  
 		}
 
 		_ani.AppendCallback (OnTurnGiantOver);
@@ -158,7 +158,7 @@ public class TurnGiant : SkillEffectBase
 			localScale.x -= percent;
 			localScale.y -= percent;
 			_ani.Append (DOTween.To (() => _monster.transform.localScale, p => _monster.transform.localScale = p, localScale,
-				City.SKILL_GIANT_MONSTER_REDUCE_TIEM).SetEase (Ease.OutBack));                  
+				City.SKILL_GIANT_MONSTER_REDUCE_TIME).SetEase (Ease.OutBack));                  
 		}
 		_ani.AppendCallback (AllOver);
 	}

@@ -90,7 +90,7 @@ public class DebuffFrozen : DebuffBase
                 break;
             case 1:
                 _passTime += City.DELTA_TIME;
-                if (_passTime >= City.FREEZE_LASTES_TIME)
+                if (_passTime >= City.FREEZE_LASTS_TIME)
                 {
                     _stopMonsterRun = false;
                     _passTime = 0;

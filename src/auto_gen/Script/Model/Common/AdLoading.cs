@@ -22,7 +22,7 @@ public class AdLoading : UIWindow
 
 		waiting.SetSelectedIndex(0);
 		AddCustomEvent(GameEvent.REQUEST_AD_RESULT, Request);
-		ShowSpine(City.RES_SPINT_WAITING, 100);
+		ShowSpine(City.RES_SPINE_WAITING, 100);
 	}
 
 	void Request(object data)

@@ -216,7 +216,7 @@ public class BombTrap : object
     public void TickHitting()
     {
         Vector3 pos = _bomb.transform.localPosition;
-        pos.y -= City.BOMB_HITING_SPEED;
+        pos.y -= City.BOMB_HITTING_SPEED;
         _bomb.transform.localPosition = pos;
     }
 
