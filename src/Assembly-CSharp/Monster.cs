@@ -6,10 +6,10 @@ using Spine.Unity;
 
 public class Monster : MonoBehaviour
 {
-    public static readonly string ANIATION_IDLE = "loading";
-    public static readonly string ANIATION_RUN = "run";
-    public static readonly string ANIATION_LIGHT = "lighting";
-    public static readonly string ANIATION_ROLL = "roll";
+    public static readonly string ANIMATION_IDLE = "loading";
+    public static readonly string ANIMATION_RUN = "run";
+    public static readonly string ANIMATION_LIGHT = "lighting";
+    public static readonly string ANIMATION_ROLL = "roll";
 
     public bool _inited;
 
@@ -102,7 +102,7 @@ public class Monster : MonoBehaviour
     public void ResetAnimation()
     {
         _dir = 0;
-        _nextAniName = ANIATION_IDLE;
+        _nextAniName = ANIMATION_IDLE;
         gameObject.transform.localPosition = _origenPos;
         SetMonsterDirection(-1);
         RemoveDebuff();
@@ -112,12 +112,12 @@ public class Monster : MonoBehaviour
     public void StartToRun(int dir)
     {
         SetMonsterDirection(dir);
-        ChangeAnimation(ANIATION_RUN, true);
+        ChangeAnimation(ANIMATION_RUN, true);
     }
 
     public void StopRunning()
     {
-        ChangeAnimation(ANIATION_IDLE);
+        ChangeAnimation(ANIMATION_IDLE);
     }
 
     public void SetMonsterDirection(int dir)
@@ -216,7 +216,7 @@ public class Monster : MonoBehaviour
         _skeleton.timeScale = 1;
         _skeleton.skeleton.SetToSetupPose();
         _skeleton.state.ClearTracks();
-        _skeleton.state.SetAnimation(0, ANIATION_IDLE, true);
+        _skeleton.state.SetAnimation(0, ANIMATION_IDLE, true);
     }
 
     //播放动画

@@ -222,7 +222,7 @@ public class WeatherThunder : WeatherBase
         _alreadyShock = true;
         _passTime = 0f;
         _isShocking = true;
-        _monster.ChangeAnimation(Monster.ANIATION_LIGHT, true);
+        _monster.ChangeAnimation(Monster.ANIMATION_LIGHT, true);
         _spineWarning.gameObject.SetActive(false);
         Vector3 pos = this._monster.transform.localPosition;
         this._spineLighting.gameObject.transform.localPosition = pos;

@@ -109,7 +109,7 @@ public class FinalRush : SkillEffectBase
 
     public void PlayAniRoll()
     {
-        _monster.ChangeAnimation(Monster.ANIATION_ROLL, true);
+        _monster.ChangeAnimation(Monster.ANIMATION_ROLL, true);
     }
 
     private Vector3 DoTweenGetter()
