@@ -32,7 +32,7 @@ public class Monster : MonoBehaviour
     public int _skeDir;
     public float _edge;
 
-    public Vector3 _origenPos;
+    public Vector3 _originPos;
 
     public DebuffBase _debuff;
 
@@ -59,8 +59,8 @@ public class Monster : MonoBehaviour
         
         float size = Camera.main.orthographicSize * 2;
         float pos = (float)City.ARROW_POS * 1 / GameCfg.SCREEN_HEIGHT;
-        _origenPos = Vector3.zero;
-        _origenPos.y = -size / 2 + size * pos;
+        _originPos = Vector3.zero;
+        _originPos.y = -size / 2 + size * pos;
 
         BEventMgr.I.addEvent(GameEvent.SHOW_GUIDE_HAND, this, AddGuideNode);
     }
@@ -103,7 +103,7 @@ public class Monster : MonoBehaviour
     {
         _dir = 0;
         _nextAniName = ANIMATION_IDLE;
-        gameObject.transform.localPosition = _origenPos;
+        gameObject.transform.localPosition = _originPos;
         SetMonsterDirection(-1);
         RemoveDebuff();
         HideAllEffect();

@@ -123,8 +123,8 @@ public class EffectCloud : GameEffectBase
 		float x = Util.RandomFloat(-3f, 4f);
 		float y = Util.RandomFloat(-2, 15f);
 
-		Vector3 origenPos = _obj.transform.localPosition;
-		_obj.transform.localPosition = new Vector3(x + origenPos.x, y + origenPos.y, 0);
+		Vector3 originPos = _obj.transform.localPosition;
+		_obj.transform.localPosition = new Vector3(x + originPos.x, y + originPos.y, 0);
 
 		_isPlaying = true;
 		_obj.SetActive(true);

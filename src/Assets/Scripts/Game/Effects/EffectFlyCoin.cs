@@ -11,7 +11,7 @@ public class EffectFlyCoin : GameEffectBase
 	public SpriteRenderer _sp;
 	public Sequence _ani;
 	public float _aniStep;
-	public Vector3 _origenPos;
+	public Vector3 _originPos;
 	public Vector3 _startPos;
 
 	public EffectFlyCoin(int id)
@@ -28,14 +28,14 @@ public class EffectFlyCoin : GameEffectBase
 		Util.RandomFloat(0f, 0.1f);
 		int signOfX = Util.RandomInt(0, 100) > 50 ? 1 : -1;
 
-		float origenOffX = Util.RandomFloatSimple(0, gridSize) - gridSize / 2f;
-		float origenOffY = Util.RandomFloatSimple(0, gridSize) - gridSize / 2f;
+		float originOffX = Util.RandomFloatSimple(0, gridSize) - gridSize / 2f;
+		float originOffY = Util.RandomFloatSimple(0, gridSize) - gridSize / 2f;
 
 		float w = gridSize * City.GRID_COL * 0.1f;
-		float offX = origenOffX + Util.RandomFloatSimple(0, w * 2) * signOfX;
+		float offX = originOffX + Util.RandomFloatSimple(0, w * 2) * signOfX;
 
 		w = gridSize * City.GRID_LINE * 0.75f;
-		float offY = origenOffY + Util.RandomFloatSimple(w, w * 2);
+		float offY = originOffY + Util.RandomFloatSimple(w, w * 2);
 
 		float t = (float) Math.Sqrt(offX * offX + offY * offY) / City.COIN_OUT_SPEED;
 
@@ -60,9 +60,9 @@ public class EffectFlyCoin : GameEffectBase
 		_ani.SetAutoKill(false);
 		_ani.Pause();
 
-		_origenPos = Vector3.zero;
-		_origenPos.x = origenOffX;
-		_origenPos.y = origenOffY;
+		_originPos = Vector3.zero;
+		_originPos.x = originOffX;
+		_originPos.y = originOffY;
 	}
 
 	public override void Reset()
@@ -86,7 +86,7 @@ public class EffectFlyCoin : GameEffectBase
 		_isPlaying = true;
 		_obj.SetActive(true);
 		_startPos = _obj.transform.localPosition;
-		_sp.transform.localPosition = _origenPos;
+		_sp.transform.localPosition = _originPos;
 		Color c = _sp.color;
 		c.a = 0;
 		_sp.color = c;
@@ -110,12 +110,12 @@ public class EffectFlyCoin : GameEffectBase
 			return;
 		}
 
-		Vector3 forigenPos = _sp.transform.localPosition;
-		Vector3 fcurPos = _obj.transform.localPosition;
-		x = x - forigenPos.x;
-		y = y - forigenPos.y;
-		float nowX = fcurPos.x;
-		float nowY = fcurPos.y;
+		Vector3 originPos = _sp.transform.localPosition;
+		Vector3 curPos = _obj.transform.localPosition;
+		x = x - originPos.x;
+		y = y - originPos.y;
+		float nowX = curPos.x;
+		float nowY = curPos.y;
 
 		float offX = x - nowX;
 		float offY = y - nowY;
@@ -135,9 +135,9 @@ public class EffectFlyCoin : GameEffectBase
 		}
 
 		float current = t / d;
-		fcurPos.x += (x - fcurPos.x) * current;
-		fcurPos.y += (y - fcurPos.y) * current;
-		_obj.transform.localPosition = fcurPos;
+		curPos.x += (x - curPos.x) * current;
+		curPos.y += (y - curPos.y) * current;
+		_obj.transform.localPosition = curPos;
 
 		offX = x - _startPos.x;
 		offY = y - _startPos.y;

@@ -8,7 +8,7 @@ public class EffectGhost : GameEffectBase
 {
 	public SpriteRenderer _sp;
 	public Sequence _ani;
-	public float _origenAlpha = City.SKILL_GHOST_INITFADE;
+	public float _originAlpha = City.SKILL_GHOST_INITFADE;
 	public float _aniTime = City.SKILL_GHOST_FADETIME;
 
 	public EffectGhost(int id)
@@ -54,7 +54,7 @@ public class EffectGhost : GameEffectBase
 		_isPlaying = true;
 		_obj.SetActive(true);
 		Color c = _sp.color;
-		c.a = _origenAlpha;
+		c.a = _originAlpha;
 		_sp.color = c;
 		_sp.gameObject.transform.localScale = Vector3.one;
 		_ani.Restart();

@@ -8,7 +8,7 @@ public class EffectRush : GameEffectBase
 {
 	public SpriteRenderer _sp;
 	public Sequence _ani;
-	public float _origenAlpha = 0.6f;
+	public float _originAlpha = 0.6f;
 	public float _aniTime = 0.3f;
 
 	public EffectRush(int id)
@@ -49,7 +49,7 @@ public class EffectRush : GameEffectBase
 		_isPlaying = true;
 		_obj.SetActive(true);
 		Color c = _sp.color;
-		c.a = _origenAlpha;
+		c.a = _originAlpha;
 		_sp.color = c;
 		Vector3 s = _sp.transform.localScale;
 		s.x = 1;

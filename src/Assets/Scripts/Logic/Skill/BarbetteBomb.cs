@@ -11,7 +11,7 @@ public class BarbetteBomb : SkillEffectBase
     float _destDistance;
     int _leftScaleFrames;
     float _deltaScale;
-    Vector3 _origenScale;
+    Vector3 _originScale;
 
     public BarbetteBomb() : base(SkillType.TRAP_BARBETTE)
     {
@@ -37,7 +37,7 @@ public class BarbetteBomb : SkillEffectBase
         }
         _leftScaleFrames = City.BOMB_SCALE_FRAME;
         _deltaScale = City.BOMB_SCALE / City.BOMB_SCALE_FRAME;
-        _origenScale = _monster.transform.localScale;
+        _originScale = _monster.transform.localScale;
 
         GameObject go = SpineFactory.I.GetSpineObject(City.RES_EFFECT_SMOKE);
         _spine = go.GetComponent<Spine.Unity.SkeletonAnimation>();
@@ -91,7 +91,7 @@ public class BarbetteBomb : SkillEffectBase
     {
         if(!IsOver)
         {
-            _monster.transform.localScale = _origenScale;
+            _monster.transform.localScale = _originScale;
             _monster.StartToRun(_monster._dir);
             BEventMgr.I.dispatchEvent(GameEvent.BOMB_HIT_END);
             StopAll();
@@ -112,7 +112,7 @@ public class BarbetteBomb : SkillEffectBase
             SpineFactory.I.RecoveryToPool(_spine.gameObject);
             _spine = null;
         }
-        _monster.transform.localScale = _origenScale;
+        _monster.transform.localScale = _originScale;
         AllOver();
     }
 }

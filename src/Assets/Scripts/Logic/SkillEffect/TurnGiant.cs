@@ -15,9 +15,9 @@ public class TurnGiant : SkillEffectBase
 	private float _leftTime;
 
 	//记录原始值
-	private int _origenAreaX;
-	private int _origenAreaY;
-	private Vector3 _origenScale;
+	private int _originAreaX;
+	private int _originAreaY;
+	private Vector3 _originScale;
 
 	//在服务器可能需要传入该参数
 	private int _destCol;
@@ -77,12 +77,12 @@ public class TurnGiant : SkillEffectBase
 		_turningTimes = SkillConfig.level;
 		_effctNum = SkillConfig.effect;
 
-		_origenScale = _monster.transform.localScale;		
-		_origenAreaX =  _monster._areaX;
-		_origenAreaY = _monster._areaY;
+		_originScale = _monster.transform.localScale;		
+		_originAreaX =  _monster._areaX;
+		_originAreaY = _monster._areaY;
 		_destCol = City.GRID_COL + SkillConfig.value * 2;	
-		_destAreaX = _origenAreaX + SkillConfig.level;
-		_destAreaY = _origenAreaY + SkillConfig.level;
+		_destAreaX = _originAreaX + SkillConfig.level;
+		_destAreaY = _originAreaY + SkillConfig.level;
 
 		_monster.StopAnimation ();
 		PlayGiantAnimation ();
@@ -95,7 +95,7 @@ public class TurnGiant : SkillEffectBase
 
 		GameEffectFactory.I.PlayCloudEffect (pos.x, pos.y);
 
-		Vector3 destScale = _origenScale;
+		Vector3 destScale = _originScale;
 		_ani = DOTween.Sequence ();
 		for (var i = 0; i < City.SKILL_GIANT_MONSTER_BIG_NUM; i++) {
 			var percent = (_effctNum-1) / City.SKILL_GIANT_MONSTER_BIG_NUM;
@@ -166,9 +166,9 @@ public class TurnGiant : SkillEffectBase
 	public override void AllOver() {     
 		base.AllOver();                
         _startRuning = false;
-		_monster._areaX = _origenAreaX;
-		_monster._areaY = _origenAreaY;
-		_monster.transform.localScale = _origenScale;
+		_monster._areaX = _originAreaX;
+		_monster._areaY = _originAreaY;
+		_monster.transform.localScale = _originScale;
 		_monster.StartToRun(_monster._dir);
 	}
 

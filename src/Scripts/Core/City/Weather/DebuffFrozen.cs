@@ -5,7 +5,7 @@ using UnityEngine;
 
 public class DebuffFrozen : DebuffBase
 {
-    private Color _origenColor = Color.white;
+    private Color _originColor = Color.white;
     private Color _destColor = new Color(0.0588f, 0.1216f, 0.7216f, 0.6f);
     private Monster _monster;
     private SkeletonAnimation _spine;
@@ -19,7 +19,7 @@ public class DebuffFrozen : DebuffBase
     private readonly string fillColorProperty = "_FillColor";
     private int _fillPhaseID;
     private int _fillColorID;
-    private float _origenFillPhase;
+    private float _originFillPhase;
     private float _curFill = 0;
     public DebuffFrozen() : base(WeatherType.SNOW)
     {
@@ -45,8 +45,8 @@ public class DebuffFrozen : DebuffBase
         _meshRenderer.GetPropertyBlock(_mpb);
         _fillPhaseID = Shader.PropertyToID(fillPhaseProperty);
         _fillColorID = Shader.PropertyToID(fillColorProperty);
-        _origenColor = _mpb.GetColor(_fillColorID);
-        _origenFillPhase = _mpb.GetFloat(_fillPhaseID);
+        _originColor = _mpb.GetColor(_fillColorID);
+        _originFillPhase = _mpb.GetFloat(_fillPhaseID);
         _mpb.SetColor(_fillColorID, _destColor);
         _mpb.SetFloat(_fillPhaseID, 0f);
         _curFill = 0f;
@@ -62,8 +62,8 @@ public class DebuffFrozen : DebuffBase
         }
         if (_mpb != null)
         {
-            _mpb.SetColor(_fillColorID, _origenColor);
-            _mpb.SetFloat(_fillPhaseID, _origenFillPhase);
+            _mpb.SetColor(_fillColorID, _originColor);
+            _mpb.SetFloat(_fillPhaseID, _originFillPhase);
             _meshRenderer.SetPropertyBlock(_mpb);
         }
 
