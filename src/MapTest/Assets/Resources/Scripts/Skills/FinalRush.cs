@@ -91,15 +91,15 @@ public class FinalRush : SkillEffectBase
             DataCache.GetTableData<TableMonster>((m) => { return m.id == monsterInfo.id; });
         TableGene geneCfg =
             DataCache.GetTableData<TableGene>((s) => { return s.id == monCfg.gene && s.level == monsterInfo.level; });
-        Vector3 vector3 = _spineBoom.transform.localScale;
-        Vector3 scale = new Vector3(vector3.x * geneCfg.effect, vector3.y * geneCfg.effect, vector3.z * geneCfg.effect);
+        Vector3 baseScale = _spineBoom.transform.localScale;
+        Vector3 scale = new Vector3(baseScale.x * geneCfg.effect, baseScale.y * geneCfg.effect, baseScale.z * geneCfg.effect);
         _spineBoom.transform.localScale = scale;
         float y = Camera.main.transform.localPosition.y;
         Vector3 pos = new Vector3(0f, y, 0f);
         _spineBoom.transform.localPosition = pos;
-        Vector3 scale2 = new Vector3(_objSpScale.x * geneCfg.effect, _objSpScale.y * geneCfg.effect,
+        Vector3 pitScale = new Vector3(_objSpScale.x * geneCfg.effect, _objSpScale.y * geneCfg.effect,
             _objSpScale.z * geneCfg.effect);
-        objSp.transform.localScale = scale2;
+        objSp.transform.localScale = pitScale;
         objSp.SetActive(true);
         objSp.transform.localPosition = pos;
         _map.Vibrate();
@@ -129,28 +129,28 @@ public class FinalRush : SkillEffectBase
         Vector3 bodyTgtScale = new Vector3(_bodyPreScale.x * bodyScale, _bodyPreScale.y * bodyScale,
             _bodyPreScale.z * bodyScale);
         float upTime = City.SKILL_FINAL_UP_TIME;
-        Sequence sequence11 = DOTween.Sequence();
-        var t115 = DOTween.To(DoTweenGetter, DoTweenSetter, bodyTgtScale, upTime)
+        Sequence upSeq = DOTween.Sequence();
+        var upScale = DOTween.To(DoTweenGetter, DoTweenSetter, bodyTgtScale, upTime)
             .SetEase(Ease.OutBack);
-        sequence11.Append(t115);
+        upSeq.Append(upScale);
         float y = Camera.main.transform.localPosition.y;
         Vector3 tgtPos = new Vector3(0f, y, 0f);
-        var t116 = _monster.transform.DOLocalMove(tgtPos, upTime).SetEase(Ease.OutBack);
-        var t119 = _body.transform.DOLocalMoveY(City.SKILL_FINAL_HEIGHT, upTime)
+        var moveToCenter = _monster.transform.DOLocalMove(tgtPos, upTime).SetEase(Ease.OutBack);
+        var moveY = _body.transform.DOLocalMoveY(City.SKILL_FINAL_HEIGHT, upTime)
             .SetEase(Ease.OutBack);
-        sequence11.Join(t116);
-        sequence11.Insert(0f, t119);
-        Sequence sequence12 = DOTween.Sequence();
+        upSeq.Join(moveToCenter);
+        upSeq.Insert(0f, moveY);
+        Sequence downSeq = DOTween.Sequence();
         float downTime = City.SKILL_FINAL_DOWN_TIME;
-        var t121 = DOTween.To(DoTweenGetter, DoTweenSetter, _bodyPreScale, downTime)
+        var downScale = DOTween.To(DoTweenGetter, DoTweenSetter, _bodyPreScale, downTime)
             .SetEase(Ease.InQuint);
-        sequence12.Append(t121.OnComplete(PlayAniBoom));
-        t119 = _body.transform.DOLocalMoveY(0f, downTime).SetEase(Ease.InQuint);
-        sequence12.Insert(0f, t119.OnComplete(CalcHarm));
+        downSeq.Append(downScale.OnComplete(PlayAniBoom));
+        moveY = _body.transform.DOLocalMoveY(0f, downTime).SetEase(Ease.InQuint);
+        downSeq.Insert(0f, moveY.OnComplete(CalcHarm));
         _bodyAni.Append(_body.transform.DOScaleY(_bodyPreScale.y * City.FINAL_BEFORE_SCALE, City.FINAL_BEFORE_TIME));
-        _bodyAni.Append(sequence11);
+        _bodyAni.Append(upSeq);
         _bodyAni.Append(_body.transform.DOScaleY(_bodyPreScale.y * City.FINAL_Y_SCALE, City.FINAL_Y_TIME));
-        _bodyAni.Append(sequence12);
+        _bodyAni.Append(downSeq);
         _bodyAni.Append(_body.transform.DOScaleY(_bodyPreScale.y * City.FINAL_FINALLY_SCALE,
             City.FINAL_FINALLY_TIME));
         _bodyAni.AppendInterval(0.6f);
@@ -162,16 +162,16 @@ public class FinalRush : SkillEffectBase
         float shadowScale = City.SKILL_FINAL_SHADOW_SCALE;
         Vector3 shadowTgtScale = new Vector3(_shadowPreScale.x * shadowScale, _shadowPreScale.y * shadowScale,
             _shadowPreScale.z * shadowScale);
-        Sequence sequence21 = DOTween.Sequence();
-        var t215 = _shaddow.transform.DOScale(shadowTgtScale, City.SKILL_FINAL_UP_TIME)
+        Sequence upSeq = DOTween.Sequence();
+        var upScale = _shaddow.transform.DOScale(shadowTgtScale, City.SKILL_FINAL_UP_TIME)
             .SetEase(Ease.InQuart);
-        sequence21.Append(t215);
-        Sequence sequence22 = DOTween.Sequence();
-        var t217 = _shaddow.transform.DOScale(_shadowPreScale, City.SKILL_FINAL_DOWN_TIME)
+        upSeq.Append(upScale);
+        Sequence downSeq = DOTween.Sequence();
+        var downScale = _shaddow.transform.DOScale(_shadowPreScale, City.SKILL_FINAL_DOWN_TIME)
             .SetEase(Ease.InQuart);
-        sequence22.Append(t217);
-        _shaddowAni.Append(sequence21);
-        _shaddowAni.Append(sequence22);
+        downSeq.Append(downScale);
+        _shaddowAni.Append(upSeq);
+        _shaddowAni.Append(downSeq);
     }
 
     public void CalcHarm()

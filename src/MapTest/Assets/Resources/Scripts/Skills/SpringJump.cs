@@ -76,23 +76,23 @@ public class SpringJump : SkillEffectBase
         float bodyScale =City.SKILL_JUMP_BODY_SCALE;
         Vector3 bodyTgtScale =new Vector3(_bodyPreScale.x * bodyScale, _bodyPreScale.y * bodyScale, _bodyPreScale.z * bodyScale);
         float upTime = City.SKILL_JUMP_UP_TIME;
-        Sequence sequence11 = DOTween.Sequence();
-       var t115=DOTween.To(DoTweenGetter, DoTweenSetter, bodyTgtScale, upTime)
+        Sequence upSeq = DOTween.Sequence();
+       var upScale=DOTween.To(DoTweenGetter, DoTweenSetter, bodyTgtScale, upTime)
             .SetEase(Ease.OutQuint);
-        sequence11.Append(t115);
-        Tweener t118 = _body.transform.DOLocalMoveY( City.SKILL_JUMP_HEIGHT, upTime)
+        upSeq.Append(upScale);
+        Tweener moveY = _body.transform.DOLocalMoveY( City.SKILL_JUMP_HEIGHT, upTime)
             .SetEase(Ease.OutQuint);
-        sequence11.Insert(0f,t118);
-        Sequence sequence12 = DOTween.Sequence();
-        var t120=DOTween.To(DoTweenGetter, DoTweenSetter, _bodyPreScale, City.SKILL_JUMP_DOWN_TIME)
+        upSeq.Insert(0f,moveY);
+        Sequence downSeq = DOTween.Sequence();
+        var downScale=DOTween.To(DoTweenGetter, DoTweenSetter, _bodyPreScale, City.SKILL_JUMP_DOWN_TIME)
             .SetEase(Ease.InQuint);
-        sequence12.Append(t120);
-        t118 = _body.transform.DOLocalMoveY(0f, City.SKILL_JUMP_DOWN_TIME).SetEase(Ease.InQuint);
-        sequence12.Insert(0f, t118);
+        downSeq.Append(downScale);
+        moveY = _body.transform.DOLocalMoveY(0f, City.SKILL_JUMP_DOWN_TIME).SetEase(Ease.InQuint);
+        downSeq.Insert(0f, moveY);
         _bodyAni.Append(_body.transform.DOScaleY(_bodyPreScale.y * City.SKILL_BEFORE_SCALE, City.SKILL_BEFORE_TIME));
-        _bodyAni.Append(sequence11);
+        _bodyAni.Append(upSeq);
         _bodyAni.Append(_body.transform.DOScaleY(_bodyPreScale.y * City.SKILL_Y_SCALE, City.SKILL_Y_TIME));
-        _bodyAni.Append(sequence12);
+        _bodyAni.Append(downSeq);
         _bodyAni.Append(_body.transform.DOScaleY(_bodyPreScale.y * City.SKILL_FINALLY_SCALE,
             City.SKILL_FINALLY_TIME));
         _bodyAni.Append(_body.transform.DOScaleY(_bodyPreScale.y, 0.05f));
@@ -104,18 +104,18 @@ public class SpringJump : SkillEffectBase
         float shadowScale = City.SKILL_JUMP_SHADDOW_SCALE;
         Vector3 shadowTgtScale = new Vector3(_shaddowPreScale.x * shadowScale, _shaddowPreScale.y * shadowScale,
             _shaddowPreScale.z * shadowScale);
-        Sequence sequence21 = DOTween.Sequence();
-        var t215=_shaddow.transform.DOScale(shadowTgtScale, City.SKILL_JUMP_UP_TIME)
+        Sequence upSeq = DOTween.Sequence();
+        var upScale=_shaddow.transform.DOScale(shadowTgtScale, City.SKILL_JUMP_UP_TIME)
             .SetEase(Ease.OutQuint);
-        sequence21.Append(t215);
-        Sequence sequence22 = DOTween.Sequence();
-        var t217 = _shaddow.transform.DOScale(_shaddowPreScale, City.SKILL_JUMP_DOWN_TIME)
+        upSeq.Append(upScale);
+        Sequence downSeq = DOTween.Sequence();
+        var downScale = _shaddow.transform.DOScale(_shaddowPreScale, City.SKILL_JUMP_DOWN_TIME)
             .SetEase(Ease.InQuint);
-        sequence22.Append(t217);
+        downSeq.Append(downScale);
         _shaddowAni.AppendInterval(City.SKILL_BEFORE_TIME);
-        _shaddowAni.Append(sequence21);
+        _shaddowAni.Append(upSeq);
         _shaddowAni.AppendInterval(City.SKILL_Y_TIME);
-        _shaddowAni.Append(sequence22);
+        _shaddowAni.Append(downSeq);
     }
 
     private void CalcDamage()
