@@ -134,16 +134,16 @@ public class BuildingBase
             return false;
         }
 
-        float gridSize_0 = City.GRID_SIZE * 0.01f;
-        float stageHeight = gridSize_0 * City.GRID_LINE;
+        float gridSize = City.GRID_SIZE * 0.01f;
+        float stageHeight = gridSize * City.GRID_LINE;
         int startX = _gridX,endX = _gridX + _areaX;
         int startY = _gridY, endY = _gridY +_areaY;
-        int shrink0 = 0;
+        int shrink = 0;
         if(_areaX > monsterWidth)
         {
-            shrink0 = Mathf.FloorToInt((float)(monsterWidth / 3));
-            startX += shrink0;
-            endX -= shrink0;
+            shrink = Mathf.FloorToInt((float)(monsterWidth / 3));
+            startX += shrink;
+            endX -= shrink;
         }
 
         Vector2 point = Vector2.zero;
@@ -151,8 +151,8 @@ public class BuildingBase
         {
             for(int j = startY; j < endY; j++)
             {
-                point.x = i * gridSize_0 + gridSize_0 / 2;
-                point.y = _belongStage * stageHeight + j * gridSize_0 + gridSize_0 / 2;
+                point.x = i * gridSize + gridSize / 2;
+                point.y = _belongStage * stageHeight + j * gridSize + gridSize / 2;
                 if(IsPointInPolygon(point,poly))
                 {
                     return true;
@@ -169,11 +169,11 @@ public class BuildingBase
             return false;
         }
 
-        float gridSize_0 = City.GRID_SIZE * 0.01f;
-        float stageHeight = gridSize_0 * City.GRID_LINE;
-        float left = _gridX * gridSize_0 + _width / 4;
+        float gridSize = City.GRID_SIZE * 0.01f;
+        float stageHeight = gridSize * City.GRID_LINE;
+        float left = _gridX * gridSize + _width / 4;
         float right = left + _width / 2;
-        float bottom = _belongStage * stageHeight + _gridY * gridSize_0 + _height / 4;
+        float bottom = _belongStage * stageHeight + _gridY * gridSize + _height / 4;
         float top = bottom + _height / 2;
 
         if(left < p2.x && right > p1.x && top > p1.y && bottom < p2.y)

@@ -29,14 +29,14 @@ public class DropCtrl
         }
 
         for (int i = 0, searchLen = City.DROP_FIXED_ITEMS.Length; i < searchLen; i++) {
-            var cfgStr2 = City.DROP_FIXED_ITEMS[i];
+            var cfgStr = City.DROP_FIXED_ITEMS[i];
             var curCfgList = new List<FixedDropStruct>();
             _fixedCfgList.Add(curCfgList);
-            if ((cfgStr2 == null) || (cfgStr2.Length <= 0)) {
+            if ((cfgStr == null) || (cfgStr.Length <= 0)) {
                 continue;
             }
 
-            var infoList = cfgStr2.Split(',');
+            var infoList = cfgStr.Split(',');
             foreach (var info in infoList) {
                 var fixedStruct = FixedDropStruct.ParseFromString(info);
                 if (fixedStruct != null) {

@@ -289,15 +289,15 @@ public class SkillCtrl
 
         if (skillInfo.AddEnergy() && (skillInfo.monsterGene != null)) {
             var map = BattleMgr.I.GetMap();
-            var pos2 = map.GetStageRoot().ChangeGridPosToMapPos(building._belongStage, building._gridX, building._gridY);
-            pos2 = pos2 + new Vector3(building._width / 2f, building._height / 2f, 0f);
+            var pos = map.GetStageRoot().ChangeGridPosToMapPos(building._belongStage, building._gridX, building._gridY);
+            pos = pos + new Vector3(building._width / 2f, building._height / 2f, 0f);
             //播放获得能量音效
             BMonoSingleton<AudioMgr>.I.PlaySound(City.MUSIC_GAIN_ENERGY);
             BSingleton<BEventMgr>.I.dispatchEvent(GameEvent.GAME_SKILL_ENERGY, new SkillEnergyUpdateInfo {
                 skType = skillInfo.skType,
                 energy = skillInfo.curEnergy,
                 isAdd = true,
-                worldPos = map.transform.TransformPoint(pos2)
+                worldPos = map.transform.TransformPoint(pos)
             });
             return;
         }
