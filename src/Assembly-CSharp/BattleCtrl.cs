@@ -143,16 +143,16 @@ public class BattleCtrl
         _totalTime = _rushTime + _normalTime;
 
         _startMode = GameStartMode.UMM;
-        float perferMax = City.ARROW_ROTATION / 3.5f;
-        if (rotate < perferMax * 0.5f)
+        float perfectMax = City.ARROW_ROTATION / 3.5f;
+        if (rotate < perfectMax * 0.5f)
         {
             _startMode = GameStartMode.PERFECT;
         }
-        else if (rotate < perferMax * 1.5f)
+        else if (rotate < perfectMax * 1.5f)
         {
             _startMode = GameStartMode.GRATE;
         }
-        else if (rotate < perferMax * 2.5f)
+        else if (rotate < perfectMax * 2.5f)
         {
             _startMode = GameStartMode.NICE;
         }

@@ -21,7 +21,7 @@ public class BattleMgr
 
 	public  GuideStatus guideStatus = GuideStatus.NULL;
 	public enum GuideStatus {
-		NULL, LEFT, RIGTH
+		NULL, LEFT, RIGHT
 	}
 	public int _guideStep = 2;
     public int controlMode = 0;
@@ -157,7 +157,7 @@ public class BattleMgr
             _showingPerfectStart = true;
             var monster = _map.GetMonster();
             monster._skeleton.timeScale = 0f;  //先暂停
-            monster.ShowEffect(MonsterEffectType.PERFECT, false, OnPerfectEffctOver);
+            monster.ShowEffect(MonsterEffectType.PERFECT, false, OnPerfectEffectOver);
         }
     }
 
@@ -378,8 +378,8 @@ public class BattleMgr
 
         var monsterPos = _map.GetMonster().transform.localPosition;
         var halfWidth = Screen.width / 4;
-        var wordLeft = Camera.main.ScreenToWorldPoint(new Vector2(halfWidth * 3, 0));
-        if (monsterPos.x > wordLeft.x )
+        var worldLeft = Camera.main.ScreenToWorldPoint(new Vector2(halfWidth * 3, 0));
+        if (monsterPos.x > worldLeft.x )
         {
             
             if (guideStatus != GuideStatus.LEFT)
@@ -392,10 +392,10 @@ public class BattleMgr
         }
         else if(monsterPos.x < Camera.main.ScreenToWorldPoint(new Vector2(halfWidth, 0)).x )
         {
-            if (guideStatus != GuideStatus.RIGTH)
+            if (guideStatus != GuideStatus.RIGHT)
             {
                 clearGuide = false;
-                guideStatus = GuideStatus.RIGTH;
+                guideStatus = GuideStatus.RIGHT;
                 BSingleton<BEventMgr>.I.dispatchEvent(GameEvent.SHOW_GUIDE_CTRL);
                 Pause();
             }
@@ -410,7 +410,7 @@ public class BattleMgr
         }
     }
 
-    public void OnPerfectEffctOver(TrackEntry trackEntry)
+    public void OnPerfectEffectOver(TrackEntry trackEntry)
     {
         if (!IsRunning())
         {

@@ -43,12 +43,12 @@ public class EffectManager : BSingleton<EffectManager>
         }
     }
 
-    public void PlayShock(Vector3 pos, float time, float radis)
+    public void PlayShock(Vector3 pos, float time, float radius)
     {
-        var screeenP = Camera.main.WorldToScreenPoint(pos);
-        var x = screeenP.x / Screen.width;
-        var y = screeenP.y / Screen.height;
-        CameraPlay.Shockwave(x, y, time, 3, radis);
+        var screenPos = Camera.main.WorldToScreenPoint(pos);
+        var x = screenPos.x / Screen.width;
+        var y = screenPos.y / Screen.height;
+        CameraPlay.Shockwave(x, y, time, 3, radius);
     }
 
     //添加遮罩层

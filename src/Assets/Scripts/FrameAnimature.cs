@@ -65,7 +65,7 @@ public class FrameAnimature : MonoBehaviour
         }
     }
 
-    public void SetCompleleCallBack(FrameAnimatureCallBack back)
+    public void SetCompleteCallBack(FrameAnimatureCallBack back)
     {
         callBack = back;
     }

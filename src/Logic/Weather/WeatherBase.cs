@@ -12,7 +12,7 @@ public class WeatherBase {
     public bool _isHeavy;
     public float _passTime;
 
-    public static WeatherBase GetWheather(WeatherType type)
+    public static WeatherBase GetWeather(WeatherType type)
     {
         WeatherBase weather = null;
         switch (type)
@@ -63,9 +63,9 @@ public class WeatherBase {
 	{		
 		if (BattleMgr.I.GetMap().CheckAddDebuffAble())
 		{
-			var defanse = BattleMgr.I.GetMap().GetSkillController().GetWeatherDefense(_type);
+			var defense = BattleMgr.I.GetMap().GetSkillController().GetWeatherDefense(_type);
 			float percent = City.WEATHER_PERCENT;
-			percent = percent / (1 + defanse/100.0f);
+			percent = percent / (1 + defense/100.0f);
 			if (Util.RandomInt(0, 100) < percent)
 			{
 				return true;

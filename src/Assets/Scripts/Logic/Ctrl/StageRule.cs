@@ -141,15 +141,15 @@ public class StageRule
             begLine -= begLine % _roadSize;
         }
 
-        CreatRoadLine (stage, 0, begLine, width - 1, LinkDir.RIGHT);
-        int probility = Util.RandomInt (0, 100);
-        LinkDir dir = probility < 50 ? LinkDir.LEFT : LinkDir.RIGHT;
-        int xcent = probility < 50 ? center - _roadSize : center; //给一个偏移
-        CreatRoadLine (stage, xcent, 0, begLine, LinkDir.UP);
+        CreateRoadLine (stage, 0, begLine, width - 1, LinkDir.RIGHT);
+        int probability = Util.RandomInt (0, 100);
+        LinkDir dir = probability < 50 ? LinkDir.LEFT : LinkDir.RIGHT;
+        int xcent = probability < 50 ? center - _roadSize : center; //给一个偏移
+        CreateRoadLine (stage, xcent, 0, begLine, LinkDir.UP);
         if (dir == LinkDir.RIGHT) {
-            CreatRoadLine (stage, xcent, 0, width - 1, dir);
+            CreateRoadLine (stage, xcent, 0, width - 1, dir);
         } else {
-            CreatRoadLine (stage, xcent, 0, 0, dir);
+            CreateRoadLine (stage, xcent, 0, 0, dir);
         }
     }
 
@@ -172,7 +172,7 @@ public class StageRule
                 pro = Util.RandomInt (0, 100);
                 if (pro - preRoad._continueNum * 10 > 50 && optStep > 0) {
                     pre_xline = preRoad._gridX;
-                    CreatRoadLine (stage, preRoad._gridX, 0, centLine - 1, LinkDir.UP);
+                    CreateRoadLine (stage, preRoad._gridX, 0, centLine - 1, LinkDir.UP);
                     Road onNewRoad = stage.GetGridRoad (preRoad._gridX, centLine - 1);
                     if (onNewRoad != null) {
                         onNewRoad._continueNum = preRoad._continueNum + 1;
@@ -183,7 +183,7 @@ public class StageRule
                     if (preRoad._gridX < width / 2) {
                         tmpDir = LinkDir.LEFT;
                     }
-                    CreatRoadLine (stage, preRoad._gridX, 0, tmpDir == LinkDir.LEFT ? 0 : width - 1, tmpDir);
+                    CreateRoadLine (stage, preRoad._gridX, 0, tmpDir == LinkDir.LEFT ? 0 : width - 1, tmpDir);
                 }
             }
         }
@@ -207,7 +207,7 @@ public class StageRule
             if (pro % _roadSize != 0) {
                 pro += _roadSize - pro % _roadSize;
             }
-            CreatRoadLine (stage, pro, 0, centLine - 1, LinkDir.UP);
+            CreateRoadLine (stage, pro, 0, centLine - 1, LinkDir.UP);
             pre_xline = pro;
             Road preRoad = preStage.GetGridRoad (pre_xline, centLine - 1);
             if (preRoad == null) {
@@ -215,7 +215,7 @@ public class StageRule
                 if (Util.RandomInt (0, 100) < 50) {
                     tmpDir = LinkDir.LEFT;
                 }
-                CreatRoadLine (stage, pre_xline, 0, tmpDir == LinkDir.LEFT ? 0 : width - 1, tmpDir);
+                CreateRoadLine (stage, pre_xline, 0, tmpDir == LinkDir.LEFT ? 0 : width - 1, tmpDir);
             } else {
                 preRoad.SetLinkState (LinkDir.UP, true);
                 preRoad.ResetTextureWithLinkState ();
@@ -223,7 +223,7 @@ public class StageRule
         }
     }
 
-    public void CreatRoadLine (Stage stage, int x, int y, int end, LinkDir dir)
+    public void CreateRoadLine (Stage stage, int x, int y, int end, LinkDir dir)
     {
         Road road = null;
         switch (dir) {
@@ -234,7 +234,7 @@ public class StageRule
                 if (stage._grids.CheckGridEmpty (x, beg, _roadSize, _roadSize)) {
                     road = BSingleton<BuildingFactory>.I.GetBuildingObject (BuildingType.ROAD) as Road;
                     road.SetBuildingData (_roadCfg);
-                    road.SetRoadDiretion (RoadDir.VERTICAL);
+                    road.SetRoadDirection (RoadDir.VERTICAL);
                     stage.AddBuildingToGrid (road, x, beg);
                 }
                 beg += _roadSize;
@@ -247,7 +247,7 @@ public class StageRule
                 if (stage._grids.CheckGridEmpty (begX, y, _roadSize, _roadSize)) {
                     road = BSingleton<BuildingFactory>.I.GetBuildingObject (BuildingType.ROAD) as Road;
                     road.SetBuildingData (_roadCfg);
-                    road.SetRoadDiretion (RoadDir.HORIZONTAL);
+                    road.SetRoadDirection (RoadDir.HORIZONTAL);
                     stage.AddBuildingToGrid (road, begX, y);
                 }
                 begX += step * _roadSize;
@@ -265,17 +265,17 @@ public class StageRule
         for (; i < _obsList.Count; i++) {
             obsRule = _obsList [i];
             if (CheckSpecialBuildAble (obsRule, curLine)) {
-                int bWitdth = obsRule.cfg.area [0];
-                int bHeigth = bWitdth;
+                int bWidth = obsRule.cfg.area [0];
+                int bHeight = bWidth;
                 if (obsRule.cfg.area.Length > 1) {
-                    bHeigth = obsRule.cfg.area [1];
+                    bHeight = obsRule.cfg.area [1];
                 }
                 int posY = obsRule.next % City.GRID_LINE;
-                if (posY > City.GRID_LINE - bHeigth) {
-                    posY -= City.GRID_LINE - bHeigth;
+                if (posY > City.GRID_LINE - bHeight) {
+                    posY -= City.GRID_LINE - bHeight;
                 }
                 //障碍物随机个数
-                int num = Util.RandomInt (3, 5) * bWitdth;
+                int num = Util.RandomInt (3, 5) * bWidth;
                 int posX = Util.RandomInt (0, City.GRID_COL_MAX - num);
                 int begX = posX;
                 while (begX < posX + num) {
@@ -283,10 +283,10 @@ public class StageRule
                     Obstacle obs = BSingleton<BuildingFactory>.I.GetBuildingObject (BuildingType.OBSTACLE) as Obstacle;
                     obs.SetBuildingData (obsRule.cfg);
                     obs.SetLinkState (LinkDir.LEFT, begX != posX);
-                    obs.SetLinkState (LinkDir.RIGHT, begX != posX + num - bWitdth);
+                    obs.SetLinkState (LinkDir.RIGHT, begX != posX + num - bWidth);
                     obs.ResetTextureWithLinkState ();
                     stage.AddBuildingToGrid (obs, begX, posY);
-                    begX += bWitdth;
+                    begX += bWidth;
                 }
                 obsRule.next = RandSpecialNext (obsRule);
             }
@@ -351,12 +351,12 @@ public class StageRule
 
     public bool CreateBuilding (Stage stage, TableBuild cfg, BuildingType tp, int limitSide = 0)
     {
-        int bWitdth = cfg.area [0];
-        int bHeigth = bWitdth;
+        int bWidth = cfg.area [0];
+        int bHeight = bWidth;
         if (cfg.area.Length > 1) {
-            bHeigth = cfg.area [1];
+            bHeight = cfg.area [1];
         }
-        List<GridPos> freeList = stage._grids.GetFreeAbleList (bWitdth, bHeigth, limitSide);
+        List<GridPos> freeList = stage._grids.GetFreeAbleList (bWidth, bHeight, limitSide);
 
         if (freeList.Count <= 0) {
             return false;

@@ -11,7 +11,7 @@ public class TurnGiant : SkillEffectBase
 	private StageRoot _stage;
 	private BattleCtrl _controller;
 
-	private bool _startRuning;
+	private bool _startRunning;
 	private float _leftTime;
 
 	//记录原始值
@@ -24,7 +24,7 @@ public class TurnGiant : SkillEffectBase
 	private int _destAreaX;
 	private int _destAreaY;
 	private int _turningTimes;
-	private float _effctNum;
+	private float _effectNum;
 
 	private Sequence _ani;
 
@@ -39,12 +39,12 @@ public class TurnGiant : SkillEffectBase
 	public override void InitConfig(Table.TableGene skillCfg)
 	{
 		base.InitConfig(skillCfg);    
-        _startRuning = false;
+        _startRunning = false;
 	}
 
 	public override void Process ()
 	{
-		if (IsOver || !_startRuning) {
+		if (IsOver || !_startRunning) {
 			return;
 		}
 
@@ -63,7 +63,7 @@ public class TurnGiant : SkillEffectBase
 	public override  void Start() {
 		
 		base.Start();
-        _startRuning = false;
+        _startRunning = false;
 		CanTickGameTime = false;
 		CanChangeMonsterDir = false;
 		_leftTime = City.SKILL_GIANT_LASTS;
@@ -75,7 +75,7 @@ public class TurnGiant : SkillEffectBase
 		_controller = _map.GetBattleController ();
 
 		_turningTimes = SkillConfig.level;
-		_effctNum = SkillConfig.effect;
+		_effectNum = SkillConfig.effect;
 
 		_originScale = _monster.transform.localScale;		
 		_originAreaX =  _monster._areaX;
@@ -98,7 +98,7 @@ public class TurnGiant : SkillEffectBase
 		Vector3 destScale = _originScale;
 		_ani = DOTween.Sequence ();
 		for (var i = 0; i < City.SKILL_GIANT_MONSTER_BIG_NUM; i++) {
-			var percent = (_effctNum-1) / City.SKILL_GIANT_MONSTER_BIG_NUM;
+			var percent = (_effectNum-1) / City.SKILL_GIANT_MONSTER_BIG_NUM;
 			destScale.x += percent;
 			destScale.y += percent;
 			_ani.Append (DOTween.To (() => _monster.transform.localScale, p => _monster.transform.localScale = p, destScale,
@@ -118,7 +118,7 @@ public class TurnGiant : SkillEffectBase
 
 	//放大之后继续  
 	public void StartToRun () {
-		_startRuning = true;
+		_startRunning = true;
 		CanTickGameTime = true;
 		CanChangeMonsterDir = true;
 
@@ -139,7 +139,7 @@ public class TurnGiant : SkillEffectBase
 		//结束雾气
 		BEventMgr.I.dispatchEvent (GameEvent.HIDE_CLOUD);
 		CanTickGameTime = false;
-		_startRuning = false;
+		_startRunning = false;
 		if (_spine != null) {
             //结束动画
             SpineFactory.I.RecoveryToPool(_spine.gameObject);
@@ -153,7 +153,7 @@ public class TurnGiant : SkillEffectBase
 		var localScale = _monster.transform.localScale;
 		_ani = DOTween.Sequence ();
 		for (var i = 0; i < City.SKILL_GIANT_MONSTER_REDUCE_NUM; i++) {
-			var percent = (_effctNum-1) / City.SKILL_GIANT_MONSTER_REDUCE_NUM;
+			var percent = (_effectNum-1) / City.SKILL_GIANT_MONSTER_REDUCE_NUM;
 			BLog.Log ("怪兽scale：" + percent);
 			localScale.x -= percent;
 			localScale.y -= percent;
@@ -165,7 +165,7 @@ public class TurnGiant : SkillEffectBase
 	
 	public override void AllOver() {     
 		base.AllOver();                
-        _startRuning = false;
+        _startRunning = false;
 		_monster._areaX = _originAreaX;
 		_monster._areaY = _originAreaY;
 		_monster.transform.localScale = _originScale;

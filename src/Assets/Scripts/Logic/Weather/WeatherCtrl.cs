@@ -12,12 +12,12 @@ public class WeatherCtrl
             if (_weather._type != weather)
             {
                 _weather.CleanUp();
-                _weather = WeatherBase.GetWheather(weather);
+                _weather = WeatherBase.GetWeather(weather);
             }
         }
         else
         {
-            _weather = WeatherBase.GetWheather(weather);
+            _weather = WeatherBase.GetWeather(weather);
         }
     }
 

@@ -43,14 +43,14 @@ public class BuildingBase
         _texWidth = 0;
         _texHeight = 0;
     }
-    public virtual void Porcess()
+    public virtual void Process()
     {
 
     }
-    public virtual void UpdateOrderInStage(int stegeIdx)
+    public virtual void UpdateOrderInStage(int stageIdx)
     {
         Vector3 pos =_obj.transform.localPosition;
-        pos.z = GetBuildingZOrder(stegeIdx,_gridX,_gridY,_areaX);
+        pos.z = GetBuildingZOrder(stageIdx,_gridX,_gridY,_areaX);
         _obj.transform.localPosition = pos;
     }
     public virtual void RemoveSelf()

@@ -56,7 +56,7 @@ public class Road : BuildingBase
         _texWidth *= ratio;
         _texHeight *= ratio;
     }
-    public override void UpdateOrderInStage(int stegeIdx)
+    public override void UpdateOrderInStage(int stageIdx)
     {
         Vector3 pos = _obj.transform.localPosition;
         pos.z = (City.Z_MAX - (City.Z_GROUND + 2)) * 0.01f;
@@ -65,7 +65,7 @@ public class Road : BuildingBase
     #endregion
 
     #region 设置状态
-    public void SetRoadDiretion(RoadDir dir)
+    public void SetRoadDirection(RoadDir dir)
     {
         _dir = dir;
     }

@@ -5,7 +5,7 @@ using PelbeRio;
 
 public class BombTrap : object
 {
-    public bool IsInGameing { get; private set; }
+    public bool IsInGaming { get; private set; }
 
     public bool HasBomb { get; private set; }
 
@@ -29,7 +29,7 @@ public class BombTrap : object
     public void Init()
     {
         State = BombState.NONE;
-        IsInGameing = false;
+        IsInGaming = false;
         HasBomb = false;
         _randInterval = new float[2];
 
@@ -63,7 +63,7 @@ public class BombTrap : object
     public void ResetData()
     {
         HasBomb = false;
-        IsInGameing = false;
+        IsInGaming = false;
         State = BombState.NONE;
         _bomb.gameObject.SetActive(false);
         _bombExplode.gameObject.SetActive(false);
@@ -71,7 +71,7 @@ public class BombTrap : object
 
     public void Process()
     {
-        if (!IsInGameing || !HasBomb)
+        if (!IsInGaming || !HasBomb)
         {
             return;
         }
@@ -93,7 +93,7 @@ public class BombTrap : object
 
     public void DealGameStart(Table.TableBuild buildCfg)
     {
-        IsInGameing = true;
+        IsInGaming = true;
         HasBomb = buildCfg != null;
         State = BombState.NONE;
 
@@ -120,7 +120,7 @@ public class BombTrap : object
 
     public void DealGameOver()
     {
-        IsInGameing = false;
+        IsInGaming = false;
         State = BombState.NONE;
         _bomb.gameObject.SetActive(false);
         if (!_bombExplode.gameObject.activeInHierarchy)
@@ -146,7 +146,7 @@ public class BombTrap : object
     // 发射炸弹
     public void StartFlyBomb()
     {
-        if(!IsInGameing || !HasBomb)
+        if(!IsInGaming || !HasBomb)
             return;
         AudioMgr.I.PlaySound(City.MUSIC_BOMB_FLY_OUT);
         State = BombState.FLYING;
@@ -162,7 +162,7 @@ public class BombTrap : object
 
     public void OnBombHitEnd()
     {
-        if (!IsInGameing || !HasBomb)
+        if (!IsInGaming || !HasBomb)
             return;
         State = BombState.NONE;
         _bomb.gameObject.SetActive(false);
