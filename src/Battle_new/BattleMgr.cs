@@ -377,8 +377,8 @@ public class BattleMgr
         }
 
         var monsterPos = _map.GetMonster().transform.localPosition;
-        var halfWidth = Screen.width / 4;
-        var worldLeft = Camera.main.ScreenToWorldPoint(new Vector2(halfWidth * 3, 0));
+        var quarterWidth = Screen.width / 4;
+        var worldLeft = Camera.main.ScreenToWorldPoint(new Vector2(quarterWidth * 3, 0));
         if (monsterPos.x > worldLeft.x )
         {
             
@@ -390,7 +390,7 @@ public class BattleMgr
                 Pause();
             }
         }
-        else if(monsterPos.x < Camera.main.ScreenToWorldPoint(new Vector2(halfWidth, 0)).x )
+        else if(monsterPos.x < Camera.main.ScreenToWorldPoint(new Vector2(quarterWidth, 0)).x )
         {
             if (guideStatus != GuideStatus.RIGHT)
             {

@@ -18,7 +18,7 @@ public class WeatherThunder : WeatherBase
     private bool _alreadyShock = false;
     private bool _isShocking = false;
     private bool _isShowingWarning = false;
-    private float _OutsideLeftLightingTime;
+    private float _outsideLeftLightingTime;
 
     public WeatherThunder() : base(WeatherType.THUNDER)
     {
@@ -98,10 +98,10 @@ public class WeatherThunder : WeatherBase
     {
         if (!BattleMgr.I.IsOutSide()) return;
 
-        _OutsideLeftLightingTime -= City.DELTA_TIME;
-        if (_OutsideLeftLightingTime < 0)
+        _outsideLeftLightingTime -= City.DELTA_TIME;
+        if (_outsideLeftLightingTime < 0)
         {
-            _OutsideLeftLightingTime = Util.RandomFloatSimple(City.THUNDER_OUTSIDE_TIME[0], City.THUNDER_OUTSIDE_TIME[1]);
+            _outsideLeftLightingTime = Util.RandomFloatSimple(City.THUNDER_OUTSIDE_TIME[0], City.THUNDER_OUTSIDE_TIME[1]);
             StartLighting();
         }
          
@@ -168,7 +168,7 @@ public class WeatherThunder : WeatherBase
 
         SetLightingPosition(this._monster.transform.localPosition);
 
-        _OutsideLeftLightingTime = Util.RandomFloatSimple(City.THUNDER_OUTSIDE_TIME[0], City.THUNDER_OUTSIDE_TIME[1]);
+        _outsideLeftLightingTime = Util.RandomFloatSimple(City.THUNDER_OUTSIDE_TIME[0], City.THUNDER_OUTSIDE_TIME[1]);
     }
 
     public void SetLightingPosition(Vector3 pos)
@@ -251,9 +251,9 @@ public class WeatherThunder : WeatherBase
 		//不要有过渡动画
 		if(!isIn)
 			{
-				Color color1 = Color.black;
-				color1.a = 0;
-				_mask.color = color1;
+				Color color = Color.black;
+				color.a = 0;
+				_mask.color = color;
 				return;
 			}
 		

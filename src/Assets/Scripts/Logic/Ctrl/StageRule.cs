@@ -365,9 +365,9 @@ public class StageRule
         int rand = Util.RandomInt (0, freeList.Count);
 
         GridPos pos = freeList [rand];
-        BuildingBase go = BSingleton<BuildingFactory>.I.GetBuildingObject (tp) as BuildingBase;
-        go.SetBuildingData (cfg);
-        stage.AddBuildingToGrid (go, pos.x, pos.y);
+        BuildingBase building = BSingleton<BuildingFactory>.I.GetBuildingObject (tp) as BuildingBase;
+        building.SetBuildingData (cfg);
+        stage.AddBuildingToGrid (building, pos.x, pos.y);
         return true;
     }
 

@@ -55,12 +55,12 @@ public class ZRush:SkillEffectBase
         _ani = DOTween.Sequence();
         Vector3 endPos;
         float height;
-        float timeTemp;
+        float rushTime;
         int dir = _preDir;
         Vector3 startPos = _monster.transform.localPosition;
         Vector3 currentPos = _monster.transform.localPosition;
-        int index = SkillConfig.value+1;
-        for (var i = 0; i < index; i++) {           
+        int rushCount = SkillConfig.value+1;
+        for (var i = 0; i < rushCount; i++) {           
             if (dir > 0) {
                 currentPos.x = _monster._edge;
             }
@@ -69,17 +69,17 @@ public class ZRush:SkillEffectBase
             }
             height = Math.Abs(currentPos.x-startPos.x) / 2;
             currentPos.y += height;
-            timeTemp = (0.6f * height) / (City.GRID_COL_MAX * City.GRID_SIZE * 0.01f);
+            rushTime = (0.6f * height) / (City.GRID_COL_MAX * City.GRID_SIZE * 0.01f);
             if (i == 0) {
                 _ani.Append(DOTween.To(() => _monster.transform.localPosition, p => _monster.transform.localPosition = p, currentPos,
-                  timeTemp * 2).SetEase(Ease.InExpo));
-            }else if (i == (index-1)){
+                  rushTime * 2).SetEase(Ease.InExpo));
+            }else if (i == (rushCount-1)){
                 _ani.Append(DOTween.To(() => _monster.transform.localPosition, p => _monster.transform.localPosition = p, currentPos,
-                  timeTemp * 2).SetEase(Ease.OutExpo));
+                  rushTime * 2).SetEase(Ease.OutExpo));
             }
             else {
                 _ani.Append(DOTween.To(() => _monster.transform.localPosition, p => _monster.transform.localPosition = p, currentPos,
-                  timeTemp).SetEase(Ease.Linear));
+                  rushTime).SetEase(Ease.Linear));
             }
 
             _ani.AppendCallback(OneRushOver);

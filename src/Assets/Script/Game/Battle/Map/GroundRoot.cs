@@ -40,8 +40,8 @@ public class GroundRoot : MonoBehaviour
         }
 
         float camHeight = Camera.main.orthographicSize * 2;
-        float _groundStartYRatio = City.GROUND_START_HEIGHT * 1.0f / GameCfg.SCREEN_HEIGHT;
-        _groundStartY = - camHeight / 2 + (camHeight * _groundStartYRatio);
+        float groundStartYRatio = City.GROUND_START_HEIGHT * 1.0f / GameCfg.SCREEN_HEIGHT;
+        _groundStartY = - camHeight / 2 + (camHeight * groundStartYRatio);
     }
     public void ResetData()
     {
@@ -98,9 +98,9 @@ public class GroundRoot : MonoBehaviour
         }
 
         Vector3 camPos = Camera.main.transform.position;
-        float splitTwo = Camera.main.orthographicSize;
-        float gmax = camPos.y + splitTwo + _groundHeight * 1.5f;
-        float gmin = camPos.y - splitTwo - _groundHeight * 1.5f;
+        float halfHeight = Camera.main.orthographicSize;
+        float gmax = camPos.y + halfHeight + _groundHeight * 1.5f;
+        float gmin = camPos.y - halfHeight - _groundHeight * 1.5f;
 
         if(isScrollToUp)
         {//往上滚动

@@ -148,7 +148,7 @@ public class DebugCtrl
         var map = BattleMgr.I.GetMap();
         var cameraPara = BattleMgr.I.GetCamera();
 
-        var stage = map.GetStageRoot();
+        var stageRoot = map.GetStageRoot();
         //以屏幕左下角为源点，XZ平面空间
         var touchX = (Input.mousePosition.x / (float)Screen.width) * cameraPara._width - cameraPara._width / 2;
         var touchY = (Input.mousePosition.y / (float)Screen.height) * cameraPara._height - cameraPara._height / 2;
@@ -157,11 +157,11 @@ public class DebugCtrl
 
         //开启调试，点击的位置会自动播个爆炸
         if (City.DEBUG_DAMAGE_BUILDING) {
-            var power = stage.ChangeMapPosToStagePos(new Vector3(touchX, touchY));
-            var stageId = stage.GetStageIdFromStagePos(power.x, power.y);
-            var strage = stage.GetStageById(stageId);
-            if (strage != null) {
-                strage.DamageBuildingWithStagePos(power.x, power.y);
+            var stagePos = stageRoot.ChangeMapPosToStagePos(new Vector3(touchX, touchY));
+            var stageId = stageRoot.GetStageIdFromStagePos(stagePos.x, stagePos.y);
+            var stage = stageRoot.GetStageById(stageId);
+            if (stage != null) {
+                stage.DamageBuildingWithStagePos(stagePos.x, stagePos.y);
             }
         }
         else if (City.DEBUG_MONSTER_SET_POS) {
@@ -169,7 +169,7 @@ public class DebugCtrl
             var preBodyPos = monster.transform.localPosition;
             monster.RunToPos(touchX, touchY);
             map.CalcMonsterDamage(preBodyPos, monster.transform.localPosition);
-            DrawPoly(stage.gameObject, map.GetDamagePoly());
+            DrawPoly(stageRoot.gameObject, map.GetDamagePoly());
         }
     }
 
