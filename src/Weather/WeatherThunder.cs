@@ -180,7 +180,7 @@ public class WeatherThunder : WeatherBase
     public void RandThunderPosition()
     {
         _alreadyShock = false;
-        float x = (float)(City.GRID_COL * City.GRID_SIZE * 0.01f - this._width) / 2f;
+        float x = (City.GRID_COL * City.GRID_SIZE * 0.01f - this._width) / 2f;
         Vector3 pos = Vector3.zero;
         pos.x = Util.RandomFloatSimple(-x, x);
         pos.y = Camera.main.transform.localPosition.y + this._camera._height / 2f;

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class GameEffectBase : object
+public class GameEffectBase
 {
     public int _id;
     public bool _isPlaying;

@@ -365,7 +365,7 @@ public class StageRule
         int rand = Util.RandomInt (0, freeList.Count);
 
         GridPos pos = freeList [rand];
-        BuildingBase building = BSingleton<BuildingFactory>.I.GetBuildingObject (tp) as BuildingBase;
+        BuildingBase building = BSingleton<BuildingFactory>.I.GetBuildingObject (tp);
         building.SetBuildingData (cfg);
         stage.AddBuildingToGrid (building, pos.x, pos.y);
         return true;

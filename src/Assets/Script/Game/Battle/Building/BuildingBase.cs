@@ -109,7 +109,7 @@ public class BuildingBase
     }
     public virtual void UpdatePosition()
     {
-        _x = (float)(_areaX / 2f + _gridX) * City.GRID_SIZE * 0.01f;
+        _x = (_areaX / 2f + _gridX) * City.GRID_SIZE * 0.01f;
         _y = _texHeight / 2 + _gridY * City.GRID_SIZE * 0.01f;
         Vector3 pos = _obj.transform.localPosition;
         pos.x = _x;
@@ -141,7 +141,7 @@ public class BuildingBase
         int shrink = 0;
         if(_areaX > monsterWidth)
         {
-            shrink = Mathf.FloorToInt((float)(monsterWidth / 3));
+            shrink = Mathf.FloorToInt(monsterWidth / 3);
             startX += shrink;
             endX -= shrink;
         }

@@ -3,7 +3,7 @@ using UnityEngine;
 using Spine.Unity;
 using PelbeRio;
 
-public class BombTrap : object
+public class BombTrap
 {
     public bool IsInGaming { get; private set; }
 

@@ -28,7 +28,7 @@ public class CameraCtrl
 
         _curColNum = col;
         float width = col * City.GRID_SIZE;
-        float ratio = (float)Screen.width / (float)Screen.height;
+        float ratio = (float)Screen.width / Screen.height;
 
         _width = width / 100;
         _height = _width / ratio;

@@ -150,8 +150,8 @@ public class DebugCtrl
 
         var stageRoot = map.GetStageRoot();
         //以屏幕左下角为源点，XZ平面空间
-        var touchX = (Input.mousePosition.x / (float)Screen.width) * cameraPara._width - cameraPara._width / 2;
-        var touchY = (Input.mousePosition.y / (float)Screen.height) * cameraPara._height - cameraPara._height / 2;
+        var touchX = (Input.mousePosition.x / Screen.width) * cameraPara._width - cameraPara._width / 2;
+        var touchY = (Input.mousePosition.y / Screen.height) * cameraPara._height - cameraPara._height / 2;
         //屏幕空间的位置再加上摄像机的位置
         touchY = touchY + Camera.main.transform.localPosition.y;
 
