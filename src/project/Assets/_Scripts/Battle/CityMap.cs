@@ -154,28 +154,28 @@ public class CityMap : MonoBehaviour
         CityInfo      cityInfo = ClientData.I.GetCityInfo(_cityCfg.id);
 
         // 计算城市的固定加速因素(道具以及局外建筑)，CityRush只主管比赛时间释放的道具加速
-        int           powerLv = ClientData.I.GetUpgradeLevel(1) - _cityCfg.reduce;
-        int           speedLv = ClientData.I.GetUpgradeLevel(2) - _cityCfg.reduce;
-        int           coinLv  = ClientData.I.GetUpgradeLevel(3);
+        int           powerLv = ClientData.I.GetUpgradeLevel((int)EvolutionType.Strength) - _cityCfg.reduce;
+        int           speedLv = ClientData.I.GetUpgradeLevel((int)EvolutionType.Speed) - _cityCfg.reduce;
+        int           coinLv  = ClientData.I.GetUpgradeLevel((int)EvolutionType.Gold);
         float         power   = 1.0f;
         float         speed   = 1.0f;
         float         coin    = 1.0f;
 
         if (powerLv > 0)
         {
-            TableUpgrade data = DataCache.GetTableData<TableUpgrade>(delegate(TableUpgrade c) { return c.type == 1 && c.level == powerLv;});
+            TableUpgrade data = DataCache.GetTableData<TableUpgrade>(delegate(TableUpgrade c) { return c.type == (int)EvolutionType.Strength && c.level == powerLv;});
             if (data != null)
                 power += data.value / 100.0f;
         }
         if (speedLv > 0)
         {
-            TableUpgrade data = DataCache.GetTableData<TableUpgrade>(delegate(TableUpgrade c) { return c.type == 2 && c.level == speedLv;});
+            TableUpgrade data = DataCache.GetTableData<TableUpgrade>(delegate(TableUpgrade c) { return c.type == (int)EvolutionType.Speed && c.level == speedLv;});
             if (data != null)
                 speed += data.value / 100.0f;
         }
         if (coinLv > 0)
         {
-            TableUpgrade data = DataCache.GetTableData<TableUpgrade>(delegate(TableUpgrade c) { return c.type == 3 && c.level == coinLv;});
+            TableUpgrade data = DataCache.GetTableData<TableUpgrade>(delegate(TableUpgrade c) { return c.type == (int)EvolutionType.Gold && c.level == coinLv;});
             if (data != null)
                 coin += data.value / 100.0f;
         }

@@ -58,15 +58,15 @@ public class Obstacle : BuildingBase
     public void ResetTextureWithLinkState()
     {
         string aniType = "";
-        if(!_link[2] && _link[3])
+        if(!_link[(int)LinkDir.LEFT] && _link[(int)LinkDir.RIGHT])
         {//左空 右带
             aniType = "_1";
         }
-        else if(_link[2] && _link[3])
+        else if(_link[(int)LinkDir.LEFT] && _link[(int)LinkDir.RIGHT])
         {//左右都带
             aniType = "_2";
         }
-        else if(_link[2] && !_link[3])
+        else if(_link[(int)LinkDir.LEFT] && !_link[(int)LinkDir.RIGHT])
         {//左带 右空
             aniType = "_3";
         }

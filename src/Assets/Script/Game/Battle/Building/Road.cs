@@ -172,19 +172,19 @@ public class Road : BuildingBase
         if(totalLink == 3)
         {
             aniType += "_1";
-            if(_link[0] == false)
+            if(_link[(int)LinkDir.UP] == false)
             {
                 angle = 0;
             }
-            else if(_link[1] == false)
+            else if(_link[(int)LinkDir.DOWM] == false)
             {
                 angle = -180;
             }
-            else if(_link[2] == false)
+            else if(_link[(int)LinkDir.LEFT] == false)
             {
                 angle = 90;
             }
-            else if(_link[3] == false)
+            else if(_link[(int)LinkDir.RIGHT] == false)
             {
                 angle = -90;
             }
