@@ -133,10 +133,10 @@ public class Stage
                 int rowNum = building._gridY;
                 for (int i = 0; i < City.GRID_COL_MAX; i++)
                 {
-                    BuildingBase tmp = GetGridBuilding(i, rowNum);
-                    if (tmp != null && tmp._type == BuildingType.OBSTACLE)
+                    BuildingBase rowBuilding = GetGridBuilding(i, rowNum);
+                    if (rowBuilding != null && rowBuilding._type == BuildingType.OBSTACLE)
                     {
-                        tmp.Damage();
+                        rowBuilding.Damage();
                     }
                 }
             }
