@@ -6,10 +6,10 @@ using Spine.Unity;
 
 public class Monster : MonoBehaviour
 {
-    public static readonly string ANIATION_IDLE = "loading";
-    public static readonly string ANIATION_RUN = "run";
-    public static readonly string ANIATION_LIGHT = "lighting";
-    public static readonly string ANIATION_ROLL = "roll";
+    public static readonly string ANIMATION_IDLE = "loading";
+    public static readonly string ANIMATION_RUN = "run";
+    public static readonly string ANIMATION_LIGHT = "lighting";
+    public static readonly string ANIMATION_ROLL = "roll";
 
     public bool _inited;
 
@@ -32,7 +32,7 @@ public class Monster : MonoBehaviour
     public int _skeDir;
     public float _edge;
 
-    public Vector3 _origenPos;
+    public Vector3 _originPos;
 
     public DebuffBase _debuff;
 
@@ -41,7 +41,7 @@ public class Monster : MonoBehaviour
     /// <summary>
     ///  init without resource.
     /// </summary>
-    public void InitCompnent()
+    public void InitComponent()
     {
         if (_inited)
         {
@@ -59,8 +59,8 @@ public class Monster : MonoBehaviour
         
         float size = Camera.main.orthographicSize * 2;
         float pos = (float)City.ARROW_POS * 1 / GameCfg.SCREEN_HEIGHT;
-        _origenPos = Vector3.zero;
-        _origenPos.y = -size / 2 + size * pos;
+        _originPos = Vector3.zero;
+        _originPos.y = -size / 2 + size * pos;
 
         BEventMgr.I.addEvent(GameEvent.SHOW_GUIDE_HAND, this, AddGuideNode);
     }
@@ -86,7 +86,7 @@ public class Monster : MonoBehaviour
 
     public void ChangeMonster(Table.TableMonster cfg)
     {
-        InitCompnent();
+        InitComponent();
 
         _cfg = cfg;
         int[] size = _cfg.size;
@@ -102,8 +102,8 @@ public class Monster : MonoBehaviour
     public void ResetAnimation()
     {
         _dir = 0;
-        _nextAniName = ANIATION_IDLE;
-        gameObject.transform.localPosition = _origenPos;
+        _nextAniName = ANIMATION_IDLE;
+        gameObject.transform.localPosition = _originPos;
         SetMonsterDirection(-1);
         RemoveDebuff();
         HideAllEffect();
@@ -112,12 +112,12 @@ public class Monster : MonoBehaviour
     public void StartToRun(int dir)
     {
         SetMonsterDirection(dir);
-        ChangeAnimation(ANIATION_RUN, true);
+        ChangeAnimation(ANIMATION_RUN, true);
     }
 
     public void StopRunning()
     {
-        ChangeAnimation(ANIATION_IDLE);
+        ChangeAnimation(ANIMATION_IDLE);
     }
 
     public void SetMonsterDirection(int dir)
@@ -216,7 +216,7 @@ public class Monster : MonoBehaviour
         _skeleton.timeScale = 1;
         _skeleton.skeleton.SetToSetupPose();
         _skeleton.state.ClearTracks();
-        _skeleton.state.SetAnimation(0, ANIATION_IDLE, true);
+        _skeleton.state.SetAnimation(0, ANIMATION_IDLE, true);
     }
 
     //播放动画

@@ -21,7 +21,7 @@ public class BattleMgr
 
 	public  GuideStatus guideStatus = GuideStatus.NULL;
 	public enum GuideStatus {
-		NULL, LEFT, RIGTH
+		NULL, LEFT, RIGHT
 	}
 	public int _guideStep = 2;
     public int controlMode = 0;
@@ -62,7 +62,7 @@ public class BattleMgr
             obj.name = "CityMap";
             obj.transform.localPosition = Vector3.zero;
             _map = obj.transform.GetComponent<CityMap>();
-            _map.InitCompnent();
+            _map.InitComponent();
         }
         else
         {
@@ -157,7 +157,7 @@ public class BattleMgr
             _showingPerfectStart = true;
             var monster = _map.GetMonster();
             monster._skeleton.timeScale = 0f;  //先暂停
-            monster.ShowEffect(MonsterEffectType.PERFECT, false, OnPerfectEffctOver);
+            monster.ShowEffect(MonsterEffectType.PERFECT, false, OnPerfectEffectOver);
         }
     }
 
@@ -287,7 +287,7 @@ public class BattleMgr
     {
         _map.OnFinalRushOver();
         Status = BattleStatus.OVER;
-        _prepareOverTime = City.GAME_OVER_WATING;
+        _prepareOverTime = City.GAME_OVER_WAITING;
     }
 
     public void ChangeCameraSize(int col, bool isReset = false)
@@ -377,9 +377,9 @@ public class BattleMgr
         }
 
         var monsterPos = _map.GetMonster().transform.localPosition;
-        var halfWidth = Screen.width / 4;
-        var wordLeft = Camera.main.ScreenToWorldPoint(new Vector2(halfWidth * 3, 0));
-        if (monsterPos.x > wordLeft.x )
+        var quarterWidth = Screen.width / 4;
+        var worldLeft = Camera.main.ScreenToWorldPoint(new Vector2(quarterWidth * 3, 0));
+        if (monsterPos.x > worldLeft.x )
         {
             
             if (guideStatus != GuideStatus.LEFT)
@@ -390,12 +390,12 @@ public class BattleMgr
                 Pause();
             }
         }
-        else if(monsterPos.x < Camera.main.ScreenToWorldPoint(new Vector2(halfWidth, 0)).x )
+        else if(monsterPos.x < Camera.main.ScreenToWorldPoint(new Vector2(quarterWidth, 0)).x )
         {
-            if (guideStatus != GuideStatus.RIGTH)
+            if (guideStatus != GuideStatus.RIGHT)
             {
                 clearGuide = false;
-                guideStatus = GuideStatus.RIGTH;
+                guideStatus = GuideStatus.RIGHT;
                 BSingleton<BEventMgr>.I.dispatchEvent(GameEvent.SHOW_GUIDE_CTRL);
                 Pause();
             }
@@ -410,7 +410,7 @@ public class BattleMgr
         }
     }
 
-    public void OnPerfectEffctOver(TrackEntry trackEntry)
+    public void OnPerfectEffectOver(TrackEntry trackEntry)
     {
         if (!IsRunning())
         {

@@ -18,15 +18,15 @@ public class WeatherThunder : WeatherBase
     private bool _alreadyShock = false;
     private bool _isShocking = false;
     private bool _isShowingWarning = false;
-    private float _OutsideLeftLightingTime;
+    private float _outsideLeftLightingTime;
 
     public WeatherThunder() : base(WeatherType.THUNDER)
     {
-		GameObject go = SpineFactory.I.GetSpineObject(City.RES_WETHER_THUNDER_WARNING);
+		GameObject go = SpineFactory.I.GetSpineObject(City.RES_WEATHER_THUNDER_WARNING);
 		this._spineWarning = go.GetComponent<SkeletonAnimation>();
 		this._spineWarning.gameObject.GetComponent<MeshRenderer>().sortingOrder = City.Z_MONSTER - 10;
 		this._spineWarning.state.SetAnimation(0, ANI_WARNING, true);
-        go = SpineFactory.I.GetSpineObject(City.RES_WETHER_THUNDER_LIGHTING);
+        go = SpineFactory.I.GetSpineObject(City.RES_WEATHER_THUNDER_LIGHTING);
 		this._spineLighting = go.GetComponent<SkeletonAnimation>();
         this._spineLighting.state.Complete += OnLightingOver;
         this._spineLighting.gameObject.GetComponent<MeshRenderer>().sortingOrder = City.Z_EFFECT + 10;
@@ -98,10 +98,10 @@ public class WeatherThunder : WeatherBase
     {
         if (!BattleMgr.I.IsOutSide()) return;
 
-        _OutsideLeftLightingTime -= City.DELTA_TIME;
-        if (_OutsideLeftLightingTime < 0)
+        _outsideLeftLightingTime -= City.DELTA_TIME;
+        if (_outsideLeftLightingTime < 0)
         {
-            _OutsideLeftLightingTime = Util.RandomFloatSimple(City.THUNDER_OUTSIDE_TIME[0], City.THUNDER_OUTSIDE_TIME[1]);
+            _outsideLeftLightingTime = Util.RandomFloatSimple(City.THUNDER_OUTSIDE_TIME[0], City.THUNDER_OUTSIDE_TIME[1]);
             StartLighting();
         }
          
@@ -168,7 +168,7 @@ public class WeatherThunder : WeatherBase
 
         SetLightingPosition(this._monster.transform.localPosition);
 
-        _OutsideLeftLightingTime = Util.RandomFloatSimple(City.THUNDER_OUTSIDE_TIME[0], City.THUNDER_OUTSIDE_TIME[1]);
+        _outsideLeftLightingTime = Util.RandomFloatSimple(City.THUNDER_OUTSIDE_TIME[0], City.THUNDER_OUTSIDE_TIME[1]);
     }
 
     public void SetLightingPosition(Vector3 pos)
@@ -180,7 +180,7 @@ public class WeatherThunder : WeatherBase
     public void RandThunderPosition()
     {
         _alreadyShock = false;
-        float x = (float)(City.GRID_COL * City.GRID_SIZE * 0.01f - this._width) / 2f;
+        float x = (City.GRID_COL * City.GRID_SIZE * 0.01f - this._width) / 2f;
         Vector3 pos = Vector3.zero;
         pos.x = Util.RandomFloatSimple(-x, x);
         pos.y = Camera.main.transform.localPosition.y + this._camera._height / 2f;
@@ -222,7 +222,7 @@ public class WeatherThunder : WeatherBase
         _alreadyShock = true;
         _passTime = 0f;
         _isShocking = true;
-        _monster.ChangeAnimation(Monster.ANIATION_LIGHT, true);
+        _monster.ChangeAnimation(Monster.ANIMATION_LIGHT, true);
         _spineWarning.gameObject.SetActive(false);
         Vector3 pos = this._monster.transform.localPosition;
         this._spineLighting.gameObject.transform.localPosition = pos;
@@ -251,22 +251,22 @@ public class WeatherThunder : WeatherBase
 		//不要有过渡动画
 		if(!isIn)
 			{
-				Color color1 = Color.black;
-				color1.a = 0;
-				_mask.color = color1;
+				Color color = Color.black;
+				color.a = 0;
+				_mask.color = color;
 				return;
 			}
 		
 		ClearMaskAnimation();
 		Color white = Color.white;
-		white.a = City.WEATHER_THNUNDER_MASK_ALPHA;
+		white.a = City.WEATHER_THUNDER_MASK_ALPHA;
 		Color clear = Color.white;
 		clear.a = 0f;
-		float time = City.WEATHER_THNUNDER_FLASH_TIME;
+		float time = City.WEATHER_THUNDER_FLASH_TIME;
 
 		_maskAni = DOTween.Sequence();
 		_maskAni.SetDelay(0.1f);
-		for (int i = 0; i < City.WEATHER_THNUNDER_FLASH_COUNT; ++i)
+		for (int i = 0; i < City.WEATHER_THUNDER_FLASH_COUNT; ++i)
 			{
 				_maskAni.Append(DOTween.To(() => _mask.color, delegate(Color c)
 					{

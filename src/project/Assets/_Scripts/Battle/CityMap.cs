@@ -6,10 +6,10 @@ using UnityEngine;
 
 public class CityMap : MonoBehaviour
 {
-    private bool                      _isRuning;          // 游戏开始后，就算还没准备完成也是true
+    private bool                      _isRunning;         // 游戏开始后，就算还没准备完成也是true
     private bool                      _isPrepareOver;     // 游戏内部准备是否完成，游戏没死亡前一直是true
     private TableMap                  _cityCfg;           // 当前城市配置
-    private FinilyLine                _finLin;            // 终点线
+    private FinishLine                _finLin;            // 终点线
     private BattleArrow               _arrow;             // 瞄准箭头
     private Monster                   _monster;           // 怪物控制器
     private GroundRoot                _ground;            // 地板控制器
@@ -20,9 +20,9 @@ public class CityMap : MonoBehaviour
     private SkillCtrl                 _skill;             // 技能控制器
     private Vector2[]                 _damagePoly;        // 用于调试
 
-    public bool IsRuning()
+    public bool IsRunning()
     {
-        return _isRuning;
+        return _isRunning;
     }
 
     public bool IsPrepareOver()
@@ -30,7 +30,7 @@ public class CityMap : MonoBehaviour
         return _isPrepareOver;
     }
 
-    public FinilyLine GetFinilyLine()
+    public FinishLine GetFinishLine()
     {
         return _finLin;
     }
@@ -55,7 +55,7 @@ public class CityMap : MonoBehaviour
         return _stage;
     }
 
-    public WeatherCtrl GetWether()
+    public WeatherCtrl GetWeather()
     {
         return _weather;
     }
@@ -80,12 +80,12 @@ public class CityMap : MonoBehaviour
         return _damagePoly;
     }
 
-    public void InitCompnent()
+    public void InitComponent()
     {
         if(_ctrl != null)
             return;
 
-        _finLin = new FinilyLine();
+        _finLin = new FinishLine();
         _ctrl = new BattleCtrl();
         _skill = new SkillCtrl();
         _weather = new WeatherCtrl();
@@ -96,13 +96,13 @@ public class CityMap : MonoBehaviour
             _damagePoly[i] = Vector2.zero;
 
         _arrow = transform.Find("arrow").GetComponent<BattleArrow>();
-        _arrow.InitCompnent();
+        _arrow.InitComponent();
         _monster = transform.Find("monster").GetComponent<Monster>();
-        _monster.InitCompnent();
+        _monster.InitComponent();
         _ground = transform.Find("ground").GetComponent<GroundRoot>();
-        _ground.InitCompnent();
+        _ground.InitComponent();
         _stage = transform.Find("stage").GetComponent<StageRoot>();
-        _stage.InitCompnent();
+        _stage.InitComponent();
 
         GameEffectFactory.I._cacheRoot.transform.parent = transform;
         InitGuide();
@@ -120,7 +120,7 @@ public class CityMap : MonoBehaviour
     // 重置游戏数据状态
     public void ResetData()
     {
-        _isRuning = false;
+        _isRunning = false;
         _isPrepareOver = false;
 
         _arrow.Show();
@@ -143,7 +143,7 @@ public class CityMap : MonoBehaviour
             _monster.RemoveGuideNode();
         }
 
-        _isRuning = true;
+        _isRunning = true;
         float         rotate  = _arrow.GetRotate();
         _arrow.Hide();
 
@@ -151,31 +151,31 @@ public class CityMap : MonoBehaviour
         _stage._rule.FreshEnergyBuildingAble();
         _monster.StartToRun(rotate >= 0 ? -1 : 1);
 
-        CityInfo      cityy   = ClientData.I.GetCityInfo(_cityCfg.id);
+        CityInfo      cityInfo = ClientData.I.GetCityInfo(_cityCfg.id);
 
         // 计算城市的固定加速因素(道具以及局外建筑)，CityRush只主管比赛时间释放的道具加速
-        int           powerLv = ClientData.I.GetUpgradeLevel(1) - _cityCfg.reduce;
-        int           speedLv = ClientData.I.GetUpgradeLevel(2) - _cityCfg.reduce;
-        int           coinLv  = ClientData.I.GetUpgradeLevel(3);
+        int           powerLv = ClientData.I.GetUpgradeLevel((int)EvolutionType.Strength) - _cityCfg.reduce;
+        int           speedLv = ClientData.I.GetUpgradeLevel((int)EvolutionType.Speed) - _cityCfg.reduce;
+        int           coinLv  = ClientData.I.GetUpgradeLevel((int)EvolutionType.Gold);
         float         power   = 1.0f;
         float         speed   = 1.0f;
         float         coin    = 1.0f;
 
         if (powerLv > 0)
         {
-            TableUpgrade data = DataCache.GetTableData<TableUpgrade>(delegate(TableUpgrade c) { return c.type == 1 && c.level == powerLv;});
+            TableUpgrade data = DataCache.GetTableData<TableUpgrade>(delegate(TableUpgrade c) { return c.type == (int)EvolutionType.Strength && c.level == powerLv;});
             if (data != null)
                 power += data.value / 100.0f;
         }
         if (speedLv > 0)
         {
-            TableUpgrade data = DataCache.GetTableData<TableUpgrade>(delegate(TableUpgrade c) { return c.type == 2 && c.level == speedLv;});
+            TableUpgrade data = DataCache.GetTableData<TableUpgrade>(delegate(TableUpgrade c) { return c.type == (int)EvolutionType.Speed && c.level == speedLv;});
             if (data != null)
                 speed += data.value / 100.0f;
         }
         if (coinLv > 0)
         {
-            TableUpgrade data = DataCache.GetTableData<TableUpgrade>(delegate(TableUpgrade c) { return c.type == 3 && c.level == coinLv;});
+            TableUpgrade data = DataCache.GetTableData<TableUpgrade>(delegate(TableUpgrade c) { return c.type == (int)EvolutionType.Gold && c.level == coinLv;});
             if (data != null)
                 coin += data.value / 100.0f;
         }
@@ -201,7 +201,7 @@ public class CityMap : MonoBehaviour
             skillCoin   = _skill.SumValueByType(SkillType.GOLD) / 100.0f,   // 收集金币技能的加成
             skillObstacle = _skill.SumValueByType(SkillType.TRAP_OBSTACLE),   // 头上雷电技能障碍的概率
             cfgDistance = _cityCfg.distance,
-            hisDistance = cityy.hisDistance,
+            hisDistance = cityInfo.hisDistance,
             rotate      = rotate,                                       // 箭头旋转角度
             drops       = drops                                         // 可掉落列表
         };
@@ -213,7 +213,7 @@ public class CityMap : MonoBehaviour
 
     public void Process()
     {
-        if (_isRuning)
+        if (_isRunning)
             TickInGaming();
         else
             TickOutSideGaming();
@@ -450,7 +450,7 @@ public class CityMap : MonoBehaviour
         pos.x += building._width / 2f;
 
         _skill.HitBuilding(building);
-        _ctrl.DestoryBuilding(building._cfg, _skill.IsPlaying);
+        _ctrl.DestroyBuilding(building._cfg, _skill.IsPlaying);
         int dropId;
         if (_ctrl.CheckDropItem(building._type, _skill.IsPlaying, out dropId))
         {
@@ -514,10 +514,10 @@ public class CityMap : MonoBehaviour
             result.drops.Add(id);
 
         result.damages = new Dictionary<int, int>();
-        for (int i = 0; i < _ctrl._destorys.Length; i++)
+        for (int i = 0; i < _ctrl._destroys.Length; i++)
         {
-            if(_ctrl._destorys[i] > 0)
-                result.damages.Add(i, _ctrl._destorys[i]);
+            if(_ctrl._destroys[i] > 0)
+                result.damages.Add(i, _ctrl._destroys[i]);
         }
 
         return result;

@@ -56,7 +56,7 @@ public class Road : BuildingBase
         _texWidth *= ratio;
         _texHeight *= ratio;
     }
-    public override void UpdateOrderInStage(int stegeIdx)
+    public override void UpdateOrderInStage(int stageIdx)
     {
         Vector3 pos = _obj.transform.localPosition;
         pos.z = (City.Z_MAX - (City.Z_GROUND + 2)) * 0.01f;
@@ -65,7 +65,7 @@ public class Road : BuildingBase
     #endregion
 
     #region 设置状态
-    public void SetRoadDiretion(RoadDir dir)
+    public void SetRoadDirection(RoadDir dir)
     {
         _dir = dir;
     }
@@ -172,19 +172,19 @@ public class Road : BuildingBase
         if(totalLink == 3)
         {
             aniType += "_1";
-            if(_link[0] == false)
+            if(_link[(int)LinkDir.UP] == false)
             {
                 angle = 0;
             }
-            else if(_link[1] == false)
+            else if(_link[(int)LinkDir.DOWM] == false)
             {
                 angle = -180;
             }
-            else if(_link[2] == false)
+            else if(_link[(int)LinkDir.LEFT] == false)
             {
                 angle = 90;
             }
-            else if(_link[3] == false)
+            else if(_link[(int)LinkDir.RIGHT] == false)
             {
                 angle = -90;
             }

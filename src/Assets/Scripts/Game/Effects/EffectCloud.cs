@@ -35,12 +35,12 @@ public class EffectCloud : GameEffectBase
 		cloudSpr = cloudObj.AddComponent<SpriteRenderer>();
 		cloudSpr.sortingOrder = City.Z_TOP + 1;
 		cloudSpr.transform.localPosition = new Vector3(0, 0.7f, 0);
-		cloudSpr.sprite = Utils.GetSpriteByName(City.RES_WETHER_CLOUD + "_" + (res));
+		cloudSpr.sprite = Utils.GetSpriteByName(City.RES_WEATHER_CLOUD + "_" + (res));
 
 		shaddowSpr = shaddowObj.AddComponent<SpriteRenderer>();
 		shaddowSpr.sortingOrder = City.Z_MONSTER - 1;
 		shaddowSpr.transform.localPosition = new Vector3(0, -0.7f, 0);
-		shaddowSpr.sprite = Utils.GetSpriteByName(City.RES_WETHER_CLOUD + "_" + res + "_1");
+		shaddowSpr.sprite = Utils.GetSpriteByName(City.RES_WEATHER_CLOUD + "_" + res + "_1");
 
 		SetAlpha(0);
 
@@ -123,8 +123,8 @@ public class EffectCloud : GameEffectBase
 		float x = Util.RandomFloat(-3f, 4f);
 		float y = Util.RandomFloat(-2, 15f);
 
-		Vector3 origenPos = _obj.transform.localPosition;
-		_obj.transform.localPosition = new Vector3(x + origenPos.x, y + origenPos.y, 0);
+		Vector3 originPos = _obj.transform.localPosition;
+		_obj.transform.localPosition = new Vector3(x + originPos.x, y + originPos.y, 0);
 
 		_isPlaying = true;
 		_obj.SetActive(true);
