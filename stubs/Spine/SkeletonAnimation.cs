@@ -74,8 +74,8 @@ namespace Spine.Unity
 		public AnimationState state;
 		public Skeleton skeleton;
 		public float timeScale = 1;
-		// the game's patched runtime: run on unscaled time, so the animation goes on while Time.timeScale is 0
-		public bool unscaledByGlobalTime;
+		// runs on unscaled time, so the animation goes on while Time.timeScale is 0; timeScale still applies
+		public bool unscaledTime;
 
 		public static SkeletonAnimation AddToGameObject(GameObject gameObject, SkeletonDataAsset skeletonDataAsset)
 		{
@@ -89,7 +89,7 @@ namespace Spine.Unity
 		void Update()
 		{
 			if (state != null)
-				state.Update((unscaledByGlobalTime ? Time.unscaledDeltaTime : Time.deltaTime) * timeScale);
+				state.Update((unscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * timeScale);
 		}
 	}
 }

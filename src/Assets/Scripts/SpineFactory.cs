@@ -82,7 +82,7 @@ public class SpineFactory : BSingleton<SpineFactory>
         }
         ani.state.ClearTracks();
         ani.timeScale = 1;
-        ani.unscaledByGlobalTime = false;
+        ani.unscaledTime = false;
         spineObj.transform.parent = null;
         spineObj.transform.position = Vector3.zero;
         spineObj.SetActive(false);

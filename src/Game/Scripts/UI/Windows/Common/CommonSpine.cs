@@ -69,7 +69,7 @@ public class CommonSpine : GComponent
         {
             return;
         }
-        anim.unscaledByGlobalTime = state;
+        anim.unscaledTime = state;
     }
 
     private void InitSpine()
