@@ -43,16 +43,11 @@ public class MainLoop : BMonoSingleton<MonoBehaviour>
     //用于启动的时候加载各类资源
     private IEnumerator LoadResources()
     {
-        var t1 = System.DateTime.Now;
         yield return StartCoroutine(SdkMgr.I.InitSdk());
-        var t2 = System.DateTime.Now;
         yield return StartCoroutine(DataCache.Init("data/"));
-        var t3 = System.DateTime.Now;
         UIManager.I.InitOtherAssets();
-        var t4 = System.DateTime.Now;
         yield return 0; //先跳一帧让fgui初始化
         EffectManager.I.InitGoldList(30);
-        var t5 = System.DateTime.Now;
         yield return 0;
         BEventMgr.I.dispatchEvent(GameEvent.LOAD_END);
         isLoading = false;
