@@ -15,11 +15,11 @@ public class LoadExample : MonoBehaviour
         yield return StartCoroutine(BMonoSingleton<ResMgr>.I.Init());
 
         var path = "Player/Sphere2";
-        var goG2 = BMonoSingleton<ResMgr>.I.LoadGoSync(path);
-        goG2.transform.position = Vector3.zero;
+        var sphere = BMonoSingleton<ResMgr>.I.LoadGoSync(path);
+        sphere.transform.position = Vector3.zero;
 
         path = "Player/Capsule1";
-        GameObject goG1 = null;
+        GameObject capsule = null;
         yield return StartCoroutine(BMonoSingleton<ResMgr>.I.LoadGoAsync(path, (obj) =>
         {
             if (obj == null)
@@ -27,16 +27,16 @@ public class LoadExample : MonoBehaviour
                 return;
             }
 
-            goG1 = obj;
-            goG1.transform.position = new Vector3(1f, 1f, 2f);
+            capsule = obj;
+            capsule.transform.position = new Vector3(1f, 1f, 2f);
         }));
         yield return new WaitForSeconds(2);
         //测试返回对象池
-        if (goG1 != null)
+        if (capsule != null)
         {
-            BMonoSingleton<ResMgr>.I.RecoveryToPool(goG1);
+            BMonoSingleton<ResMgr>.I.RecoveryToPool(capsule);
         }
-        goG1 = null;
+        capsule = null;
         yield return new WaitForSeconds(2);
         BMonoSingleton<ResMgr>.I.Release(path);
     }
