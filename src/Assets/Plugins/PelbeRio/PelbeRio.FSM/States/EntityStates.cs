@@ -2,22 +2,22 @@ using PelbeRio;
 
 public abstract class EntityAStateBase : FSMState<EntityA>
 {
-    public float ellapsed { get; protected set; }
+    public float elapsed { get; protected set; }
 
     public EntityAStateBase(FSM<EntityA> _fsm) : base(_fsm)
     {
         id = 0;
-        ellapsed = 0.0f;
+        elapsed = 0.0f;
     }
 
     public override void OnEnter(object data)
     {
-        ellapsed = 0f;
+        elapsed = 0f;
     }
 
     public override void OnUpdate(float deltaTime)
     {
-        ellapsed += deltaTime;
+        elapsed += deltaTime;
     }
 
     public virtual void OnAnimationEnd(string name)
@@ -59,14 +59,14 @@ public class EntityAStateFly : EntityAStateBase
 
     public override void OnEnter(object data)
     {
-        ellapsed = 0;
+        elapsed = 0;
         UnityEngine.Debug.Log($"EntityA Enter Fly {data ?? "null"} time:{UnityEngine.Time.time}");
     }
 
     public override void OnUpdate(float deltaTime)
     {
         base.OnUpdate(deltaTime);
-        if (ellapsed > 1f)
+        if (elapsed > 1f)
         {
             isOver = true;
         }
@@ -97,14 +97,14 @@ public class EntityAStateSlide : EntityAStateBase
 
     public override void OnEnter(object data)
     {
-        ellapsed = 0;
+        elapsed = 0;
         UnityEngine.Debug.Log($"EntityA Enter Slide {data ?? "null"} time:{UnityEngine.Time.time}");
     }
 
     public override void OnUpdate(float deltaTime)
     {
         base.OnUpdate(deltaTime);
-        if (ellapsed > 1f)
+        if (elapsed > 1f)
         {
             isOver = true;
         }
