@@ -13,9 +13,9 @@ public class StringLimitCheck : MonoBehaviour
 
     private void OnEndEdit(string content)
     {
-        bool isLimt = false;
-        isLimt = BStringUtil.CheckStringByteLimit(content, 10, out content);
+        bool isLimit = false;
+        isLimit = BStringUtil.CheckStringByteLimit(content, 10, out content);
         inputField.text = content;
-        BLog.Log("string limit = {0}", isLimt.ToString());
+        BLog.Log("string limit = {0}", isLimit.ToString());
     }
 }
