@@ -10,7 +10,7 @@ namespace PelbeRio
         /// <summary>
         /// 存储事件字典
         /// </summary>
-        private Dictionary<string, List<BEventBridge>> _dic;
+        private Dictionary<string, List<BEventBridge>> _eventBridges;
         /// <summary>
         /// 存储事件，事件队列中的事件
         /// </summary>
@@ -31,9 +31,9 @@ namespace PelbeRio
             {
                 this._newEvents = new Queue<BEventData>();
             }
-            if (this._dic == null)
+            if (this._eventBridges == null)
             {
-                this._dic = new Dictionary<string, List<BEventBridge>>();
+                this._eventBridges = new Dictionary<string, List<BEventBridge>>();
             }
         }
 
@@ -53,7 +53,7 @@ namespace PelbeRio
             }
             List<BEventBridge> bridges = null;
             BEventBridge bridge = null;
-            if (this._dic.TryGetValue(strType, out bridges))
+            if (this._eventBridges.TryGetValue(strType, out bridges))
             {
                 for (int i = 0; i < bridges.Count; i++)
                 {
@@ -67,7 +67,7 @@ namespace PelbeRio
             else
             {
                 bridges = new List<BEventBridge>();
-                this._dic.Add(strType, bridges);
+                this._eventBridges.Add(strType, bridges);
             }
 
             if (bridge == null)
@@ -94,7 +94,7 @@ namespace PelbeRio
             }
             List<BEventBridge> bridges = null;
             BEventBridge bridge = null;
-            if (this._dic.TryGetValue(strType, out bridges))
+            if (this._eventBridges.TryGetValue(strType, out bridges))
             {
                 for (int i = 0; i < bridges.Count; i++)
                 {
@@ -108,7 +108,7 @@ namespace PelbeRio
             else
             {
                 bridges = new List<BEventBridge>();
-                this._dic.Add(strType, bridges);
+                this._eventBridges.Add(strType, bridges);
             }
             if (bridge == null)
             {
@@ -135,12 +135,12 @@ namespace PelbeRio
         /// </summary>
         public void removeEvent(string strType, object target)
         {
-            if (this._dic == null || this._dic.Count == 0)
+            if (this._eventBridges == null || this._eventBridges.Count == 0)
             {
                 return;
             }
             List<BEventBridge> bridges = null;
-            if (this._dic.TryGetValue(strType, out bridges))
+            if (this._eventBridges.TryGetValue(strType, out bridges))
             {
                 int rmIndex = -1;
                 for (int i = 0; i < bridges.Count; ++i)
@@ -164,12 +164,12 @@ namespace PelbeRio
         /// </summary>
         public void removeEvent(string strType, object target, BEventCallback0 callback)
         {
-            if (this._dic == null || this._dic.Count == 0)
+            if (this._eventBridges == null || this._eventBridges.Count == 0)
             {
                 return;
             }
             List<BEventBridge> bridges = null;
-            if (this._dic.TryGetValue(strType, out bridges))
+            if (this._eventBridges.TryGetValue(strType, out bridges))
             {
                 for (int i = 0; i < bridges.Count; i++)
                 {
@@ -187,12 +187,12 @@ namespace PelbeRio
         /// </summary>
         public void removeEvent(string strType, object target, BEventCallback1 callback)
         {
-            if (this._dic == null || this._dic.Count == 0)
+            if (this._eventBridges == null || this._eventBridges.Count == 0)
             {
                 return;
             }
             List<BEventBridge> bridges = null;
-            if (this._dic.TryGetValue(strType, out bridges))
+            if (this._eventBridges.TryGetValue(strType, out bridges))
             {
                 for (int i = 0; i < bridges.Count; i++)
                 {
@@ -210,11 +210,11 @@ namespace PelbeRio
         /// </summary>
         public void removeAllEvent(object target)
         {
-            if (this._dic == null || this._dic.Count == 0 || target == null)
+            if (this._eventBridges == null || this._eventBridges.Count == 0 || target == null)
             {
                 return;
             }
-            foreach (var item in this._dic.Values)
+            foreach (var item in this._eventBridges.Values)
             {
                 int rmIndex = -1;
                 for (int i = 0; i < item.Count; ++i)
@@ -238,11 +238,11 @@ namespace PelbeRio
         /// </summary>
         public void removeAllEvent()
         {
-            if (this._dic == null || this._dic.Count == 0)
+            if (this._eventBridges == null || this._eventBridges.Count == 0)
             {
                 return;
             }
-            foreach (List<BEventBridge> value in this._dic.Values)
+            foreach (List<BEventBridge> value in this._eventBridges.Values)
             {
                 foreach (BEventBridge item in value)
                 {
@@ -250,7 +250,7 @@ namespace PelbeRio
                 }
                 value.Clear();
             }
-            this._dic.Clear();
+            this._eventBridges.Clear();
         }
 
         /// <summary>
@@ -258,7 +258,7 @@ namespace PelbeRio
         /// </summary>
         public void dispatchEvent(string strType)
         {
-            if (this._dic == null || this._dic.Count == 0)
+            if (this._eventBridges == null || this._eventBridges.Count == 0)
             {
                 return;
             }
@@ -270,7 +270,7 @@ namespace PelbeRio
         /// </summary>
         public void dispatchEvent(string strType, object data)
         {
-            if (this._dic == null || this._dic.Count == 0)
+            if (this._eventBridges == null || this._eventBridges.Count == 0)
             {
                 return;
             }
@@ -293,7 +293,7 @@ namespace PelbeRio
             while (this._events.Count > 0)
             {
                 data = this._events.Dequeue();
-                if (this._dic.TryGetValue(data._eventType, out bridges) && bridges != null)
+                if (this._eventBridges.TryGetValue(data._eventType, out bridges) && bridges != null)
                 {
                     if (data._hasParam == true)
                     {
