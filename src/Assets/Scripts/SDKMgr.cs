@@ -29,7 +29,7 @@ public class SdkMgr : BMonoSingleton<SdkMgr>
     {
     }
 
-    public void LogRequsetVideo(string position)
+    public void LogRequestVideo(string position)
     {
         BLog.Log("FireBase统计 记录看视频位置：" + position);
         VideoPos = position;

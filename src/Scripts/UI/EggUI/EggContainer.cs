@@ -236,7 +236,7 @@ public class EggContainer:GComponent
             return;
         }
 
-        SdkMgr.I.LogRequsetVideo(VideoPosition.Speed);
+        SdkMgr.I.LogRequestVideo(VideoPosition.Speed);
         ADMgr.I.PlayVedio("EggUI", (data) =>
         {
             if (bool.Parse(data.ToString()))

@@ -501,7 +501,7 @@ public class UIWindow : Window
             case UIId.NewCityTip: break;
 
         }
-        SdkMgr.I.LogRequsetVideo(position);
+        SdkMgr.I.LogRequestVideo(position);
         ADMgr.I.PlayVedio(_uiName, OnVedioResult);
     }
 

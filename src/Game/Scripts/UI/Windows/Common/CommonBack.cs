@@ -124,7 +124,7 @@ public class CommonBack : GComponent
         {
             uiName = ParentUI._uiName;//捕获的时候取得名字，防止后面被销毁拿不到
         }
-        BMonoSingleton<SdkMgr>.I.LogRequsetVideo(VideoPosition.AddDiamond);
+        BMonoSingleton<SdkMgr>.I.LogRequestVideo(VideoPosition.AddDiamond);
         BSingleton<ADMgr>.I.PlayVedio(uiName, (data) => {
             if (bool.Parse(data.ToString()))
             {
