@@ -26,7 +26,7 @@ namespace PelbeRio
         /// <summary>
         /// 播放激励视频，没有准备好的视频时先显示等待界面并加载
         /// </summary>
-        public void PlayVedio(string uiName, Action<bool> onResult)
+        public void PlayVideo(string uiName, Action<bool> onResult)
         {
             BLog.Log("请求播放视频：" + uiName);
             _onResult = onResult;

@@ -237,7 +237,7 @@ public class EggContainer:GComponent
         }
 
         SdkMgr.I.LogRequestVideo(VideoPosition.Speed);
-        ADMgr.I.PlayVedio("EggUI", (data) =>
+        ADMgr.I.PlayVideo("EggUI", (data) =>
         {
             if (bool.Parse(data.ToString()))
             {

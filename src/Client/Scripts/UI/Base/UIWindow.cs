@@ -502,7 +502,7 @@ public class UIWindow : Window
 
         }
         SdkMgr.I.LogRequestVideo(position);
-        ADMgr.I.PlayVedio(_uiName, OnVedioResult);
+        ADMgr.I.PlayVideo(_uiName, OnVedioResult);
     }
 
     protected virtual void OnVedioResult(bool success) {

@@ -125,7 +125,7 @@ public class CommonBack : GComponent
             uiName = ParentUI._uiName;//捕获的时候取得名字，防止后面被销毁拿不到
         }
         BMonoSingleton<SdkMgr>.I.LogRequestVideo(VideoPosition.AddDiamond);
-        BSingleton<ADMgr>.I.PlayVedio(uiName, (data) => {
+        BSingleton<ADMgr>.I.PlayVideo(uiName, (data) => {
             if (bool.Parse(data.ToString()))
             {
                 NetUtils.GameRecieveReward(RecieveRewardType.Diamond);
