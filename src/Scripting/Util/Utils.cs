@@ -43,7 +43,7 @@ namespace PelbeRio
         /// <summary>
         /// 二次贝塞尔曲线上的 count 个点，最后一个是 p2
         /// </summary>
-        public static Queue<Vector2> GetBeizerQueue(Vector2 p0, Vector2 p1, Vector2 p2, int count)
+        public static Queue<Vector2> GetBezierQueue(Vector2 p0, Vector2 p1, Vector2 p2, int count)
         {
             Queue<Vector2> queue = new Queue<Vector2>();
             for (int i = 1; i <= count; i++)

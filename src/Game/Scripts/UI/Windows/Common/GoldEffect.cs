@@ -46,7 +46,7 @@ public class GoldEffect
             Vector2 mid = new Vector2((fromX + toX)*0.5f, (fromY + toY)*0.5f);
             Vector2 end = new Vector2(toX, toY);
             int count = (int)Mathf.Ceil(0.001f * PelbeRio.Utils.GetDis(toX,toY,fromX,fromY) / Time.deltaTime);
-            posArr = PelbeRio.Utils.GetBeizerQueue(from, mid, end, count);
+            posArr = PelbeRio.Utils.GetBezierQueue(from, mid, end, count);
         }
     }
 
