@@ -63,7 +63,7 @@ namespace PelbeRio
         /// <summary>
         /// 是否同一天
         /// </summary>
-        public static bool CheckDayDiff(DateTime a, DateTime b)
+        public static bool IsSameDay(DateTime a, DateTime b)
         {
             return a.Date == b.Date;
         }

@@ -653,7 +653,7 @@ namespace Game.User
             double cd = Util.GetDiffSeconds(LastWatchTime);
             if(LimitWatchTime <= 0)
             {
-                if (!Util.CheckDayDiff(DateTime.Now, LastWatchTime))
+                if (!Util.IsSameDay(DateTime.Now, LastWatchTime))
                 {
                     LimitWatchTime = GameCfg.WATCH_VIDEO_LIMIT;
                     return true;

@@ -60,7 +60,7 @@ public class CompOffline : IUserComp
 
     public override void FreshOnLogin(LocalUser self)
     {
-        if (!Util.CheckDayDiff(DateTime.Now, lastGetJewelWatchTime))
+        if (!Util.IsSameDay(DateTime.Now, lastGetJewelWatchTime))
         {
             limitWatchTime = GameCfg.WATCH_VIDEO_LIMIT;
         }

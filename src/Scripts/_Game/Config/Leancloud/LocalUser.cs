@@ -83,7 +83,7 @@ public class LocalUser
 
     public void SetLastLoginTime(DateTime lastLoginTime)
     {
-        if (!Util.CheckDayDiff(DateTime.Now, _info.LoginTime))
+        if (!Util.IsSameDay(DateTime.Now, _info.LoginTime))
         {
             _info.LoginDayNum++;
         }
