@@ -109,19 +109,19 @@ namespace PelbeRio
                 return false;
             }
             string tmp = content.ToLower();
-            WordNode rsNode = RootWordNode;
+            WordNode curNode = RootWordNode;
             StringBuilder builder = new StringBuilder();
             List<string> badWords = new List<string>();
 
             char[] datas = tmp.ToCharArray();
             int replaceStartIndex = -1;
-            bool hasfind = false;
+            bool hasFound = false;
             for (int i = 0; i < datas.Length; i++)
             {
-                rsNode = FindNode(rsNode, datas[i].ToString());
-                if (rsNode == null)
+                curNode = FindNode(curNode, datas[i].ToString());
+                if (curNode == null)
                 {
-                    rsNode = RootWordNode;
+                    curNode = RootWordNode;
                     if (replaceStartIndex > -1)
                     {
                         builder.Append(content[replaceStartIndex]);
@@ -135,7 +135,7 @@ namespace PelbeRio
                     }
                     continue;
                 }
-                if (rsNode.endTag != 1)
+                if (curNode.endTag != 1)
                 {
                     if (replaceStartIndex == -1)
                     {
@@ -143,7 +143,7 @@ namespace PelbeRio
                     }
                     continue;
                 }
-                hasfind = true;
+                hasFound = true;
                 if (checkOnly == true)
                 {
                     return true;
@@ -160,7 +160,7 @@ namespace PelbeRio
                     builder.Append(ReplaceChar);
                 }
                 replaceStartIndex = -1;
-                rsNode = RootWordNode;
+                curNode = RootWordNode;
             }
             if (replaceStartIndex > -1)
             {
@@ -168,11 +168,11 @@ namespace PelbeRio
                 builder.Append(word);
                 replaceStartIndex = -1;
             }
-            if (hasfind)
+            if (hasFound)
             {
                 content = builder.ToString();
             }
-            return hasfind;
+            return hasFound;
         }
     }
 
