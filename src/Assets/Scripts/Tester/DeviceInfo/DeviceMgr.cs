@@ -91,36 +91,31 @@ public class DeviceMgr
     public static string GetCpuArchitecture()
     {
         AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        string abiList = jc.CallStatic<string>("getDeviceCpuArch");
-        return abiList;
+        return jc.CallStatic<string>("getDeviceCpuArch");
     }
 
     public static string GetAndroidSDKVersion()
     {
         AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        string version = jc.CallStatic<string>("getAndroidSDKVersion");
-        return version;
+        return jc.CallStatic<string>("getAndroidSDKVersion");
     }
 
     public static string getDeviceBrand()
     {
         AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        string brand = jc.CallStatic<string>("getDeviceBrand");
-        return brand;
+        return jc.CallStatic<string>("getDeviceBrand");
     }
 
     public static string GetSystemModel()
     {
         AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        string name = jc.CallStatic<string>("getSystemModel");
-        return name;
+        return jc.CallStatic<string>("getSystemModel");
     }
 
     public static string GetDevicePixels()
     {
         AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        string resolution = jc.CallStatic<string>("getDevicePixels");
-        return resolution;
+        return jc.CallStatic<string>("getDevicePixels");
     }
 
     public static void OpenApplication(string pkgName, string url)
