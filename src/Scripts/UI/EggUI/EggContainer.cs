@@ -236,8 +236,8 @@ public class EggContainer:GComponent
             return;
         }
 
-        SdkMgr.I.LogRequsetVideo(VideoPosition.Speed);
-        ADMgr.I.PlayVedio("EggUI", (data) =>
+        SdkMgr.I.LogRequestVideo(VideoPosition.Speed);
+        ADMgr.I.PlayVideo("EggUI", (data) =>
         {
             if (bool.Parse(data.ToString()))
             {

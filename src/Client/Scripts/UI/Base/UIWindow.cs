@@ -501,8 +501,8 @@ public class UIWindow : Window
             case UIId.NewCityTip: break;
 
         }
-        SdkMgr.I.LogRequsetVideo(position);
-        ADMgr.I.PlayVedio(_uiName, OnVideoResult);
+        SdkMgr.I.LogRequestVideo(position);
+        ADMgr.I.PlayVideo(_uiName, OnVideoResult);
     }
 
     protected virtual void OnVideoResult(bool success) {
