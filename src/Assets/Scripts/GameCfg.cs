@@ -23,11 +23,11 @@ public class GameCfg
     public static readonly bool CLOSE_GUIDE = false;
     // 1为30秒。2-15分钟,3-20分钟,4-25分钟。5-30分钟
     // 测试视频时间
-    public static readonly int TEST_VEDIO_TIME = 1;
+    public static readonly int TEST_VIDEO_TIME = 1;
     /// <summary>
     /// 开启视频验收专场，保持视频时长
     /// </summary>
-    public static readonly bool OPEN_VEDIO_TEST = false;
+    public static readonly bool OPEN_VIDEO_TEST = false;
 
     /// <summary>
     /// 本次战斗是否成功

@@ -224,7 +224,7 @@ public class EggContainer:GComponent
             isGuideEgg = false;
             return;
         }
-        if (GameCfg.OPEN_VEDIO_TEST)
+        if (GameCfg.OPEN_VIDEO_TEST)
         {
             UIUtil.ShowUI(UIId.TestVideo, null, (data) =>
             {

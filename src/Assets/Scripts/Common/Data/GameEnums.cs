@@ -235,7 +235,7 @@ public enum DataChangeReason
     LOTTERY,
     GIFT,
     SHARE,
-    WATCH_VEDIO,
+    WATCH_VIDEO,
     GAME,
     GOLD,
 }

@@ -484,7 +484,7 @@ public class UIWindow : Window
 
     protected void OnClickWatchVideo() {
 
-        if (GameCfg.OPEN_VEDIO_TEST) {
+        if (GameCfg.OPEN_VIDEO_TEST) {
             UIUtil.ShowUI(UIId.TestVideo, callback: (object data)=> {
                 OnVideoResult(bool.Parse(data.ToString()));
             });

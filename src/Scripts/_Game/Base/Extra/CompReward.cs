@@ -141,7 +141,7 @@ public class CompReward : IUserComp
                 break;
             case RecieveRewardType.Diamond:
             {
-                var reason = DataChangeReason.WATCH_VEDIO;
+                var reason = DataChangeReason.WATCH_VIDEO;
                 self._extra.GainReward(BasicType.DIAMOND, GameCfg.WATCH_GET_DIAMOND, GameCfg.WATCH_GET_DIAMOND, "watchVedio", reason);
                 ret = true;
                 self._extra.GetComp<CompOffline>().RecordWatchVideo(self, true);

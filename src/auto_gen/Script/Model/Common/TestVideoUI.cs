@@ -23,7 +23,7 @@ public class TestVideoUI : UIWindow
 	{
 		timer = 0f;
 		ctr.SetSelectedIndex(0);
-		leftTime = GameCfg.TEST_VEDIO_TIME;
+		leftTime = GameCfg.TEST_VIDEO_TIME;
 		txtTime.text = leftTime.ToString();
 		_callBackData = false;
 	}

@@ -108,7 +108,7 @@ public class CommonBack : GComponent
 
             return;
         }
-        if (GameCfg.OPEN_VEDIO_TEST) {
+        if (GameCfg.OPEN_VIDEO_TEST) {
             UIUtil.ShowUI(UIId.TestVideo, null, (data) =>
             {
                 if (bool.Parse(data.ToString()))
